@@ -1,0 +1,21 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DoOnMainThread : MonoBehaviour {
+
+	/// <summary>
+	/// Shared by every instance and filled from other threads; Queue&lt;T&gt; itself does no
+	/// locking.
+	/// </summary>
+	public readonly static Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+
+	// Update is called once per frame
+	public virtual void Update () {
+		// dispatch stuff on main thread
+		while (ExecuteOnMainThread.Count > 0) {
+			ExecuteOnMainThread.Dequeue().Invoke();
+		}
+	}
+}
