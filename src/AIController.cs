@@ -21,11 +21,11 @@ public class AIController : Controller
     // Update is called once per frame
     void Update()
     {
-        // Runs one turn at a time: controllerRunning stays set until the turn ends or control is
+        // Runs one turn at a time: flag stays set until the turn ends or control is
         // handed back.
-        if (Table.instance.isCardsDealt && !controllerRunning && Table.instance.activePlayer == player.no)
+        if (Table.instance.isCardsDealt && !flag && Table.instance.activePlayer == player.no)
         {
-            controllerRunning = true;
+            flag = true;
             // If a card was already picked this turn, drawing is skipped and play goes straight to
             // laying cards.
             if (player.HasPickedCard == false)
@@ -63,7 +63,7 @@ public class AIController : Controller
         if (Common.onlineGame)
         {
             Table.instance.activePlayer = -1;
-            controllerRunning = false;
+            flag = false;
             TableNode.instance.sendTable(false);
         }
         else
@@ -335,7 +335,7 @@ public class AIController : Controller
                 TableNode.instance.sendTable(true);
             }
 
-            controllerRunning = false;
+            flag = false;
         }
 
 
@@ -880,14 +880,14 @@ public class AIController : Controller
                     }
 
                     // After the first opening any number of groups may be laid, each in this
-                    // player's first slot whose type is still NONE.
+                    // player's first slot whose type is still NAN.
                     if ((player.getHandValue() - _actualSerieListValue) + player.getCurrentScore() < 100)
                     {
                         for (int i = 0; i < actualSerieList.Count; i++)
                         {
                             int serieToPlace = 1;
 
-                            while (Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().type != perType.NONE)
+                            while (Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().type != perType.NAN)
                             {
                                 serieToPlace++;
                             }

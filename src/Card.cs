@@ -91,7 +91,7 @@ public class Card : MonoBehaviour {
                     Table.instance.players[0].OrganizeCards();
 
                     if (Common.onlineGame) {
-                        TableNode.instance.sendTable();
+                        TableNode.instance.sendTable(false);
                     }
 
                     GameMenu.instance.setHandScore();
@@ -107,7 +107,7 @@ public class Card : MonoBehaviour {
                         // Online, taking from the grave hands the turn to the server by clearing
                         // the active player before sending the table.
                         Table.instance.activePlayer = -1;
-                        TableNode.instance.sendTable();
+                        TableNode.instance.sendTable(false);
                     }
 
                     GameMenu.instance.setHandScore();

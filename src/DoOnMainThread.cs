@@ -6,16 +6,17 @@ using UnityEngine;
 public class DoOnMainThread : MonoBehaviour {
 
 	/// <summary>
-	/// Shared by every instance and filled from other threads; Queue&lt;T&gt; itself does no
-	/// locking.
+	/// Shared by every instance and filled from other threads, which lock it as Update does.
 	/// </summary>
 	public readonly static Queue<Action> ExecuteOnMainThread = new Queue<Action>();
 
 	// Update is called once per frame
 	public virtual void Update () {
 		// dispatch stuff on main thread
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		lock (ExecuteOnMainThread) {
+			while (ExecuteOnMainThread.Count > 0) {
+				ExecuteOnMainThread.Dequeue().Invoke();
+			}
 		}
 	}
 }

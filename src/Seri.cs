@@ -629,7 +629,7 @@ public class Seri : MonoBehaviour
         {
             // One card can't form a type. A human player's lone joker loses its assigned value.
             type = perType.NAN;
-            if (Table.instance.players[_playerId].controllerType == ControllerType.Human && per[0].isJoker)
+            if (Table.instance.players[_playerId].controllerType == ControllerType.PLAYER && per[0].isJoker)
             {
                 per[0].resetJoker();
             }
@@ -644,7 +644,7 @@ public class Seri : MonoBehaviour
                 if (per[0].isJoker || per[1].isJoker)
                 {
                     type = perType.NAN;
-                    if (Table.instance.players[_playerId].controllerType == ControllerType.Human)
+                    if (Table.instance.players[_playerId].controllerType == ControllerType.PLAYER)
                     {
                         per[0].resetJoker();
                         per[1].resetJoker();

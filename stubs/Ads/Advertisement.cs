@@ -1,0 +1,77 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements, 2.x API as AdManager calls it). A placement
+// is ready unless a video is playing; Show plays it and reports the result on a later frame.
+// The result is a setting: Advertisement.videoResult when a test has set it, else environment
+// variable ADS_VIDEO_RESULT (Finished, Skipped or Failed), else Finished.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        static bool playing;
+        static ShowResult? setResult;
+
+        /// <summary>
+        /// What a shown video reports. Setting it (tests) overrides ADS_VIDEO_RESULT.
+        /// </summary>
+        public static ShowResult videoResult
+        {
+            get
+            {
+                if (setResult.HasValue)
+                {
+                    return setResult.Value;
+                }
+                ShowResult fromEnvironment;
+                string text = Environment.GetEnvironmentVariable("ADS_VIDEO_RESULT");
+                if (text != null && Enum.TryParse(text.Trim(), true, out fromEnvironment)
+                    && Enum.IsDefined(typeof(ShowResult), fromEnvironment))
+                {
+                    return fromEnvironment;
+                }
+                return ShowResult.Finished;
+            }
+            set { setResult = value; }
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return !playing;
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            if (playing)
+            {
+                ServiceCallbacks.Later(() => Report(showOptions, ShowResult.Failed));
+                return;
+            }
+            playing = true;
+            ServiceCallbacks.Later(() =>
+            {
+                playing = false;
+                Report(showOptions, videoResult);
+            });
+        }
+
+        static void Report(ShowOptions showOptions, ShowResult result)
+        {
+            if (showOptions != null && showOptions.resultCallback != null)
+            {
+                showOptions.resultCallback(result);
+            }
+        }
+    }
+}

@@ -1,0 +1,193 @@
+// Stand-in for the Google Mobile Ads Unity plugin (GoogleMobileAds.Api, v3.x API as AdManager
+// calls it). Ads behave as an ad service that always has an ad: LoadAd answers OnAdLoaded on a
+// later frame; an interstitial's Show opens it (OnAdOpening) and the player closes it
+// (OnAdClosed) on the frames after. BannerView.isShowing tells the host whether a banner is on
+// screen.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        TopLeft
+    }
+
+    public enum Gender
+    {
+        Male
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize();
+    }
+
+    /// <summary>
+    /// The stand-in's ads do not depend on targeting, so the builder only keeps the chain going.
+    /// </summary>
+    public class AdRequest
+    {
+        public const string TestDeviceSimulator = "SIMULATOR";
+
+        public class Builder
+        {
+            public Builder AddTestDevice(string deviceId)
+            {
+                return this;
+            }
+
+            public Builder AddKeyword(string keyword)
+            {
+                return this;
+            }
+
+            public Builder SetGender(Gender gender)
+            {
+                return this;
+            }
+
+            public Builder SetBirthday(DateTime birthday)
+            {
+                return this;
+            }
+
+            public Builder TagForChildDirectedTreatment(bool tag)
+            {
+                return this;
+            }
+
+            public Builder AddExtra(string key, string value)
+            {
+                return this;
+            }
+
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public class BannerView
+    {
+        static readonly List<BannerView> onScreen = new List<BannerView>();
+
+        /// <summary>
+        /// True while a banner is shown and not destroyed (for the host to print).
+        /// </summary>
+        public static bool isShowing
+        {
+            get { return onScreen.Count > 0; }
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        bool destroyed;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            ServiceCallbacks.Later(() =>
+            {
+                if (!destroyed && OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
+        }
+
+        public void Show()
+        {
+            if (!destroyed && !onScreen.Contains(this))
+            {
+                onScreen.Add(this);
+            }
+        }
+
+        public void Destroy()
+        {
+            destroyed = true;
+            onScreen.Remove(this);
+        }
+    }
+
+    public class InterstitialAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        bool loaded;
+
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            ServiceCallbacks.Later(() =>
+            {
+                loaded = true;
+                if (OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        /// <summary>
+        /// An ad is shown once; showing one that has not loaded does nothing.
+        /// </summary>
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            ServiceCallbacks.Later(() =>
+            {
+                if (OnAdOpening != null)
+                {
+                    OnAdOpening(this, EventArgs.Empty);
+                }
+                ServiceCallbacks.Later(() =>
+                {
+                    if (OnAdClosed != null)
+                    {
+                        OnAdClosed(this, EventArgs.Empty);
+                    }
+                });
+            });
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+    }
+}

@@ -1,0 +1,480 @@
+// Stand-in for the Unity player: registers the scenes, loads the first one, and runs frames on a
+// game clock that moves only while a command runs (so a piped script gives the same run every
+// time). Commands, one per line on standard input, play the user's part: clicks on the handlers
+// the scenes wire to buttons, typing, toggles, sliders, taps, drags and keys, and `show` prints
+// the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PlayerHost
+{
+    public static class Program
+    {
+        const float Step = 1f / 30f;
+        const float CommandTime = 0.1f;
+        const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+        static readonly string[] SettingNames = { "PLAYERPREFS_FILE", "DEVICE_ID", "SYSTEM_LANGUAGE", "GAME_SERVER_URL" };
+        static readonly string[] UnityMessages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnMouseDown", "OnMouseUp", "OnApplicationPause", "OnApplicationQuit" };
+        static readonly string[] SeatNames = { "you", "west", "north", "east" };
+
+        class CommandError : Exception
+        {
+            public CommandError(string message) : base(message) { }
+        }
+
+        public static int Main(string[] args)
+        {
+            Console.OutputEncoding = Encoding.UTF8;
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            foreach (string name in SettingNames)
+            {
+                string value = Environment.GetEnvironmentVariable(name);
+                if (!string.IsNullOrEmpty(value)) settings[name] = value;
+            }
+            for (int i = 0; i < args.Length; i++)
+            {
+                string name = args[i].TrimStart('-').ToUpperInvariant().Replace('-', '_');
+                if (!args[i].StartsWith("--") || Array.IndexOf(SettingNames, name) < 0 || i + 1 >= args.Length)
+                {
+                    Console.Error.WriteLine("usage: Player [--PLAYERPREFS_FILE file] [--DEVICE_ID id] [--SYSTEM_LANGUAGE language] [--GAME_SERVER_URL url]");
+                    return 2;
+                }
+                settings[name] = args[++i];
+            }
+            // The stand-ins read their settings from the environment, so options go there too.
+            foreach (KeyValuePair<string, string> s in settings) Environment.SetEnvironmentVariable(s.Key, s.Value);
+            string v;
+            if (settings.TryGetValue("PLAYERPREFS_FILE", out v)) PlayerPrefs.filePath = v;
+            if (settings.TryGetValue("SYSTEM_LANGUAGE", out v)) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), v, true);
+            if (settings.TryGetValue("GAME_SERVER_URL", out v)) Common.nodeJsUrl = v;
+
+            EngineHost.RegisterScene("Splash", SplashScene.Build);
+            EngineHost.RegisterScene("MenuScene", MenuScene.Build);
+            EngineHost.RegisterScene("Scene", TableScene.Build);
+            EngineHost.LoadScene("Splash");
+            Run(CommandTime);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                Console.WriteLine("> " + line);
+                if (line == "quit") break;
+                try
+                {
+                    Execute(line);
+                }
+                catch (CommandError e)
+                {
+                    Console.WriteLine("? " + e.Message);
+                }
+            }
+            Console.Out.Flush();
+            // Socket threads must not keep the process alive.
+            Environment.Exit(0);
+            return 0;
+        }
+
+        static void Execute(string line)
+        {
+            string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            string rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "wait": Run(ParseFloat(rest)); return;
+                case "show": Show(); return;
+                case "help": Help(); return;
+                case "click": Click(rest); break;
+                case "type": Control(rest, typeof(InputField)); break;
+                case "toggle": Control(rest, typeof(Toggle)); break;
+                case "slide": Control(rest, typeof(Slider)); break;
+                case "tap": Tap(rest); break;
+                case "drag": Drag(rest); break;
+                case "key": Key(rest); break;
+                default: throw new CommandError("unknown command '" + parts[0] + "' (help lists them)");
+            }
+            Run(CommandTime);
+        }
+
+        // ---- frames ----
+
+        static void Run(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Step));
+            for (int i = 0; i < frames; i++) Frame();
+        }
+
+        static void Frame()
+        {
+            try
+            {
+                EngineHost.Frame(Step);
+            }
+            catch (Exception e)
+            {
+                Report(e);
+            }
+        }
+
+        // Runs action inside the next frame (after the Updates), where that frame's input holds,
+        // as the UI's event handling would.
+        static void InFrame(Action action)
+        {
+            Action once = () => Guard(action);
+            EngineHost.lateTick += once;
+            Frame();
+            EngineHost.lateTick -= once;
+        }
+
+        static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Report(e);
+            }
+        }
+
+        static void Report(Exception e)
+        {
+            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            Console.WriteLine("! " + e.GetType().Name + ": " + e.Message + " " + FirstFrame(e));
+        }
+
+        static string FirstFrame(Exception e)
+        {
+            string trace = e.StackTrace ?? "";
+            int end = trace.IndexOf('\n');
+            return (end < 0 ? trace : trace.Substring(0, end)).Trim();
+        }
+
+        // ---- UI commands ----
+
+        // click <Class>[<object>].<method> [arg]: a button press and release; the handler runs in
+        // the release frame.
+        static void Click(string rest)
+        {
+            string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) throw new CommandError("click <Class>.<method> [arg]");
+            string member;
+            MonoBehaviour target = FindComponent(parts[0], out member);
+            MethodInfo method = FindMethod(target.GetType(), member, parts.Length > 1 ? 1 : 0);
+            object[] args = parts.Length > 1 ? new object[] { Convert(parts[1], method.GetParameters()[0].ParameterType) } : new object[0];
+            EngineHost.SetMouseButton(true);
+            Frame();
+            EngineHost.SetMouseButton(false);
+            InFrame(() => method.Invoke(target, args));
+        }
+
+        // type|toggle|slide <Class>.<field> <value>: set the control as a user would; its events
+        // fire (an InputField also ends the edit).
+        static void Control(string rest, Type kind)
+        {
+            string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 2) throw new CommandError("<Class>.<field> <value>");
+            string member;
+            MonoBehaviour owner = FindComponent(parts[0], out member);
+            FieldInfo field = FindField(owner.GetType(), member);
+            object control = field == null ? null : field.GetValue(owner);
+            if (control == null || !kind.IsInstanceOfType(control)) throw new CommandError(parts[0] + " is not a " + kind.Name);
+            Guard(() =>
+            {
+                if (control is InputField)
+                {
+                    InputField input = (InputField)control;
+                    input.text = parts[1];
+                    input.onEndEdit.Invoke(input.text);
+                }
+                else if (control is Toggle)
+                {
+                    ((Toggle)control).isOn = (bool)Convert(parts[1], typeof(bool));
+                }
+                else
+                {
+                    ((Slider)control).value = ParseFloat(parts[1]);
+                }
+            });
+        }
+
+        // tap [object]: a mouse press and release, on the object when named.
+        static void Tap(string name)
+        {
+            GameObject target = name.Length > 0 ? FindObject(name) : null;
+            if (target != null) EngineHost.pointerTarget = target.transform;
+            EngineHost.SetMouseButton(true);
+            if (target != null) SendMouse(target, "OnMouseDown");
+            Frame();
+            EngineHost.SetMouseButton(false);
+            if (target != null) SendMouse(target, "OnMouseUp");
+            Frame();
+        }
+
+        // drag <card> <target>: press on the card, move over the target, release there.
+        static void Drag(string rest)
+        {
+            string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2) throw new CommandError("drag <card> <target>");
+            GameObject card = FindObject(parts[0]);
+            GameObject target = FindObject(parts[1]);
+            EngineHost.pointerTarget = card.transform;
+            EngineHost.SetMouseButton(true);
+            SendMouse(card, "OnMouseDown");
+            Frame();
+            EngineHost.pointerTarget = target.transform;
+            Frame();
+            EngineHost.SetMouseButton(false);
+            SendMouse(card, "OnMouseUp");
+            Frame();
+        }
+
+        static void Key(string name)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(name, true, out key)) throw new CommandError("unknown key '" + name + "'");
+            EngineHost.PressKey(key);
+            Frame();
+        }
+
+        static void SendMouse(GameObject go, string message)
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = FindMethod(mb.GetType(), message, 0, false);
+                if (m != null) Guard(() => m.Invoke(mb, null));
+            }
+        }
+
+        // ---- lookups ----
+
+        // "Class.member" or "Class[object].member" (object: its name, or its index among the active
+        // objects carrying Class).
+        static MonoBehaviour FindComponent(string spec, out string member)
+        {
+            int dot = spec.LastIndexOf('.');
+            if (dot < 0) throw new CommandError("expected <Class>.<name>, got '" + spec + "'");
+            member = spec.Substring(dot + 1);
+            string cls = spec.Substring(0, dot), which = null;
+            int open = cls.IndexOf('[');
+            if (open >= 0 && cls.EndsWith("]"))
+            {
+                which = cls.Substring(open + 1, cls.Length - open - 2);
+                cls = cls.Substring(0, open);
+            }
+            List<MonoBehaviour> found = new List<MonoBehaviour>();
+            foreach (MonoBehaviour mb in Active<MonoBehaviour>())
+            {
+                if (mb.GetType().Name == cls) found.Add(mb);
+            }
+            if (found.Count == 0) throw new CommandError("no active " + cls);
+            if (which == null) return found[0];
+            foreach (MonoBehaviour mb in found)
+            {
+                if (mb.gameObject.name == which) return mb;
+            }
+            int index;
+            if (int.TryParse(which, out index) && index >= 0 && index < found.Count) return found[index];
+            throw new CommandError("no active " + cls + " named " + which);
+        }
+
+        static List<T> Active<T>() where T : Component
+        {
+            List<T> list = new List<T>();
+            foreach (GameObject root in EngineHost.Roots())
+            {
+                if (root.activeInHierarchy) list.AddRange(root.GetComponentsInChildren<T>(false));
+            }
+            return list;
+        }
+
+        static GameObject FindObject(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go == null) throw new CommandError("no active object named " + name);
+            return go;
+        }
+
+        static MethodInfo FindMethod(Type type, string name, int argc, bool required = true)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(Members))
+                {
+                    if (m.Name == name && m.GetParameters().Length == argc) return m;
+                }
+            }
+            if (!required) return null;
+            throw new CommandError(type.Name + " has no " + name + (argc == 0 ? "()" : "(arg)"));
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Members);
+                if (f != null) return f;
+            }
+            throw new CommandError(type.Name + " has no field " + name);
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
+            if (type == typeof(float)) return ParseFloat(text);
+            if (type == typeof(bool))
+            {
+                string t = text.ToLowerInvariant();
+                if (t == "on" || t == "true" || t == "1") return true;
+                if (t == "off" || t == "false" || t == "0") return false;
+                throw new CommandError("expected on|off, got '" + text + "'");
+            }
+            if (type == typeof(GameObject)) return FindObject(text);
+            if (type == typeof(Transform)) return FindObject(text).transform;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            throw new CommandError("cannot pass a " + type.Name);
+        }
+
+        static float ParseFloat(string text)
+        {
+            float f;
+            if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) throw new CommandError("expected a number, got '" + text + "'");
+            return f;
+        }
+
+        // ---- show ----
+
+        static void Show()
+        {
+            Console.WriteLine("[" + EngineHost.currentScene + "]");
+            foreach (GameObject root in EngineHost.Roots()) ShowTree(root.transform);
+
+            GameObject fgr = GameObject.Find("FGR");
+            if (fgr != null)
+            {
+                List<string> open = new List<string>();
+                for (int i = 0; i < fgr.transform.childCount; i++)
+                {
+                    Transform dialog = fgr.transform.GetChild(i);
+                    if (dialog.gameObject.activeSelf && !Collapsed(dialog)) open.Add(dialog.name);
+                }
+                if (open.Count > 0) Console.WriteLine("Dialogs: " + string.Join(", ", open));
+            }
+            if (Table.instance != null) ShowTable(Table.instance);
+        }
+
+        // Visible texts, input fields and named pictures, in hierarchy order.
+        static void ShowTree(Transform t)
+        {
+            if (!t.gameObject.activeSelf || Hidden(t)) return;
+            Text text = t.GetComponent<Text>();
+            if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine(t.name + ": " + text.text.Replace("\n", " / "));
+            InputField input = t.GetComponent<InputField>();
+            if (input != null) Console.WriteLine(t.name + ": [input] " + input.text);
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
+            RawImage raw = t.GetComponent<RawImage>();
+            if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
+            for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i));
+        }
+
+        // Scaled to nothing, or slid out of the builders' 1600x900 canvas (panels the code moves
+        // away rather than switching off).
+        static bool Hidden(Transform t)
+        {
+            if (Mathf.Abs(t.localScale.x) < 0.001f || Mathf.Abs(t.localScale.y) < 0.001f) return true;
+            RectTransform rt = t as RectTransform;
+            if (rt == null) return false;
+            float x = Mathf.Abs(rt.anchoredPosition.x), y = Mathf.Abs(rt.anchoredPosition.y);
+            return y > 600 || x >= 800 || (x >= 500 && y >= 500);
+        }
+
+        // A dialog whose every part is scaled to nothing (a closed Tooltip stays so).
+        static bool Collapsed(Transform dialog)
+        {
+            if (Hidden(dialog)) return true;
+            for (int i = 0; i < dialog.childCount; i++)
+            {
+                if (!Hidden(dialog.GetChild(i))) return false;
+            }
+            return dialog.childCount > 0;
+        }
+
+        static void ShowTable(Table table)
+        {
+            Console.WriteLine("Turn: " + (table.activePlayer >= 0 && table.activePlayer < 4 ? "seat " + table.activePlayer + " (" + SeatNames[table.activePlayer] + ")" : "none") + (table.isCardsDealt ? "" : ", dealing"));
+            Console.WriteLine("Your hand: " + Cards(table.players[0].hand));
+            for (int p = 0; p < table.players.Length; p++)
+            {
+                Player player = table.players[p];
+                List<string> series = new List<string>();
+                for (int i = 0; i < table.seriler.childCount; i++)
+                {
+                    Seri seri = table.seriler.GetChild(i).GetComponent<Seri>();
+                    if (seri.seriPlayer == p && seri.per.Count > 0) series.Add(seri.name + " [" + Cards(seri.per) + "]");
+                }
+                Console.WriteLine("Seat " + p + " (" + SeatNames[p] + "): " + player.hand.Count + " cards, score " + player.getCurrentScore() + (player.burned ? ", burned" : "") + (series.Count > 0 ? ", series " + string.Join(" ", series) : ""));
+            }
+            List<Card> grave = table.grave.GetComponent<Grave>().grave;
+            Console.WriteLine("Grave: " + (grave.Count > 0 ? CardName(grave[grave.Count - 1]) + " on top, " : "") + grave.Count + " cards");
+            Console.WriteLine("Deck: " + table.deck.GetComponent<Deck>().deck.Count + " cards");
+        }
+
+        static string Cards(List<Card> cards)
+        {
+            List<string> names = new List<string>();
+            foreach (Card c in cards) names.Add(CardName(c));
+            return string.Join(" ", names);
+        }
+
+        // A joker shows what it stands for.
+        static string CardName(Card c)
+        {
+            return c.isJoker && c.no != 0 ? c.name + "=" + c.suit + c.no : c.name;
+        }
+
+        // ---- help ----
+
+        static void Help()
+        {
+            Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> <target> | key <name> | show | help | quit");
+            Assembly game = typeof(Splash).Assembly;
+            HashSet<Type> seen = new HashSet<Type>();
+            foreach (MonoBehaviour mb in Active<MonoBehaviour>())
+            {
+                Type type = mb.GetType();
+                if (type.Assembly != game || !seen.Add(type)) continue;
+                List<string> handlers = new List<string>(), controls = new List<string>();
+                for (Type t = type; t != null && t.Assembly == game; t = t.BaseType)
+                {
+                    foreach (MethodInfo m in t.GetMethods(Members))
+                    {
+                        ParameterInfo[] ps = m.GetParameters();
+                        if (m.ReturnType != typeof(void) || m.IsSpecialName || m.Name.Contains("<") || Array.IndexOf(UnityMessages, m.Name) >= 0 || ps.Length > 1) continue;
+                        if (ps.Length == 1 && !Simple(ps[0].ParameterType)) continue;
+                        string entry = m.Name + (ps.Length == 1 ? "(" + ps[0].ParameterType.Name + ")" : "");
+                        if (!handlers.Contains(entry)) handlers.Add(entry);
+                    }
+                    foreach (FieldInfo f in t.GetFields(Members))
+                    {
+                        if (f.FieldType == typeof(InputField) || f.FieldType == typeof(Toggle) || f.FieldType == typeof(Slider)) controls.Add(f.Name + " (" + f.FieldType.Name + ")");
+                    }
+                }
+                Console.WriteLine(type.Name + ": " + string.Join(", ", handlers) + (controls.Count > 0 ? "; controls: " + string.Join(", ", controls) : ""));
+            }
+        }
+
+        static bool Simple(Type t)
+        {
+            return t == typeof(int) || t == typeof(float) || t == typeof(string) || t == typeof(bool) || t == typeof(GameObject) || t == typeof(Transform) || t.IsEnum;
+        }
+    }
+}
