@@ -42,8 +42,9 @@ public class MessageDialog : MenuBase {
 
         killAllTweeners();
         pnInside.localScale = Vector3.zero;
-        fadeColorTweener = GetComponent<Image>().DOColor(new Color(0, 0, 0, 0.7f), tweenDuration).SetEase(Ease.OutSine);
-        panelScaleTweener = pnInside.DOScale(new Vector3(1, 1, 1), tweenDuration).SetEase(Ease.OutBack);
+        // Unscaled, so the dialog also opens while the game is paused (GameMenu.onPauseClicked).
+        fadeColorTweener = GetComponent<Image>().DOColor(new Color(0, 0, 0, 0.7f), tweenDuration).SetEase(Ease.OutSine).SetUpdate(true);
+        panelScaleTweener = pnInside.DOScale(new Vector3(1, 1, 1), tweenDuration).SetEase(Ease.OutBack).SetUpdate(true);
 
         textMessage.text = _message;
         btOk.text = _btOk;

@@ -43,6 +43,7 @@ public class SocketIOManager : DoOnMainThread {
 
 		WebSocket _socket = new WebSocket(Common.nodeJsUrl);
 		socket = _socket;
+		_socket.Log.Output = (logData, logFile) => { };
 		_socket.OnMessage += (sender, e) => onMainThread(() => { if (socket == _socket) onMessage(e); });
 		_socket.OnError += (sender, e) => onMainThread(() => { if (socket == _socket) onSocketError(); });
 		_socket.OnClose += (sender, e) => onMainThread(() => { if (socket == _socket) onSocketError(); });

@@ -6,6 +6,9 @@
 using System;
 using System.Collections.Generic;
 
+// The stand-in's ad service always fills, so the failure and leaving events are never raised.
+#pragma warning disable CS0067
+
 namespace GoogleMobileAds.Api
 {
     public enum AdPosition

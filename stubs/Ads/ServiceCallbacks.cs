@@ -51,7 +51,7 @@ internal static class ServiceCallbacks
             }
             catch (Exception e)
             {
-                Debug.LogError(e.ToString());
+                Debug.LogException(e);
             }
         }
         inTick = false;

@@ -34,7 +34,7 @@ namespace DG.Tweening.Core
             for (int k = 0; k < count; k++)
             {
                 if (tweens[k].active)
-                    tweens[k].Step(dt);
+                    tweens[k].Step(tweens[k].isIndependentUpdate ? Time.unscaledDeltaTime : dt);
             }
             tweens.RemoveAll(t => !t.active);
         }
@@ -71,7 +71,7 @@ namespace DG.Tweening.Core
             tw.begin = () => start = getter();
             tw.apply = (p, done) =>
             {
-                float k = done ? 0f : Plugins.Core.Lerp.PunchFactor(p, vibrato, elasticity);
+                float k = done ? 0f : Plugins.Core.Lerp.PunchFactor(p, vibrato * duration, elasticity);
                 setter(new Vector3(start.x + punch.x * k, start.y + punch.y * k, start.z + punch.z * k));
             };
             return tw;
@@ -130,11 +130,11 @@ namespace DG.Tweening.Plugins.Core
             return d;
         }
 
-        // offset (in units of the punch vector) at progress p: `vibrato` swings that die out linearly;
-        // elasticity scales how far the swings go back past the start
-        internal static float PunchFactor(float p, int vibrato, float elasticity)
+        // offset (in units of the punch vector) at progress p: `swings` half-swings (vibrato per second
+        // times duration) that die out linearly; elasticity scales how far they go back past the start
+        internal static float PunchFactor(float p, float swings, float elasticity)
         {
-            float s = (float)Math.Sin(p * Math.PI * Math.Max(1, vibrato));
+            float s = (float)Math.Sin(p * Math.PI * Math.Max(1, Math.Round(swings)));
             if (s < 0f)
                 s *= Math.Max(0f, Math.Min(1f, elasticity));
             return s * (1f - p);

@@ -39,6 +39,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // true: the tween runs on unscaled time, so it moves while Time.timeScale is 0
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.isIndependentUpdate = isIndependentUpdate;
+            return t;
+        }
+
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onUpdate = action;

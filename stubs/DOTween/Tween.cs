@@ -28,6 +28,7 @@ namespace DG.Tweening
         internal bool hasTarget;
         internal float duration;
         internal float delay;
+        internal bool isIndependentUpdate;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
@@ -86,7 +87,7 @@ namespace DG.Tweening
                 Fire(onComplete);
         }
 
-        // getter/setter trouble kills the tween (like DOTween's safe mode); true when it went fine
+        // getter/setter trouble kills the tween (like DOTween's safe mode) and is reported to EngineHost.errors; true when it went fine
         bool Run(Action a)
         {
             if (RunKilled(a))
@@ -104,7 +105,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogException(e);
+                UnityEngine.EngineHost.Report(e);
                 return false;
             }
         }

@@ -26,11 +26,6 @@ public class JSONObject
     public float f { get { return n; } }
     public int i { get { return (int)whole; } }
 
-    public bool IsNull { get { return type == Type.NULL; } }
-    public bool IsNumber { get { return type == Type.NUMBER; } }
-    public bool IsString { get { return type == Type.STRING; } }
-    public bool IsObject { get { return type == Type.OBJECT; } }
-    public bool IsArray { get { return type == Type.ARRAY; } }
 
     public int Count { get { return list == null ? 0 : list.Count; } }
 
@@ -177,24 +172,6 @@ public class JSONObject
         JSONObject o = new JSONObject(Type.BOOL);
         o.b = val;
         AddField(name, o);
-    }
-
-    public void SetField(string name, JSONObject obj)
-    {
-        int k = type == Type.OBJECT && keys != null ? keys.IndexOf(name) : -1;
-        if (k < 0)
-            AddField(name, obj);
-        else if (obj != null)
-            list[k] = obj;
-    }
-
-    public void RemoveField(string name)
-    {
-        int k = type == Type.OBJECT && keys != null ? keys.IndexOf(name) : -1;
-        if (k < 0)
-            return;
-        keys.RemoveAt(k);
-        list.RemoveAt(k);
     }
 
     // ---------- parsing ----------

@@ -43,10 +43,13 @@ namespace PlayerHost
                 menus[i].gameObject.SetActive(false);
             }
 
-            Toolbar(canvas);
-            BottomBar(canvas);
+            // Anchors at the top and bottom edges for the bars the code slides in and out.
+            RectTransform top = Make.Rect("TopAnchor", canvas, 0, 400);
+            RectTransform bottom = Make.Rect("BottomAnchor", canvas, 0, -900);
+            Toolbar(top);
+            BottomBar(bottom);
             ChipPanel(canvas);
-            ProfileMenu(canvas);
+            ProfileMenu(canvas, top);
 
             VersionInfo version = Make.Text("VersionText", canvas).gameObject.AddComponent<VersionInfo>();
             version.versionText = version.GetComponent<Text>();
@@ -243,10 +246,10 @@ namespace PlayerHost
             return menu;
         }
 
-        static void Toolbar(Transform canvas)
+        static void Toolbar(Transform top)
         {
-            // Slid out of view (y 70) until a login slides it in.
-            RectTransform root = Make.Rect("Toolbar", canvas, 0, 70);
+            // Slid out of view (y 70) until a login slides it in (to y 0).
+            RectTransform root = Make.Rect("Toolbar", top, 0, 70);
             Toolbar bar = root.gameObject.AddComponent<Toolbar>();
             RectTransform profileButton = Make.Button("ProfileButton", root);
             bar.userProfileImage = Make.RawImage("ToolbarAvatar", profileButton);
@@ -257,9 +260,10 @@ namespace PlayerHost
             bar.chips = Make.Text("ToolbarChips", root);
         }
 
-        static void BottomBar(Transform canvas)
+        static void BottomBar(Transform bottom)
         {
-            RectTransform root = Make.Rect("BottomBar", canvas, 0, 540);
+            // In view at y 540; showPanels(false) slides it down to y 300.
+            RectTransform root = Make.Rect("BottomBar", bottom, 0, 540);
             root.gameObject.AddComponent<BottomBar>();
             Make.Button("SettingsButton", root, "SETTINGS");
             Make.Button("RankingsButton", root, "RANKINGS");
@@ -278,7 +282,7 @@ namespace PlayerHost
             panel.blurImage.gameObject.SetActive(false);
             // The free chips offers: a circle that grows from a corner, buttons sliding in with it.
             RectTransform circle = Make.Image("FreeChipsCircle", root).rectTransform;
-            circle.sizeDelta = Vector2.zero;
+            circle.sizeDelta = new Vector2(0, 0);
             panel.freeChipsCircle = circle.gameObject;
             RectTransform buttons = Make.Rect("FreeChipsButtons", circle, -500, -500);
             panel.freeChipsButtons = buttons.gameObject;
@@ -292,12 +296,12 @@ namespace PlayerHost
             panel.chipsForFacebookInviteText = Make.Text("ChipsForFacebookInvite", Make.Button("InviteButton", buttons, "INVITE_FRIENDS"));
         }
 
-        static void ProfileMenu(Transform canvas)
+        static void ProfileMenu(Transform canvas, Transform top)
         {
             // A full-screen catcher closing the profile; ProfileMenu.Awake switches it off.
             GameObject closeArea = Make.Button("ProfileCloseArea", canvas).gameObject;
-            // Kept out of view (y 700) until shown; it is moved, never deactivated.
-            RectTransform root = Make.Rect("ProfileMenu", canvas, 0, 700);
+            // Kept out of view (y 700) until shown at y -70; it is moved, never deactivated.
+            RectTransform root = Make.Rect("ProfileMenu", top, 0, 700);
             root.sizeDelta = new Vector2(422, 620);
             root.gameObject.AddComponent<Image>();
             ProfileMenu menu = root.gameObject.AddComponent<ProfileMenu>();
@@ -389,7 +393,9 @@ namespace PlayerHost
             d.ifSearchPlayer.onValueChanged.AddListener(text => d.onSearchTextChanged());
             d.btAddBot = Make.Button("AddBotButton", d.pnInside, "ADD_A_BOT").gameObject;
             d.btOpenForEveryOne = Make.Button("OpenForEveryoneButton", d.pnInside, "OPEN_FOR_EVERYONE").gameObject;
-            d.rivalItemsRoot = Make.Rect("RivalItems", d.pnInside).gameObject;
+            RectTransform scroll = Make.Rect("RivalScroll", d.pnInside);
+            scroll.gameObject.AddComponent<ScrollRect>();
+            d.rivalItemsRoot = Make.Rect("RivalItems", scroll).gameObject;
 
             // A separate prefab (not part of the menu's own tree).
             RectTransform item = Make.Button("RivalItem", prefabs);

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,9 +19,11 @@ namespace PlayerHost
         const float Step = 1f / 30f;
         const float CommandTime = 0.1f;
         const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
-        static readonly string[] SettingNames = { "PLAYERPREFS_FILE", "DEVICE_ID", "SYSTEM_LANGUAGE", "GAME_SERVER_URL" };
+        static readonly string[] SettingNames = { "PLAYERPREFS_FILE", "DEVICE_ID", "SYSTEM_LANGUAGE", "GAME_SERVER_URL", "RANDOM_SEED" };
         static readonly string[] UnityMessages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnMouseDown", "OnMouseUp", "OnApplicationPause", "OnApplicationQuit" };
         static readonly string[] SeatNames = { "you", "west", "north", "east" };
+        static int reported;
+        static string lastReport;
 
         class CommandError : Exception
         {
@@ -41,7 +44,7 @@ namespace PlayerHost
                 string name = args[i].TrimStart('-').ToUpperInvariant().Replace('-', '_');
                 if (!args[i].StartsWith("--") || Array.IndexOf(SettingNames, name) < 0 || i + 1 >= args.Length)
                 {
-                    Console.Error.WriteLine("usage: Player [--PLAYERPREFS_FILE file] [--DEVICE_ID id] [--SYSTEM_LANGUAGE language] [--GAME_SERVER_URL url]");
+                    Console.Error.WriteLine("usage: Player [--PLAYERPREFS_FILE file] [--DEVICE_ID id] [--SYSTEM_LANGUAGE language] [--GAME_SERVER_URL url] [--RANDOM_SEED n]");
                     return 2;
                 }
                 settings[name] = args[++i];
@@ -52,6 +55,8 @@ namespace PlayerHost
             if (settings.TryGetValue("PLAYERPREFS_FILE", out v)) PlayerPrefs.filePath = v;
             if (settings.TryGetValue("SYSTEM_LANGUAGE", out v)) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), v, true);
             if (settings.TryGetValue("GAME_SERVER_URL", out v)) Common.nodeJsUrl = v;
+            // A fixed seed makes the shuffles, and so a scripted game, repeat.
+            if (settings.TryGetValue("RANDOM_SEED", out v)) EngineHost.seed = int.Parse(v, CultureInfo.InvariantCulture);
 
             EngineHost.RegisterScene("Splash", SplashScene.Build);
             EngineHost.RegisterScene("MenuScene", MenuScene.Build);
@@ -70,7 +75,7 @@ namespace PlayerHost
                 {
                     Execute(line);
                 }
-                catch (CommandError e)
+                catch (Exception e)
                 {
                     Console.WriteLine("? " + e.Message);
                 }
@@ -94,8 +99,8 @@ namespace PlayerHost
                 case "type": Control(rest, typeof(InputField)); break;
                 case "toggle": Control(rest, typeof(Toggle)); break;
                 case "slide": Control(rest, typeof(Slider)); break;
-                case "tap": Tap(rest); break;
-                case "drag": Drag(rest); break;
+                case "tap": Pointer(rest, false); break;
+                case "drag": Pointer(rest, true); break;
                 case "key": Key(rest); break;
                 default: throw new CommandError("unknown command '" + parts[0] + "' (help lists them)");
             }
@@ -112,6 +117,9 @@ namespace PlayerHost
 
         static void Frame()
         {
+            // Server replies come in real time: while a socket is open or opening, a frame also
+            // takes its time on the clock.
+            if (SocketBusy()) Thread.Sleep((int)(Step * 1000));
             try
             {
                 EngineHost.Frame(Step);
@@ -120,6 +128,16 @@ namespace PlayerHost
             {
                 Report(e);
             }
+            // What game code threw into the engine, as the Unity console would list it.
+            while (reported < EngineHost.errors.Count) Report(EngineHost.errors[reported++]);
+        }
+
+        static readonly FieldInfo socketField = typeof(SocketIOManager).GetField("socket", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        static bool SocketBusy()
+        {
+            SocketIOManager manager = UnityEngine.Object.FindObjectOfType<SocketIOManager>();
+            return manager != null && socketField != null && socketField.GetValue(manager) != null;
         }
 
         // Runs action inside the next frame (after the Updates), where that frame's input holds,
@@ -144,17 +162,15 @@ namespace PlayerHost
             }
         }
 
+        // One line with the throwing frame; repeats of the last line are collapsed, as the Unity
+        // console does.
         static void Report(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            Console.WriteLine("! " + e.GetType().Name + ": " + e.Message + " " + FirstFrame(e));
-        }
-
-        static string FirstFrame(Exception e)
-        {
-            string trace = e.StackTrace ?? "";
-            int end = trace.IndexOf('\n');
-            return (end < 0 ? trace : trace.Substring(0, end)).Trim();
+            string trace = (e.StackTrace ?? "").Trim();
+            string line = "! " + e.GetType().Name + ": " + e.Message + " " + trace.Split('\n')[0].Trim();
+            if (line != lastReport) Console.WriteLine(line);
+            lastReport = line;
         }
 
         // ---- UI commands ----
@@ -190,9 +206,7 @@ namespace PlayerHost
             {
                 if (control is InputField)
                 {
-                    InputField input = (InputField)control;
-                    input.text = parts[1];
-                    input.onEndEdit.Invoke(input.text);
+                    ((InputField)control).SubmitText(parts[1]);
                 }
                 else if (control is Toggle)
                 {
@@ -206,33 +220,26 @@ namespace PlayerHost
         }
 
         // tap [object]: a mouse press and release, on the object when named.
-        static void Tap(string name)
+        // drag <card> [<over> ...] <target>: press on the card, move the pointer over each named
+        // object in turn (a frame each), release over the last.
+        static void Pointer(string rest, bool drag)
         {
-            GameObject target = name.Length > 0 ? FindObject(name) : null;
-            if (target != null) EngineHost.pointerTarget = target.transform;
+            string[] names = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (drag ? names.Length < 2 : names.Length > 1) throw new CommandError(drag ? "drag <card> [<over> ...] <target>" : "tap [object]");
+            List<GameObject> objects = new List<GameObject>();
+            foreach (string name in names) objects.Add(FindObject(name));
+            GameObject pressed = objects.Count > 0 ? objects[0] : null;
+            if (pressed != null) EngineHost.pointerTarget = pressed.transform;
             EngineHost.SetMouseButton(true);
-            if (target != null) SendMouse(target, "OnMouseDown");
+            if (pressed != null) SendMouse(pressed, "OnMouseDown");
             Frame();
+            for (int i = 1; i < objects.Count; i++)
+            {
+                EngineHost.pointerTarget = objects[i].transform;
+                Frame();
+            }
             EngineHost.SetMouseButton(false);
-            if (target != null) SendMouse(target, "OnMouseUp");
-            Frame();
-        }
-
-        // drag <card> <target>: press on the card, move over the target, release there.
-        static void Drag(string rest)
-        {
-            string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length != 2) throw new CommandError("drag <card> <target>");
-            GameObject card = FindObject(parts[0]);
-            GameObject target = FindObject(parts[1]);
-            EngineHost.pointerTarget = card.transform;
-            EngineHost.SetMouseButton(true);
-            SendMouse(card, "OnMouseDown");
-            Frame();
-            EngineHost.pointerTarget = target.transform;
-            Frame();
-            EngineHost.SetMouseButton(false);
-            SendMouse(card, "OnMouseUp");
+            if (pressed != null) SendMouse(pressed, "OnMouseUp");
             Frame();
         }
 
@@ -339,7 +346,6 @@ namespace PlayerHost
             }
             if (type == typeof(GameObject)) return FindObject(text);
             if (type == typeof(Transform)) return FindObject(text).transform;
-            if (type.IsEnum) return Enum.Parse(type, text, true);
             throw new CommandError("cannot pass a " + type.Name);
         }
 
@@ -355,7 +361,7 @@ namespace PlayerHost
         static void Show()
         {
             Console.WriteLine("[" + EngineHost.currentScene + "]");
-            foreach (GameObject root in EngineHost.Roots()) ShowTree(root.transform);
+            foreach (GameObject root in EngineHost.Roots()) ShowTree(root.transform, new Vector2(0, 0), true);
 
             GameObject fgr = GameObject.Find("FGR");
             if (fgr != null)
@@ -364,46 +370,50 @@ namespace PlayerHost
                 for (int i = 0; i < fgr.transform.childCount; i++)
                 {
                     Transform dialog = fgr.transform.GetChild(i);
-                    if (dialog.gameObject.activeSelf && !Collapsed(dialog)) open.Add(dialog.name);
+                    if (dialog.gameObject.activeSelf && !Closed(dialog)) open.Add(dialog.name);
                 }
                 if (open.Count > 0) Console.WriteLine("Dialogs: " + string.Join(", ", open));
             }
             if (Table.instance != null) ShowTable(Table.instance);
         }
 
-        // Visible texts, input fields and named pictures, in hierarchy order.
-        static void ShowTree(Transform t)
+        // Visible texts, input fields and named pictures, in hierarchy order. at = the summed
+        // anchored positions; placed = whether being off the canvas hides it (not inside a
+        // scroll view, whose content is reachable by scrolling).
+        static void ShowTree(Transform t, Vector2 at, bool placed)
         {
-            if (!t.gameObject.activeSelf || Hidden(t)) return;
-            Text text = t.GetComponent<Text>();
-            if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine(t.name + ": " + text.text.Replace("\n", " / "));
-            InputField input = t.GetComponent<InputField>();
-            if (input != null) Console.WriteLine(t.name + ": [input] " + input.text);
-            Image image = t.GetComponent<Image>();
-            if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
-            RawImage raw = t.GetComponent<RawImage>();
-            if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
-            for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i));
+            if (!t.gameObject.activeSelf || Collapsed(t)) return;
+            RectTransform rt = t as RectTransform;
+            if (rt != null) at = new Vector2(at.x + rt.anchoredPosition.x, at.y + rt.anchoredPosition.y);
+            if (!placed || (Mathf.Abs(at.x) <= 800 && Mathf.Abs(at.y) <= 450))
+            {
+                Text text = t.GetComponent<Text>();
+                if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine(t.name + ": " + text.text.Replace("\n", " / "));
+                InputField input = t.GetComponent<InputField>();
+                if (input != null) Console.WriteLine(t.name + ": [input] " + input.text);
+                Image image = t.GetComponent<Image>();
+                if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
+                RawImage raw = t.GetComponent<RawImage>();
+                if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
+            }
+            placed = placed && t.GetComponent<ScrollRect>() == null;
+            for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i), at, placed);
         }
 
-        // Scaled to nothing, or slid out of the builders' 1600x900 canvas (panels the code moves
-        // away rather than switching off).
-        static bool Hidden(Transform t)
+        // Scaled to nothing (the builders' canvas is 1600x900; panels the code slides away end
+        // up off it, which ShowTree checks).
+        static bool Collapsed(Transform t)
         {
-            if (Mathf.Abs(t.localScale.x) < 0.001f || Mathf.Abs(t.localScale.y) < 0.001f) return true;
-            RectTransform rt = t as RectTransform;
-            if (rt == null) return false;
-            float x = Mathf.Abs(rt.anchoredPosition.x), y = Mathf.Abs(rt.anchoredPosition.y);
-            return y > 600 || x >= 800 || (x >= 500 && y >= 500);
+            return Mathf.Abs(t.localScale.x) < 0.001f || Mathf.Abs(t.localScale.y) < 0.001f;
         }
 
         // A dialog whose every part is scaled to nothing (a closed Tooltip stays so).
-        static bool Collapsed(Transform dialog)
+        static bool Closed(Transform dialog)
         {
-            if (Hidden(dialog)) return true;
+            if (Collapsed(dialog)) return true;
             for (int i = 0; i < dialog.childCount; i++)
             {
-                if (!Hidden(dialog.GetChild(i))) return false;
+                if (!Collapsed(dialog.GetChild(i))) return false;
             }
             return dialog.childCount > 0;
         }
@@ -445,7 +455,7 @@ namespace PlayerHost
 
         static void Help()
         {
-            Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> <target> | key <name> | show | help | quit");
+            Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> [<over> ...] <target> | key <name> | show | help | quit");
             Assembly game = typeof(Splash).Assembly;
             HashSet<Type> seen = new HashSet<Type>();
             foreach (MonoBehaviour mb in Active<MonoBehaviour>())
@@ -458,23 +468,30 @@ namespace PlayerHost
                     foreach (MethodInfo m in t.GetMethods(Members))
                     {
                         ParameterInfo[] ps = m.GetParameters();
-                        if (m.ReturnType != typeof(void) || m.IsSpecialName || m.Name.Contains("<") || Array.IndexOf(UnityMessages, m.Name) >= 0 || ps.Length > 1) continue;
-                        if (ps.Length == 1 && !Simple(ps[0].ParameterType)) continue;
-                        string entry = m.Name + (ps.Length == 1 ? "(" + ps[0].ParameterType.Name + ")" : "");
+                        string param = ps.Length == 0 ? "" : ps.Length == 1 ? ParamName(ps[0].ParameterType) : null;
+                        if (m.ReturnType != typeof(void) || m.IsSpecialName || m.Name.Contains("<") || Array.IndexOf(UnityMessages, m.Name) >= 0 || param == null) continue;
+                        string entry = m.Name + (param.Length > 0 ? "(" + param + ")" : "");
                         if (!handlers.Contains(entry)) handlers.Add(entry);
                     }
                     foreach (FieldInfo f in t.GetFields(Members))
                     {
-                        if (f.FieldType == typeof(InputField) || f.FieldType == typeof(Toggle) || f.FieldType == typeof(Slider)) controls.Add(f.Name + " (" + f.FieldType.Name + ")");
+                        if (f.FieldType == typeof(InputField)) controls.Add("type " + type.Name + "." + f.Name);
+                        if (f.FieldType == typeof(Toggle)) controls.Add("toggle " + type.Name + "." + f.Name);
+                        if (f.FieldType == typeof(Slider)) controls.Add("slide " + type.Name + "." + f.Name);
                     }
                 }
-                Console.WriteLine(type.Name + ": " + string.Join(", ", handlers) + (controls.Count > 0 ? "; controls: " + string.Join(", ", controls) : ""));
+                if (handlers.Count > 0 || controls.Count > 0) Console.WriteLine(type.Name + ": " + string.Join(", ", handlers) + (controls.Count > 0 ? "; controls: " + string.Join(", ", controls) : ""));
             }
         }
 
-        static bool Simple(Type t)
+        // The parameter types a click can pass, null for others.
+        static string ParamName(Type t)
         {
-            return t == typeof(int) || t == typeof(float) || t == typeof(string) || t == typeof(bool) || t == typeof(GameObject) || t == typeof(Transform) || t.IsEnum;
+            if (t == typeof(int)) return "int";
+            if (t == typeof(float)) return "float";
+            if (t == typeof(string)) return "string";
+            if (t == typeof(bool)) return "bool";
+            return t == typeof(GameObject) || t == typeof(Transform) ? t.Name : null;
         }
     }
 }

@@ -5,7 +5,6 @@
 // deals). Labels are Text objects named by their lang key (Lang.executeHierarchy localises by name).
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace PlayerHost
@@ -33,7 +32,6 @@ namespace PlayerHost
             cam.orthographicSize = 40;
             camGo.transform.position = new Vector3(0, 100, 4);
             camGo.transform.eulerAngles = new Vector3(90, 0, 0);
-            Make.Obj("EventSystem").AddComponent<EventSystem>();
 
             Make.Obj("GameManager").AddComponent<GameManager>();
 
@@ -41,7 +39,6 @@ namespace PlayerHost
             Table table = Make.Obj("Table").AddComponent<Table>();
             table.activePlayer = 0;
             table.starterPlayer = 0;
-            table.CARD_SPEED = 0.5f;
 
             // The 20 series slots "Seri{seat}{1..5}", the only children of seriler; slots 4 and 5
             // are shown only in doubles.
@@ -88,7 +85,6 @@ namespace PlayerHost
 
             // Everything visible on screen lives under one canvas root (1600x900).
             Transform canvas = Make.Rect("Canvas", null);
-            canvas.gameObject.AddComponent<Canvas>();
 
             // Joker menu: child 0 holds the two choices (RawImages showing the card faces).
             RectTransform jokerMenu = Make.Rect("JokerMenu", canvas);
@@ -408,7 +404,7 @@ namespace PlayerHost
         static void MenuPrefabs(Transform prefabs)
         {
             MenuPrefabs mp = Make.Obj("MenuPrefabs").AddComponent<MenuPrefabs>();
-            mp.avatars = Make.Textures("avatar", global::PlayerHost.MenuScene.AvatarCount);
+            mp.avatars = Make.Textures("avatar", MenuScene.AvatarCount);
 
             RectTransform md = Make.Dialog("MessageDialog", prefabs);
             MessageDialog message = md.gameObject.AddComponent<MessageDialog>();

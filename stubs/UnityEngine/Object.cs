@@ -142,7 +142,7 @@ namespace UnityEngine
             go.activeSelfValue = source.activeSelf;
             map[source] = go;
             foreach (Component c in source.components)
-                map[c] = c is Transform ? go.AddComponent(c.GetType()) : go.AddComponent(c.GetType());
+                map[c] = go.AddComponent(c.GetType());
             if (parent != null) go.transform.AttachTo(parent);
             for (int i = 0; i < source.transform.childCount; i++)
                 CloneTree(source.transform.GetChild(i).gameObject, go.transform, map);
@@ -158,7 +158,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!engine && (!f.IsPublic || !Serializable(f.FieldType))) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map));
                 }
@@ -171,7 +171,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface) return false;
-            return t.IsSerializable && t.Assembly != typeof(object).Assembly;
+            return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly;
         }
 
         internal static object CloneValue(object v, Dictionary<object, object> map)

@@ -1,0 +1,93 @@
+// Stand-in for Unity's asset and rendering types: Texture, Texture2D (size and loaded bytes only),
+// Sprite, Material (main texture and texture offsets), Renderer/MeshRenderer (per-renderer material).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        DXT5 = 12
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        internal byte[] data;
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
+        {
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    public class Material : Object
+    {
+        public Texture mainTexture;
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            offsets[name] = value;
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            Vector2 v;
+            return offsets.TryGetValue(name, out v) ? v : new Vector2(0, 0);
+        }
+
+        internal Material Copy()
+        {
+            Material m = new Material { name = name + " (Instance)", mainTexture = mainTexture };
+            foreach (KeyValuePair<string, Vector2> kv in offsets) m.offsets[kv.Key] = kv.Value;
+            return m;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        [NonSerialized] Material m_material;
+
+        // The renderer's own copy of the shared material, made on first use, as in Unity.
+        public Material material
+        {
+            get
+            {
+                if (m_material == null) m_material = sharedMaterial != null ? sharedMaterial.Copy() : new Material { name = "Default-Material (Instance)" };
+                return m_material;
+            }
+            set { m_material = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+}
