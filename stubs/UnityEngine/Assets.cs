@@ -83,7 +83,7 @@ namespace UnityEngine
                 if (m_material == null) m_material = sharedMaterial != null ? sharedMaterial.Copy() : new Material { name = "Default-Material (Instance)" };
                 return m_material;
             }
-            set { m_material = value; }
+            set { sharedMaterial = m_material = value; }
         }
     }
 

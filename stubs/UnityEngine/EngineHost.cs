@@ -15,7 +15,7 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-        static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, Type, bool), MethodInfo> messageCache = new Dictionary<(Type, string, Type, bool), MethodInfo>();
         static string pendingScene;
         internal static int building;
         internal static int frameCount;
@@ -249,7 +249,7 @@ namespace UnityEngine
         // public or private: with hasValue, one taking the value is preferred, else a parameterless one.
         internal static MethodInfo FindMessage(Type type, string name, object value, bool hasValue)
         {
-            string key = type.FullName + ":" + name + ":" + (hasValue ? value == null ? "null" : value.GetType().FullName : "");
+            var key = (type, name, value == null ? null : value.GetType(), hasValue);
             MethodInfo found;
             if (messageCache.TryGetValue(key, out found)) return found;
             MethodInfo none = null, one = null;

@@ -4,6 +4,7 @@ using System;
 
 namespace UnityEngine
 {
+    [Serializable]
     public struct Vector2
     {
         public float x, y;
@@ -33,6 +34,7 @@ namespace UnityEngine
         public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")"; }
     }
 
+    [Serializable]
     public struct Vector3
     {
         public float x, y, z;
@@ -62,6 +64,7 @@ namespace UnityEngine
         public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")"; }
     }
 
+    [Serializable]
     public struct Color
     {
         public float r, g, b, a;
@@ -79,6 +82,7 @@ namespace UnityEngine
         public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
     }
 
+    [Serializable]
     public struct Rect
     {
         public float x, y, width, height;
