@@ -49,6 +49,29 @@ namespace PlayerHost
                 }
                 settings[name] = args[++i];
             }
+            Start(settings);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                if (line == "quit")
+                {
+                    Console.WriteLine("> " + line);
+                    break;
+                }
+                Command(line);
+            }
+            Console.Out.Flush();
+            // Socket threads must not keep the process alive.
+            Environment.Exit(0);
+            return 0;
+        }
+
+        /// <summary>Applies the settings, registers the scenes and loads the first one.</summary>
+        public static void Start(Dictionary<string, string> settings)
+        {
             // The stand-ins read their settings from the environment, so options go there too.
             foreach (KeyValuePair<string, string> s in settings) Environment.SetEnvironmentVariable(s.Key, s.Value);
             string v;
@@ -63,27 +86,20 @@ namespace PlayerHost
             EngineHost.RegisterScene("Scene", TableScene.Build);
             EngineHost.LoadScene("Splash");
             Run(CommandTime);
+        }
 
-            string line;
-            while ((line = Console.ReadLine()) != null)
+        /// <summary>Echoes and runs one console command; a mistake prints a line and is otherwise ignored.</summary>
+        public static void Command(string line)
+        {
+            Console.WriteLine("> " + line);
+            try
             {
-                line = line.Trim();
-                if (line.Length == 0) continue;
-                Console.WriteLine("> " + line);
-                if (line == "quit") break;
-                try
-                {
-                    Execute(line);
-                }
-                catch (Exception e)
-                {
-                    Console.WriteLine("? " + e.Message);
-                }
+                Execute(line);
             }
-            Console.Out.Flush();
-            // Socket threads must not keep the process alive.
-            Environment.Exit(0);
-            return 0;
+            catch (Exception e)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
         }
 
         static void Execute(string line)

@@ -1,0 +1,89 @@
+// Test helper: one game client as the README's start command runs it (stubs/Player), loaded into an
+// assembly load context of its own so that the engine's and the game's statics start new for each session.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Session
+{
+    static readonly string[] Own = { "Player", "Assembly-CSharp", "UnityEngine" };
+    readonly Assembly player;
+    public readonly string prefsFile;
+
+    class Context : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            if (Array.IndexOf(Own, name.Name) < 0) return null;
+            return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+        }
+    }
+
+    /// <summary>Starts a client on a new PlayerPrefs file (or the given one, to restart a client).</summary>
+    public Session(string serverUrl = null, string prefsFile = null, string language = null)
+    {
+        this.prefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        player = new Context().LoadFromAssemblyName(new AssemblyName("Player"));
+        Dictionary<string, string> settings = new Dictionary<string, string>();
+        settings["PLAYERPREFS_FILE"] = this.prefsFile;
+        settings["RANDOM_SEED"] = "7";
+        if (serverUrl != null) settings["GAME_SERVER_URL"] = serverUrl;
+        if (language != null) settings["SYSTEM_LANGUAGE"] = language;
+        Capture(() => player.GetType("PlayerHost.Program").GetMethod("Start").Invoke(null, new object[] { settings }));
+    }
+
+    /// <summary>Runs console commands and returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        MethodInfo command = player.GetType("PlayerHost.Program").GetMethod("Command");
+        return Capture(() =>
+        {
+            foreach (string line in commands) command.Invoke(null, new object[] { line });
+        });
+    }
+
+    /// <summary>The text of the screen as `show` prints it.</summary>
+    public string Screen()
+    {
+        return Do("show");
+    }
+
+    /// <summary>A type of this client's game or engine, for reading state a test checks.</summary>
+    public Type Type(string name)
+    {
+        foreach (string asm in Own)
+        {
+            Type t = player.GetType(name) ?? AssemblyLoadContext.GetLoadContext(player).LoadFromAssemblyName(new AssemblyName(asm)).GetType(name);
+            if (t != null) return t;
+        }
+        throw new ArgumentException(name);
+    }
+
+    public object Static(string type, string member)
+    {
+        Type t = Type(type);
+        FieldInfo f = t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+        return f != null ? f.GetValue(null) : t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    }
+
+    static string Capture(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+}
