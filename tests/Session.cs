@@ -34,7 +34,11 @@ public sealed class Session
         settings["RANDOM_SEED"] = "7";
         if (serverUrl != null) settings["GAME_SERVER_URL"] = serverUrl;
         if (language != null) settings["SYSTEM_LANGUAGE"] = language;
+        // Start also hands the settings to the stand-ins through the environment, which other sessions share.
+        Dictionary<string, string> environment = new Dictionary<string, string>();
+        foreach (string name in settings.Keys) environment[name] = Environment.GetEnvironmentVariable(name);
         Capture(() => player.GetType("PlayerHost.Program").GetMethod("Start").Invoke(null, new object[] { settings }));
+        foreach (KeyValuePair<string, string> e in environment) Environment.SetEnvironmentVariable(e.Key, e.Value);
     }
 
     /// <summary>Runs console commands and returns what they printed.</summary>

@@ -13,11 +13,7 @@ namespace PlayerHost
 
         public static void Build()
         {
-            // Opened without the splash (the persistent services come from the first scene).
-            if (IAPUtil.instance == null)
-            {
-                SplashScene.Services();
-            }
+            SplashScene.Services();
             Transform prefabs = Make.Templates();
 
             // Everything visible lives under one canvas root: Lang.executeHierarchy localises the
@@ -188,20 +184,7 @@ namespace PlayerHost
             Make.Text("SETTINGS", root);
             Make.Button("BackButton", root);
 
-            Make.Text("LANGUAGE", root);
-            menu.langButtonsTexts = new Text[2];
-            menu.langButtonsTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", root));
-            menu.langButtonsTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", root));
-
-            Make.Text("TABLE_CLOTH", root);
-            Make.Button("ClothLeftButton", root);
-            Make.Button("ClothRightButton", root);
-
-            Make.Text("SOUND_EFFECTS", root);
-            menu.soundEffectsText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", root), "ON");
-
-            Make.Text("GAME_SPEED", root);
-            menu.gameSpeedSlider = Make.Rect("GameSpeedSlider", root).gameObject.AddComponent<Slider>();
+            SettingsControls(root, out menu.langButtonsTexts, out menu.soundEffectsText, out menu.gameSpeedSlider);
             menu.gameSpeedSlider.onValueChanged.AddListener(menu.onGameSpeedChanged);
 
             Make.Text("DEFAULT_ENTRY_FEE", root);
@@ -337,7 +320,7 @@ namespace PlayerHost
             mp.chipStorePrefab = ChipStore(prefabs);
         }
 
-        static GameObject MessageDialog(Transform prefabs)
+        internal static GameObject MessageDialog(Transform prefabs)
         {
             RectTransform root = Make.Dialog("MessageDialog", prefabs);
             MessageDialog d = root.gameObject.AddComponent<MessageDialog>();
@@ -349,7 +332,7 @@ namespace PlayerHost
             return root.gameObject;
         }
 
-        static GameObject ProfileDialog(Transform prefabs)
+        internal static GameObject ProfileDialog(Transform prefabs)
         {
             RectTransform root = Make.Dialog("ProfileDialog", prefabs);
             ProfileDialog d = root.gameObject.AddComponent<ProfileDialog>();
@@ -364,7 +347,7 @@ namespace PlayerHost
             return root.gameObject;
         }
 
-        static GameObject Tooltip(Transform prefabs)
+        internal static GameObject Tooltip(Transform prefabs)
         {
             RectTransform root = Make.Rect("TooltipDialog", prefabs);
             Tooltip d = root.gameObject.AddComponent<Tooltip>();
@@ -374,7 +357,7 @@ namespace PlayerHost
             return root.gameObject;
         }
 
-        static GameObject ActivityIndicator(Transform prefabs)
+        internal static GameObject ActivityIndicator(Transform prefabs)
         {
             RectTransform root = Make.Dialog("ActivityIndicator", prefabs);
             ActivityIndicator d = root.gameObject.AddComponent<ActivityIndicator>();
@@ -408,26 +391,33 @@ namespace PlayerHost
             return root.gameObject;
         }
 
-        static GameObject SettingsInGame(Transform prefabs)
+        internal static GameObject SettingsInGame(Transform prefabs)
         {
             RectTransform root = Make.Dialog("SettingsInGame", prefabs);
             SettingsInGame d = root.gameObject.AddComponent<SettingsInGame>();
             d.pnInside = Make.Image("Panel", root).rectTransform;
             Make.Text("SETTINGS", d.pnInside);
             Make.Button("CloseButton", d.pnInside);
-            Make.Text("LANGUAGE", d.pnInside);
-            d.langButtonsTexts = new Text[2];
-            d.langButtonsTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", d.pnInside));
-            d.langButtonsTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", d.pnInside));
-            Make.Text("TABLE_CLOTH", d.pnInside);
-            Make.Button("ClothLeftButton", d.pnInside);
-            Make.Button("ClothRightButton", d.pnInside);
-            Make.Text("SOUND_EFFECTS", d.pnInside);
-            d.soundEffectsText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", d.pnInside), "ON");
-            Make.Text("GAME_SPEED", d.pnInside);
-            d.gameSpeedSlider = Make.Rect("GameSpeedSlider", d.pnInside).gameObject.AddComponent<Slider>();
+            SettingsControls(d.pnInside, out d.langButtonsTexts, out d.soundEffectsText, out d.gameSpeedSlider);
             d.gameSpeedSlider.onValueChanged.AddListener(d.onGameSpeedChanged);
             return root.gameObject;
+        }
+
+        // The controls SettingsMenu and SettingsInGame share: the language buttons, the cloth
+        // arrows, the sound effects switch and the game speed slider.
+        static void SettingsControls(Transform panel, out Text[] langTexts, out Text soundText, out Slider speed)
+        {
+            Make.Text("LANGUAGE", panel);
+            langTexts = new Text[2];
+            langTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", panel));
+            langTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", panel));
+            Make.Text("TABLE_CLOTH", panel);
+            Make.Button("ClothLeftButton", panel);
+            Make.Button("ClothRightButton", panel);
+            Make.Text("SOUND_EFFECTS", panel);
+            soundText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", panel), "ON");
+            Make.Text("GAME_SPEED", panel);
+            speed = Make.Rect("GameSpeedSlider", panel).gameObject.AddComponent<Slider>();
         }
 
         static GameObject AvatarMenu(Transform prefabs, Texture2D[] avatars)

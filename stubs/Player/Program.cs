@@ -118,6 +118,7 @@ namespace PlayerHost
                 case "tap": Pointer(rest, false); break;
                 case "drag": Pointer(rest, true); break;
                 case "key": Key(rest); break;
+                case "push": Push(rest); break;
                 default: throw new CommandError("unknown command '" + parts[0] + "' (help lists them)");
             }
             Run(CommandTime);
@@ -259,6 +260,16 @@ namespace PlayerHost
             Frame();
         }
 
+        // push <tableId> [text]: a OneSignal notification inviting to that table arrives.
+        static void Push(string rest)
+        {
+            string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) throw new CommandError("push <tableId> [text]");
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data["tableId"] = (int)Convert(parts[0], typeof(int));
+            if (!OneSignal.DeliverNotification(data, parts.Length > 1 ? parts[1] : "")) throw new CommandError("OneSignal is not initialised yet");
+        }
+
         static void Key(string name)
         {
             KeyCode key;
@@ -390,6 +401,8 @@ namespace PlayerHost
                 }
                 if (open.Count > 0) Console.WriteLine("Dialogs: " + string.Join(", ", open));
             }
+            if (GoogleMobileAds.Api.BannerView.isShowing) Console.WriteLine("Ad: banner");
+            if (GoogleMobileAds.Api.InterstitialAd.isShowing) Console.WriteLine("Ad: interstitial");
             if (Table.instance != null) ShowTable(Table.instance);
         }
 
@@ -411,6 +424,11 @@ namespace PlayerHost
                 if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
                 RawImage raw = t.GetComponent<RawImage>();
                 if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
+                Slider slider = t.GetComponent<Slider>();
+                if (slider != null) Console.WriteLine(t.name + ": [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
+                // The 3D table cloth (a textured plane).
+                MeshRenderer mesh = t.GetComponent<MeshRenderer>();
+                if (mesh != null && mesh.enabled && mesh.material.mainTexture != null) Console.WriteLine(t.name + ": [" + mesh.material.mainTexture.name + "]");
             }
             placed = placed && t.GetComponent<ScrollRect>() == null;
             for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i), at, placed);
@@ -471,7 +489,7 @@ namespace PlayerHost
 
         static void Help()
         {
-            Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> [<over> ...] <target> | key <name> | show | help | quit");
+            Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> [<over> ...] <target> | key <name> | push <tableId> [text] | show | help | quit");
             Assembly game = typeof(Splash).Assembly;
             HashSet<Type> seen = new HashSet<Type>();
             foreach (MonoBehaviour mb in Active<MonoBehaviour>())

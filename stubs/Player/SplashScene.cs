@@ -30,9 +30,14 @@ namespace PlayerHost
             Services();
         }
 
-        // The persistent services; MenuScene adds them too when it is opened first (no splash).
+        // The persistent services, made once: MenuScene and Scene ask for them too, for when one
+        // of them is opened first (no splash).
         public static void Services()
         {
+            if (IAPUtil.instance != null)
+            {
+                return;
+            }
             GameObject go = Make.Obj("Services");
             go.AddComponent<IAPUtil>();
             go.AddComponent<AdManager>();

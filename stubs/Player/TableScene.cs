@@ -16,11 +16,7 @@ namespace PlayerHost
 
         public static void Build()
         {
-            // Opened without the splash (the persistent services come from the first scene).
-            if (IAPUtil.instance == null)
-            {
-                SplashScene.Services();
-            }
+            SplashScene.Services();
             Transform prefabs = Make.Templates();
 
             // An orthographic camera looking down on the table (x/z plane, y up): GameManager and
@@ -405,57 +401,11 @@ namespace PlayerHost
         {
             MenuPrefabs mp = Make.Obj("MenuPrefabs").AddComponent<MenuPrefabs>();
             mp.avatars = Make.Textures("avatar", MenuScene.AvatarCount);
-
-            RectTransform md = Make.Dialog("MessageDialog", prefabs);
-            MessageDialog message = md.gameObject.AddComponent<MessageDialog>();
-            message.pnInside = Make.Image("Panel", md).rectTransform;
-            message.textMessage = Make.Text("Message", message.pnInside);
-            // Each label's parent is its button, hidden when the label is empty.
-            message.btOk = Make.Text("OkText", Make.Button("OkButton", message.pnInside));
-            message.btCancel = Make.Text("CancelText", Make.Button("CancelButton", message.pnInside));
-            mp.messageDialogPrefab = md.gameObject;
-
-            RectTransform pd = Make.Dialog("ProfileDialog", prefabs);
-            ProfileDialog profile = pd.gameObject.AddComponent<ProfileDialog>();
-            profile.pnInside = Make.Image("Panel", pd).rectTransform;
-            profile.profileImage = Make.RawImage("ProfilePicture", profile.pnInside);
-            profile.username = Make.Text("ProfileName", profile.pnInside);
-            profile.xp = Make.Text("ProfileXp", profile.pnInside);
-            profile.rank = Make.Text("ProfileRank", profile.pnInside);
-            profile.rankName = Make.Text("ProfileRankName", profile.pnInside);
-            profile.addFavButtonText = Make.Text("AddFavText", Make.Button("AddFavButton", profile.pnInside));
-            Make.Button("CloseButton", profile.pnInside);
-            mp.profileDialogPrefab = pd.gameObject;
-
-            RectTransform tt = Make.Rect("TooltipDialog", prefabs);
-            Tooltip tooltip = tt.gameObject.AddComponent<Tooltip>();
-            tooltip.pnInside = Make.Button("Panel", tt);
-            tooltip.title = Make.Text("TooltipTitle", tooltip.pnInside);
-            tooltip.desc = Make.Text("TooltipText", tooltip.pnInside);
-            mp.tooltipDialogPrefab = tt.gameObject;
-
-            RectTransform ai = Make.Dialog("ActivityIndicator", prefabs);
-            ai.gameObject.AddComponent<ActivityIndicator>().indicator = Make.Image("Spinner", ai).rectTransform;
-            mp.activityIndicatorPrefab = ai.gameObject;
-
-            RectTransform si = Make.Dialog("SettingsInGame", prefabs);
-            SettingsInGame settings = si.gameObject.AddComponent<SettingsInGame>();
-            settings.pnInside = Make.Image("Panel", si).rectTransform;
-            Make.Text("SETTINGS", settings.pnInside);
-            Make.Button("CloseButton", settings.pnInside);
-            Make.Text("LANGUAGE", settings.pnInside);
-            settings.langButtonsTexts = new Text[2];
-            settings.langButtonsTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", settings.pnInside));
-            settings.langButtonsTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", settings.pnInside));
-            Make.Text("TABLE_CLOTH", settings.pnInside);
-            Make.Button("ClothLeftButton", settings.pnInside);
-            Make.Button("ClothRightButton", settings.pnInside);
-            Make.Text("SOUND_EFFECTS", settings.pnInside);
-            settings.soundEffectsText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", settings.pnInside), "ON");
-            Make.Text("GAME_SPEED", settings.pnInside);
-            settings.gameSpeedSlider = Make.Rect("GameSpeedSlider", settings.pnInside).gameObject.AddComponent<Slider>();
-            settings.gameSpeedSlider.onValueChanged.AddListener(settings.onGameSpeedChanged);
-            mp.settingsInGamePrefab = si.gameObject;
+            mp.messageDialogPrefab = MenuScene.MessageDialog(prefabs);
+            mp.profileDialogPrefab = MenuScene.ProfileDialog(prefabs);
+            mp.tooltipDialogPrefab = MenuScene.Tooltip(prefabs);
+            mp.activityIndicatorPrefab = MenuScene.ActivityIndicator(prefabs);
+            mp.settingsInGamePrefab = MenuScene.SettingsInGame(prefabs);
         }
     }
 }
