@@ -1,8 +1,8 @@
 // Stand-in for the Google Mobile Ads Unity plugin (GoogleMobileAds.Api, v3.x API as AdManager
 // calls it). Ads behave as an ad service that always has an ad: LoadAd answers OnAdLoaded on a
 // later frame; an interstitial's Show opens it (OnAdOpening) and the player closes it
-// (OnAdClosed) on the frames after. BannerView.isShowing tells the host whether a banner is on
-// screen.
+// (OnAdClosed) about a second later. BannerView.isShowing and InterstitialAd.isShowing tell the
+// host whether a banner or an interstitial is on screen.
 using System;
 using System.Collections.Generic;
 
@@ -140,7 +140,16 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        static int open;
         bool loaded;
+
+        /// <summary>
+        /// True while an interstitial covers the screen (for the host to print).
+        /// </summary>
+        public static bool isShowing
+        {
+            get { return open > 0; }
+        }
 
         public InterstitialAd(string adUnitId)
         {
@@ -164,7 +173,8 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
-        /// An ad is shown once; showing one that has not loaded does nothing.
+        /// An ad is shown once; showing one that has not loaded does nothing. The player closes
+        /// it after about a second (30 frames).
         /// </summary>
         public void Show()
         {
@@ -175,17 +185,29 @@ namespace GoogleMobileAds.Api
             loaded = false;
             ServiceCallbacks.Later(() =>
             {
+                open++;
                 if (OnAdOpening != null)
                 {
                     OnAdOpening(this, EventArgs.Empty);
                 }
-                ServiceCallbacks.Later(() =>
+                CloseAfter(30);
+            });
+        }
+
+        void CloseAfter(int frames)
+        {
+            ServiceCallbacks.Later(() =>
+            {
+                if (frames > 1)
                 {
-                    if (OnAdClosed != null)
-                    {
-                        OnAdClosed(this, EventArgs.Empty);
-                    }
-                });
+                    CloseAfter(frames - 1);
+                    return;
+                }
+                open--;
+                if (OnAdClosed != null)
+                {
+                    OnAdClosed(this, EventArgs.Empty);
+                }
             });
         }
     }

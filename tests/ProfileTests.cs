@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// Issue 9: the own profile, avatar, name, table-mates' profiles, favourites and rankings, through the menus
+// and the running server.
+public class ProfileTests
+{
+    const string ToMenu = "wait 9";
+
+    static Session Guest(GameServer server)
+    {
+        Session game = new Session(server.url);
+        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
+        return game;
+    }
+
+    // Signs in as that Facebook account (the variables stay set until ClearFacebook).
+    static Session Facebook(GameServer server, string id, string name, string friends = null)
+    {
+        Environment.SetEnvironmentVariable("FB_USER_ID", id);
+        Environment.SetEnvironmentVariable("FB_USER_NAME", name);
+        Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
+        Session game = new Session(server.url);
+        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onSignUpFacebookClicked", "wait 0.7");
+        return game;
+    }
+
+    static void ClearFacebook()
+    {
+        Environment.SetEnvironmentVariable("FB_USER_ID", null);
+        Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+        Environment.SetEnvironmentVariable("FB_FRIENDS", null);
+    }
+
+    static string Name(Session game)
+    {
+        return (string)game.Static("Common", "username");
+    }
+
+    // The values of one kind of line on the screen, in screen order (e.g. the rankings' RowName).
+    static List<string> Lines(string screen, string label)
+    {
+        return screen.Split('\n').Where(l => l.StartsWith(label + ": ")).Select(l => l.Substring(label.Length + 2).Trim()).ToList();
+    }
+
+    [Fact]
+    public void AGuestSeesTheOwnProfileAndKeepsAPickedAvatarButCannotRenameOrUseFavourites()
+    {
+        using (GameServer server = new GameServer())
+        {
+            Session game = Guest(server);
+            Assert.DoesNotContain("ProfileRank", game.Screen());
+            string profile = game.Do("click Toolbar.onProfileMenuClick", "wait 0.5", "show");
+            Assert.Contains("ProfileXp: 0", profile);
+            Assert.Contains("ProfileRank: 1", profile);
+            Assert.Contains("ProfileRankName: Beginner", profile);
+
+            string name = game.Do("click ProfileMenu.onEditNameClicked", "wait 0.4", "show");
+            Assert.Contains("Message: You need to log in with Facebook to change your name.", name);
+            Assert.DoesNotContain("[input]", name);
+            string favourites = game.Do("click MessageDialog.onOkClicked", "wait 0.4", "click ProfileMenu.onFavoritesClicked", "wait 0.4", "show");
+            Assert.Contains("Message: You need to log in with Facebook to use favorites.", favourites);
+            Assert.DoesNotContain("SelectRival", favourites);
+
+            game.Do("click MessageDialog.onOkClicked", "wait 0.4", "click ProfileMenu.onAvatarClicked", "wait 0.4");
+            // The server gives new accounts avatars 1..8, so 9 can only come from the pick.
+            string picked = game.Do("click AvatarMenu.onAvatarSelectClick 9", "wait 0.4", "show");
+            Assert.Contains("ToolbarAvatar: [avatar 9]", picked);
+            Assert.DoesNotContain("Dialogs: AvatarMenu", picked);
+            Session again = new Session(server.url, game.prefsFile);
+            Assert.Contains("ToolbarAvatar: [avatar 9]", again.Do(ToMenu, "wait 0.5", "show"));
+        }
+    }
+
+    [Fact]
+    public void AFacebookUsersNewNameStaysAfterLoggingInAgain()
+    {
+        using (GameServer server = new GameServer())
+        {
+            try
+            {
+                Session game = Facebook(server, "6001", "Ayse");
+                string editing = game.Do("click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onEditNameClicked", "wait 0.4", "show");
+                Assert.Contains("ProfileNameInput: [input] Ayse", editing);
+                Assert.Contains("ToolbarName: Ayse Nur", game.Do("type ProfileMenu.profileName Ayse Nur", "wait 0.4", "show"));
+
+                // The restart logs in with the Facebook name "Ayse" again; the server keeps the new one.
+                Session again = new Session(server.url, game.prefsFile);
+                Assert.Contains("ToolbarName: Ayse Nur", again.Do(ToMenu, "wait 0.5", "show"));
+            }
+            finally
+            {
+                ClearFacebook();
+            }
+        }
+    }
+
+    [Fact]
+    public void TableMatesProfilesFavouritesAndTheFavouritesList()
+    {
+        using (GameServer server = new GameServer())
+        {
+            try
+            {
+                Session owner = Facebook(server, "6101", "Ayse");
+                owner.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.4",
+                    "click CreateTable.onRivalSelectClicked 1", "wait 0.4", "click SelectRivalMenu.onAddaBotClick", "wait 0.4",
+                    "click CreateTable.onRivalSelectClicked 2", "wait 0.4", "click SelectRivalMenu.onAddaBotClick", "wait 0.4",
+                    "click CreateTable.onCreateGameClicked", "wait 0.4");
+                Session mate = Guest(server);
+                mate.Do("click CreateOrJoin.onJoinGameClicked", "wait 0.4", "click TableItem.onJoinClicked", "wait 0.4");
+                Assert.Contains("[Scene]", owner.Do("click CreateTable.onStartGameClicked", "wait 1.5", "show"));
+
+                // The joiner sits in chair 1, the owner's west seat.
+                string profile = owner.Do("click PlayerProfile[PlayerProfileWest].onAddToFavoriteClicked", "wait 0.4", "show");
+                Assert.Contains("ProfileName: " + Name(mate), profile);
+                Assert.Contains("AddFavText: Add to favorites", profile);
+                Assert.Contains("AddFavText: Remove from favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
+                Assert.Contains("AddFavText: Add to favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
+                owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.4", "click ProfileDialog.onCloseClick", "wait 0.4");
+
+                // A bot gets a made-up profile whose favourite button does nothing.
+                string bot = owner.Do("click PlayerProfile[PlayerProfileNorth].onAddToFavoriteClicked", "wait 0.4", "click ProfileDialog.onAddToFavClick", "wait 0.4", "show");
+                Assert.Contains("ProfileName: North", bot);
+                Assert.Matches("ProfileXp: [1-9][0-9]* XP", bot);
+                Assert.Contains("AddFavText: Add to favorites", bot);
+                Assert.DoesNotContain("ActivityIndicator", bot);
+
+                owner.Do("click ProfileDialog.onCloseClick", "wait 0.4", "click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked", "wait 0.6");
+                string list = owner.Do("click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onFavoritesClicked", "wait 0.6", "show");
+                Assert.Contains("SELECT_RIVAL: Favorites", list);
+                Assert.Equal(new[] { Name(mate) }, Lines(list, "RivalName"));
+                string again = owner.Do("click RivalItem.onSelectClicked", "wait 0.4", "show");
+                Assert.Contains("ProfileName: " + Name(mate), again);
+                Assert.Contains("AddFavText: Remove from favorites", again);
+            }
+            finally
+            {
+                ClearFacebook();
+            }
+        }
+    }
+
+    [Fact]
+    public void RankingsListEveryUserByXpRankAndChipsAndFriendsOnlyOnTheFriendsTab()
+    {
+        using (GameServer server = new GameServer("--starting-chips 5000 --chips-for-rate-app 500 --chips-for-facebook-login 1000"))
+        {
+            try
+            {
+                // Chips: the guest 5500, Bob 6500, Ayse 6000; xp is 0 for all.
+                Session guest = Guest(server);
+                guest.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                Session bob = Facebook(server, "6202", "Bob");
+                bob.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                Session ayse = Facebook(server, "6201", "Ayse", "6202:Bob,6299:Nobody");
+                string[] everyone = { Name(guest), "Ayse", "Bob" };
+
+                string byXp = ayse.Do("click BottomBar.onRankingsMenuClicked", "wait 0.8", "show");
+                Assert.Equal(everyone.OrderBy(n => n), Lines(byXp, "RowName").OrderBy(n => n));
+                Assert.Equal(new[] { "1", "2", "3" }, Lines(byXp, "RowPosition"));
+                Assert.Equal(new[] { "0", "0", "0" }, Lines(byXp, "RowXp"));
+                string byRank = ayse.Do("click RankingsMenu.onSortClicked 0", "wait 0.2", "show");
+                Assert.Equal(everyone.OrderBy(n => n), Lines(byRank, "RowName").OrderBy(n => n));
+                string byChips = ayse.Do("click RankingsMenu.onSortClicked 2", "wait 0.2", "show");
+                Assert.Equal(new[] { "Bob", "Ayse", Name(guest) }, Lines(byChips, "RowName"));
+                Assert.Equal(new[] { "6.500", "6.000", "5.500" }, Lines(byChips, "RowChips"));
+
+                string friends = ayse.Do("click RankingsMenu.onFriendListClick", "wait 0.2", "show");
+                Assert.Equal(new[] { "Bob", "Ayse" }, Lines(friends, "RowName"));
+                // Sorting on the friends tab refetches the friends, not everyone.
+                string sorted = ayse.Do("click RankingsMenu.onSortClicked 1", "wait 0.2", "show");
+                Assert.Equal(new[] { "Ayse", "Bob" }, Lines(sorted, "RowName").OrderBy(n => n));
+            }
+            finally
+            {
+                ClearFacebook();
+            }
+        }
+    }
+}
