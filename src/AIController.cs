@@ -404,11 +404,9 @@ public class AIController : Controller
                                             yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                             // The hand and the group have changed, so a fresh
                                             // coroutine scans again and becomes the one that
-                                            // continues the chain. _yieldCheck keeps this instance
-                                            // from also starting AIPutCardJoker.
+                                            // continues the chain; this instance ends here.
                                             StartCoroutine(AIPutCard());
-                                            yield return null;
-                                            _yieldCheck = true;
+                                            yield break;
                                         }
                                         //last item in list
                                         else if ((_card.no - _seri.per[(_seri.per.Count - 1)].no == 1 && _seri.per[(_seri.per.Count - 1)].no != 1) ||
@@ -423,8 +421,7 @@ public class AIController : Controller
                                             _seri.Organize(player.no);
                                             yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                             StartCoroutine(AIPutCard());
-                                            yield return null;
-                                            _yieldCheck = true;
+                                            yield break;
                                         }
                                     }
                                     else
@@ -445,8 +442,7 @@ public class AIController : Controller
                                             _seri.Organize(player.no);
                                             yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                             StartCoroutine(AIPutCard());
-                                            yield return null;
-                                            _yieldCheck = true;
+                                            yield break;
                                         }
                                         //last item in list
                                         else if (_seri.per[(_seri.per.Count - 1)].no - _card.no == 1)
@@ -460,8 +456,7 @@ public class AIController : Controller
                                             _seri.Organize(player.no);
                                             yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                             StartCoroutine(AIPutCard());
-                                            yield return null;
-                                            _yieldCheck = true;
+                                            yield break;
                                         }
                                     }
                                 }
@@ -498,8 +493,7 @@ public class AIController : Controller
                                         _seri.Organize(player.no);
                                         yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                         StartCoroutine(AIPutCard());
-                                        yield return null;
-                                        _yieldCheck = true;
+                                        yield break;
                                     }
                                 }
                             }
@@ -563,8 +557,7 @@ public class AIController : Controller
                                         _seri.Organize(player.no);
                                         yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                         StartCoroutine(AIPutCardJoker());
-                                        yield return null;
-                                        _yieldCheck = true;
+                                        yield break;
                                     }
                                     else
                                     {
@@ -584,8 +577,7 @@ public class AIController : Controller
                                         _seri.Organize(player.no);
                                         yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                         StartCoroutine(AIPutCardJoker());
-                                        yield return null;
-                                        _yieldCheck = true;
+                                        yield break;
                                     }
                                 }
                                 else if (_seri.type == perType.CIFT && player.hand.Count < 5 && _seri.per.Count == 3)
@@ -610,8 +602,7 @@ public class AIController : Controller
                                     _seri.Organize(player.no);
                                     yield return new WaitForSeconds(Table.instance.CARD_SPEED);
                                     StartCoroutine(AIPutCardJoker());
-                                    yield return null;
-                                    _yieldCheck = true;
+                                    yield break;
                                 }
                             }
                         }
