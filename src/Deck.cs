@@ -204,8 +204,8 @@ public class Deck : MonoBehaviour {
     }
 
     /// <summary>
-    /// An empty deck ends the round instead of drawing. Online, a score of -1 is reported to the
-    /// server.
+    /// An empty deck ends the round instead of drawing. Online, the round's scores are added (the
+    /// drawing player's double state sets the multiplier) and sent to the server.
     /// </summary>
     public void PickCardFromDeck(int player) {
         if (deck.Count > 0) {
@@ -216,7 +216,7 @@ public class Deck : MonoBehaviour {
         } else {
             if (Common.onlineGame) {
                 Table.instance.activePlayer = -1;
-                Table.instance.setPlayerScores(false, -1);
+                Table.instance.setPlayerScores(false, player);
                 TableNode.instance.sendTable(false);
             } else {
                 Table.instance.EndGame();

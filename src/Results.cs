@@ -42,13 +42,12 @@ public class Results : MonoBehaviour {
 	/// seconds left displays as 3.
 	/// </summary>
 	void Update () {
-		if (burnedRoot.activeSelf) {
+		if (burnedRoot.activeSelf && timeLeftForReturnGame >= 0.0f) {
 			burnedTimeLeftText.text = Mathf.FloorToInt (timeLeftForReturnGame) + string.Empty;
 			timeLeftForReturnGame -= Time.deltaTime;
-			// Clamped to zero before leaving so the label never shows a negative number if this
-			// frame runs again.
+			// Once below zero the countdown stops, so the table is left once and the label keeps
+			// its last value, 0.
 			if (timeLeftForReturnGame < 0.0f) {
-				timeLeftForReturnGame = 0.0f;
 				onReturnToMenuClick ();
 			}
 		}

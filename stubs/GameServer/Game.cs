@@ -151,6 +151,17 @@ namespace GameServer
                 if (member != except) Emit(member, "tableResponse", state);
         }
 
+        /// <summary>
+        /// A seat changing hands mid-round: the clients hold the deal already, so this goes out as an update (with
+        /// firstDealCard false they would take the few changed cards for a new deal and stop).
+        /// </summary>
+        static void BroadcastSeats(Table t, User except = null)
+        {
+            if (t.Phase != Phase.Playing) return;
+            t.FirstDealCard = true;
+            Broadcast(t, except);
+        }
+
         static void RequestTable(User u, JsonNode m)
         {
             Table t = TableOf(u);
@@ -337,7 +348,7 @@ namespace GameServer
             c.Avatar = u.Avatar;
             if (!t.Chairs.Any(x => x.Kind == ChairKind.Human)) { RemoveTable(t); return; }
             PickAiPlayer(t);
-            if (t.Phase == Phase.Playing) Broadcast(t);
+            BroadcastSeats(t);
         }
 
         /// <summary>
@@ -347,7 +358,7 @@ namespace GameServer
         {
             t.Chairs[i].Away = true;
             PickAiPlayer(t);
-            if (t.Phase == Phase.Playing) Broadcast(t);
+            BroadcastSeats(t);
         }
     }
 }

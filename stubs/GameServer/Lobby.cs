@@ -344,7 +344,7 @@ namespace GameServer
             }
             msg["players"] = players;
             Emit(u, "reJoinToReservedTableResponse", msg);
-            if (t.Phase == Phase.Playing) Broadcast(t, u);
+            BroadcastSeats(t, u);
         }
 
         static void SendChat(User u, JsonNode m)

@@ -26,6 +26,7 @@ namespace GameServer
         public static int ChipsForFacebookInvite = 500;
         public static int TurnTime = 30;
         public static int NextGameWait = 15;
+        public static int Seed = -1;
         public static bool Verbose;
 
         public static void Read(string[] args)
@@ -39,6 +40,7 @@ namespace GameServer
             ChipsForFacebookInvite = Get(args, "chips-for-facebook-invite", ChipsForFacebookInvite);
             TurnTime = Get(args, "turn-time", TurnTime);
             NextGameWait = Get(args, "next-game-wait", NextGameWait);
+            Seed = Get(args, "seed", Seed);
             Verbose = Array.IndexOf(args, "--verbose") >= 0 || Environment.GetEnvironmentVariable("GAME_SERVER_VERBOSE") == "1";
         }
 

@@ -30,7 +30,8 @@ namespace GameServer
     public static partial class Server
     {
         static readonly List<User> users = new List<User>();
-        static readonly Random random = new Random();
+        // A --seed fixes the avatars and the shuffles, so a scripted game repeats.
+        static readonly Random random = Settings.Seed >= 0 ? new Random(Settings.Seed) : new Random();
 
         public static User FindByToken(string token)
         {
