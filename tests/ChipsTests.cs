@@ -10,7 +10,7 @@ public class ChipsTests
     const string ToMenu = "wait 9";
     const string NoServer = "ws://127.0.0.1:9/socket.io/?EIO=3&transport=websocket";
 
-    static Session Guest(GameServer server)
+    static Session Guest(GameServerProcess server)
     {
         Session game = new Session(server.url);
         game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
@@ -31,7 +31,7 @@ public class ChipsTests
     [Fact]
     public void TheStoreShowsEightPacksAndOnlyAPaidPurchaseAddsChips()
     {
-        using (GameServer server = new GameServer("--starting-chips 5000"))
+        using (GameServerProcess server = new GameServerProcess("--starting-chips 5000"))
         {
             Session game = Guest(server);
             string store = game.Do("click ChipPanel.onChipStoreClicked", "wait 0.4", "show");
@@ -52,7 +52,7 @@ public class ChipsTests
     [Fact]
     public void FreeChipsForRatingAVideoAFacebookLoginAndOneInviteADay()
     {
-        using (GameServer server = new GameServer("--starting-chips 5000 --chips-for-rate-app 300 --chips-for-watch-video 70 --chips-for-facebook-login 1000 --chips-for-facebook-invite 400"))
+        using (GameServerProcess server = new GameServerProcess("--starting-chips 5000 --chips-for-rate-app 300 --chips-for-watch-video 70 --chips-for-facebook-login 1000 --chips-for-facebook-invite 400"))
         {
             try
             {
@@ -115,7 +115,7 @@ public class ChipsTests
     [Fact]
     public void BannersAtTablesAndAPushWithATableIdThatJoinsIt()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             // OneSignal starts with the automatic login of a restart.
             Session player = new Session(server.url, Guest(server).prefsFile);

@@ -4,16 +4,11 @@ using Xunit;
 // Issue 7: the online lobby between clients, each started as the README's start command starts one.
 public class LobbyTests
 {
-    static string Await(Session game, string text, params string[] commands)
-    {
-        return LoginTests.Await(game, text, commands);
-    }
-
     static Session LoggedIn(string url)
     {
         Session game = new Session(url);
-        Await(game, "PLAY_AS_GUEST", "wait 9.5", "click StartMenu.onPlayOnlineClicked");
-        Await(game, "CREATE_TABLE", "click LoginMenu.onPlayAsGuestClicked");
+        game.Await("PLAY_AS_GUEST", "wait 9.5", "click StartMenu.onPlayOnlineClicked");
+        game.Await("CREATE_TABLE", "click LoginMenu.onPlayAsGuestClicked");
         return game;
     }
 
@@ -33,43 +28,43 @@ public class LobbyTests
     {
         string entry = "RivalName: " + Name(player);
         owner.Do("click CreateTable.onRivalSelectClicked " + slot, "wait 0.4");
-        LoginTests.Await(owner, s => s.Contains(entry) && s.IndexOf("RivalName:") == s.LastIndexOf("RivalName:"), "type SelectRivalMenu.ifSearchPlayer " + Name(player));
+        owner.Await(s => s.Contains(entry) && s.IndexOf("RivalName:") == s.LastIndexOf("RivalName:"), "type SelectRivalMenu.ifSearchPlayer " + Name(player));
         owner.Do("click RivalItem.onSelectClicked", "wait 0.35");
     }
 
     [Fact]
     public void TwoClientsCreateJoinLeaveAndStartOnceNoChairIsEmptyAndChipsAreRefreshedAfterTheGame()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             Session a = LoggedIn(server.url);
             Session b = LoggedIn(server.url);
-            Await(a, "WAITING_FOR_OTHER_PLAYERS", "click CreateOrJoin.onCreateGameClicked", "wait 0.5", "click CreateTable.onBtIncEntryFeeClicked",
+            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateOrJoin.onCreateGameClicked", "wait 0.5", "click CreateTable.onBtIncEntryFeeClicked",
                 "click CreateTable.onBtIncEntryFeeClicked", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onChatOnClicked", "click CreateTable.onCreateGameClicked");
-            string list = Await(b, "TableEntryFee", "click CreateOrJoin.onJoinGameClicked");
+            string list = b.Await("TableEntryFee", "click CreateOrJoin.onJoinGameClicked");
             Assert.Contains("TableEntryFee: 100", list);
             Assert.Contains("TablePlayer1: " + Name(a), list);
 
-            Assert.Contains("Rival1Name: " + Name(a), Await(b, "Rival1Name", "click TableItem.onJoinClicked"));
-            Assert.Contains("Rival1Name: " + Name(b), Await(a, "Rival1Name: " + Name(b)));
+            Assert.Contains("Rival1Name: " + Name(a), b.Await("Rival1Name", "click TableItem.onJoinClicked"));
+            Assert.Contains("Rival1Name: " + Name(b), a.Await("Rival1Name: " + Name(b)));
             b.Do("click JoinTable.onBackClicked", "wait 0.5");
-            Assert.Contains("Rival1Name: Waiting...", Await(a, "Rival1Name: Waiting..."));
+            Assert.Contains("Rival1Name: Waiting...", a.Await("Rival1Name: Waiting..."));
             b.Do("click TableItem.onJoinClicked");
-            Assert.Contains("Rival1Name: " + Name(b), Await(a, "Rival1Name: " + Name(b)));
+            Assert.Contains("Rival1Name: " + Name(b), a.Await("Rival1Name: " + Name(b)));
 
             Pick(a, 1, "click SelectRivalMenu.onAddaBotClick");
             Pick(a, 2, "click SelectRivalMenu.onAddaBotClick");
             Pick(a, 2, "click SelectRivalMenu.onOpenForEveryoneClick");
             Assert.Contains("Rival3Name: Waiting...", a.Screen());
-            Assert.Contains("There are still empty chairs at the table.", Await(a, "Message:", "click CreateTable.onStartGameClicked"));
+            Assert.Contains("There are still empty chairs at the table.", a.Await("Message:", "click CreateTable.onStartGameClicked"));
             a.Do("click MessageDialog.onOkClicked");
             Pick(a, 2, "click SelectRivalMenu.onAddaBotClick");
-            Assert.Contains("[Scene]", Await(a, "[Scene]", "click CreateTable.onStartGameClicked"));
-            Assert.Contains("[Scene]", Await(b, "[Scene]"));
+            Assert.Contains("[Scene]", a.Await("[Scene]", "click CreateTable.onStartGameClicked"));
+            Assert.Contains("[Scene]", b.Await("[Scene]"));
             Assert.Equal(true, b.Static("TableNode", "showChatMenu"));
 
             // Back in the menu the chips come from the server, less the entry fee.
-            string menu = Await(a, "ToolbarChips: 4.900", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked");
+            string menu = a.Await("ToolbarChips: 4.900", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked");
             Assert.Contains("[MenuScene]", menu);
             Assert.Contains("ToolbarChips: 4.900", menu);
         }
@@ -78,42 +73,41 @@ public class LobbyTests
     [Fact]
     public void InvitationsReachAPlayerOnlineAndAnAwayPlayerAtTheNextLogin()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             Session a = LoggedIn(server.url);
             Session online = LoggedIn(server.url);
             Session away = LoggedIn(server.url);
             // The away player's app is closed.
-            Type manager = away.Type("SocketIOManager");
-            manager.GetMethod("close").Invoke(manager.GetProperty("instance").GetValue(null), null);
+            away.Quit();
 
             a.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.5");
             Invite(a, 2, away);
-            Await(a, "WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onCreateGameClicked");
+            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onCreateGameClicked");
             Invite(a, 0, online);
             string offer = Name(a) + " has reserved a seat for you. Do you want to join?";
-            Assert.Contains(offer, Await(online, offer));
-            Assert.Contains("Rival1Name: " + Name(a), Await(online, "Rival1Name", "click MessageDialog.onOkClicked"));
-            Assert.Contains("Rival1Name: " + Name(online), Await(a, "Rival1Name: " + Name(online)));
+            Assert.Contains(offer, online.Await(offer));
+            Assert.Contains("Rival1Name: " + Name(a), online.Await("Rival1Name", "click MessageDialog.onOkClicked"));
+            Assert.Contains("Rival1Name: " + Name(online), a.Await("Rival1Name: " + Name(online)));
 
             Session back = new Session(server.url, away.prefsFile);
-            Assert.Contains(offer, Await(back, offer, "wait 9.5"));
-            Assert.Contains("Rival1Name: " + Name(a), Await(back, "Rival1Name", "click MessageDialog.onOkClicked"));
-            Assert.Contains("Rival3Name: " + Name(back), Await(a, "Rival3Name: " + Name(back)));
+            Assert.Contains(offer, back.Await(offer, "wait 9.5"));
+            Assert.Contains("Rival1Name: " + Name(a), back.Await("Rival1Name", "click MessageDialog.onOkClicked"));
+            Assert.Contains("Rival3Name: " + Name(back), a.Await("Rival3Name: " + Name(back)));
         }
     }
 
     [Fact]
     public void LobbyErrorsAreShownForChipsAFullTableAndAClosedOne()
     {
-        using (GameServer server = new GameServer("--starting-chips 100 --chips-for-facebook-login 1000"))
+        using (GameServerProcess server = new GameServerProcess("--starting-chips 100 --chips-for-facebook-login 1000"))
         {
             Session a = new Session(server.url);
-            Await(a, "PLAY_AS_GUEST", "wait 9.5", "click StartMenu.onPlayOnlineClicked");
+            a.Await("PLAY_AS_GUEST", "wait 9.5", "click StartMenu.onPlayOnlineClicked");
             try
             {
                 Environment.SetEnvironmentVariable("FB_USER_ID", "77");
-                Await(a, "CREATE_TABLE", "click LoginMenu.onSignUpFacebookClicked");
+                a.Await("CREATE_TABLE", "click LoginMenu.onSignUpFacebookClicked");
             }
             finally
             {
@@ -124,26 +118,26 @@ public class LobbyTests
 
             string[] fee150 = { "click CreateOrJoin.onCreateGameClicked", "wait 0.5", "click CreateTable.onBtIncEntryFeeClicked", "click CreateTable.onBtIncEntryFeeClicked" };
             b.Do(fee150);
-            Assert.Contains("You don't have enough chips to create a table.", Await(b, "Message:", "click CreateTable.onCreateGameClicked"));
+            Assert.Contains("You don't have enough chips to create a table.", b.Await("Message:", "click CreateTable.onCreateGameClicked"));
 
             a.Do(fee150);
             Pick(a, 1, "click SelectRivalMenu.onAddaBotClick");
             Pick(a, 2, "click SelectRivalMenu.onAddaBotClick");
-            Await(a, "WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onCreateGameClicked");
-            Await(b, "TableEntryFee: 150", "click MessageDialog.onOkClicked", "click CreateTable.onBackClicked", "wait 0.5", "click CreateOrJoin.onJoinGameClicked");
-            Assert.Contains("You don't have enough chips to join this table.", Await(b, "Message:", "click TableItem.onJoinClicked"));
+            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onCreateGameClicked");
+            b.Await("TableEntryFee: 150", "click MessageDialog.onOkClicked", "click CreateTable.onBackClicked", "wait 0.5", "click CreateOrJoin.onJoinGameClicked");
+            Assert.Contains("You don't have enough chips to join this table.", b.Await("Message:", "click TableItem.onJoinClicked"));
 
             // A second table at 50: B takes its last chair while C still sees it listed.
             a.Do("click CreateTable.onBackClicked", "wait 0.2", "click MessageDialog.onOkClicked", "wait 0.5");
-            Await(a, "WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onCreateGameClicked");
-            Await(c, "TableEntryFee: 50", "click CreateOrJoin.onJoinGameClicked");
-            LoginTests.Await(b, s => s.Contains("TableEntryFee: 50") && !s.Contains("TableEntryFee: 150"), "click MessageDialog.onOkClicked", "click JoinTable.onRefreshTablesClicked");
+            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onCreateGameClicked");
+            c.Await("TableEntryFee: 50", "click CreateOrJoin.onJoinGameClicked");
+            b.Await(s => s.Contains("TableEntryFee: 50") && !s.Contains("TableEntryFee: 150"), "click MessageDialog.onOkClicked", "click JoinTable.onRefreshTablesClicked");
             b.Do("wait 0.2", "click TableItem.onJoinClicked");
-            Assert.Contains("Rival1Name: " + Name(b), Await(a, "Rival1Name: " + Name(b)));
-            Assert.Contains("Message: The table is full.", Await(c, "Message:", "click TableItem.onJoinClicked"));
+            Assert.Contains("Rival1Name: " + Name(b), a.Await("Rival1Name: " + Name(b)));
+            Assert.Contains("Message: The table is full.", c.Await("Message:", "click TableItem.onJoinClicked"));
 
             a.Do("click CreateTable.onBackClicked", "wait 0.2", "click MessageDialog.onOkClicked");
-            Assert.Contains("Message: The table has been closed.", Await(b, "The table has been closed."));
+            Assert.Contains("Message: The table has been closed.", b.Await("The table has been closed."));
         }
     }
 }

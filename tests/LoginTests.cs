@@ -9,19 +9,6 @@ public class LoginTests
 
     /// <summary>Runs the commands, then frames until the screen passes the check or 5 s have passed
     /// (server answers come in real time); returns the last screen.</summary>
-    internal static string Await(Session game, Func<string, bool> done, params string[] commands)
-    {
-        game.Do(commands);
-        string screen = game.Screen();
-        for (int i = 0; i < 50 && !done(screen); i++) screen = game.Do("wait 0.1", "show");
-        return screen;
-    }
-
-    internal static string Await(Session game, string text, params string[] commands)
-    {
-        return Await(game, s => s.Contains(text), commands);
-    }
-
     static string Name(Session game)
     {
         return (string)game.Static("Common", "username");
@@ -38,18 +25,18 @@ public class LoginTests
     [Fact]
     public void GuestLoginShowsTheServersAccountAndIsRememberedOnRestart()
     {
-        using (GameServer server = new GameServer("--starting-chips 1234"))
+        using (GameServerProcess server = new GameServerProcess("--starting-chips 1234"))
         {
             Session game = new Session(server.url);
-            Assert.Contains("PLAY_AS_GUEST", Await(game, "PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked"));
-            string screen = Await(game, "CREATE_TABLE: Create a table", "click LoginMenu.onPlayAsGuestClicked");
+            Assert.Contains("PLAY_AS_GUEST", game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked"));
+            string screen = game.Await("CREATE_TABLE: Create a table", "click LoginMenu.onPlayAsGuestClicked");
             Assert.Contains("CREATE_TABLE: Create a table", screen);
             Assert.Contains("ToolbarChips: 1.234", screen);
             Assert.StartsWith("Guest", Name(game));
             Assert.Contains("ToolbarName: " + Name(game), screen);
 
             Session again = new Session(server.url, game.prefsFile);
-            Assert.Contains("ToolbarName: " + Name(game), Await(again, "ToolbarName", ToMenu));
+            Assert.Contains("ToolbarName: " + Name(game), again.Await("ToolbarName", ToMenu));
             Assert.Equal(game.Static("Common", "userToken"), again.Static("Common", "userToken"));
         }
     }
@@ -57,10 +44,10 @@ public class LoginTests
     [Fact]
     public void FacebookLoginUsesTheDevicesAccountAndAFailedAutoLoginIsForgotten()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             Session game = new Session(server.url);
-            Await(game, "PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+            game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
             // No Facebook account on the device: the login is cancelled and the menu stays.
             string cancelled = game.Do("click LoginMenu.onSignUpFacebookClicked", "wait 1", "show");
             Assert.Contains("LOGIN_WITH_FACEBOOK", cancelled);
@@ -69,7 +56,7 @@ public class LoginTests
             {
                 Environment.SetEnvironmentVariable("FB_USER_ID", "4242");
                 Environment.SetEnvironmentVariable("FB_USER_NAME", "Ayse Kaya");
-                string screen = Await(game, "CREATE_TABLE", "click LoginMenu.onSignUpFacebookClicked");
+                string screen = game.Await("CREATE_TABLE", "click LoginMenu.onSignUpFacebookClicked");
                 Assert.Contains("ToolbarName: Ayse Kaya", screen);
                 Assert.Contains("CREATE_TABLE", screen);
                 Assert.Equal("4242", game.Static("Common", "fbUserId"));
@@ -83,23 +70,23 @@ public class LoginTests
             // Restarted without the Facebook account: the remembered Facebook login gets "null" (the
             // spinner goes) and is dropped, so Play Online asks again.
             Session again = new Session(server.url, game.prefsFile);
-            Await(again, s => s.Contains("[MenuScene]") && !s.Contains("ActivityIndicator"), ToMenu);
+            again.Await(s => s.Contains("[MenuScene]") && !s.Contains("ActivityIndicator"), ToMenu);
             Assert.Equal(false, again.Static("Common", "userLoggedIn"));
-            Assert.Contains("PLAY_AS_GUEST", Await(again, "PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked"));
+            Assert.Contains("PLAY_AS_GUEST", again.Await("PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked"));
         }
     }
 
     [Fact]
     public void AServerNeedingANewerClientStopsTheStartUpLogin()
     {
-        using (GameServer server = new GameServer("--required-version 3"))
+        using (GameServerProcess server = new GameServerProcess("--required-version 3"))
         {
             Session game = new Session(server.url);
-            Await(game, "PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
-            Await(game, "ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
+            game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+            game.Await("ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
 
             Session again = new Session(server.url, game.prefsFile);
-            string screen = Await(again, "Message:", ToMenu);
+            string screen = again.Await("Message:", ToMenu);
             Assert.Contains("Message: A new version is available. Please update the game.", screen);
             Assert.DoesNotContain("ToolbarName", screen);
             Assert.Equal(false, again.Static("Common", "userLoggedIn"));
@@ -109,25 +96,25 @@ public class LoginTests
     [Fact]
     public void BackAndLogoutCloseTheSocketAndALostServerLogsOut()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             Session game = new Session(server.url);
-            Await(game, "PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+            game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
             Assert.Contains("PLAY_OFFLINE", game.Do("click LoginMenu.onBackClicked", "wait 0.5", "show"));
             Assert.False(HasSocket(game));
 
-            Await(game, "PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked");
-            Await(game, "ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
+            game.Await("PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked");
+            game.Await("ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
             string loggedOut = game.Do("click ProfileMenu.onLogoutClicked", "wait 0.5", "show");
             Assert.Contains("PLAY_OFFLINE", loggedOut);
             Assert.DoesNotContain("ToolbarName", loggedOut);
             Assert.False(HasSocket(game));
 
-            Await(game, "PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked");
-            Await(game, "ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
+            game.Await("PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked");
+            game.Await("ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
             Assert.True(HasSocket(game));
             server.Dispose();
-            Assert.Contains("Message: Disconnected from the server.", Await(game, "Message:"));
+            Assert.Contains("Message: Disconnected from the server.", game.Await("Message:"));
             string menu = game.Do("click MessageDialog.onOkClicked", "wait 1", "show");
             Assert.Contains("PLAY_OFFLINE", menu);
             Assert.DoesNotContain("ToolbarName", menu);

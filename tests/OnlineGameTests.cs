@@ -9,13 +9,9 @@ using Xunit;
 public class OnlineGameTests
 {
     // Runs frames until the screen shows the text (server replies come in real time).
-    static string Until(Session s, string text, float seconds = 10)
+    static string Until(Session s, string text)
     {
-        string screen = s.Screen();
-        for (float t = 0; !screen.Contains(text) && t < seconds; t += 0.25f)
-        {
-            screen = s.Do("wait 0.25", "show");
-        }
+        string screen = s.Await(text);
         Assert.Contains(text, screen);
         return screen;
     }
@@ -106,7 +102,7 @@ public class OnlineGameTests
     [Fact]
     public void TwoClientsPlayARoundSeeTheSameScoresAndChat()
     {
-        using (GameServer server = new GameServer("--seed 6927 --turn-time 6 --next-game-wait 3"))
+        using (GameServerProcess server = new GameServerProcess("--seed 6927 --turn-time 6 --next-game-wait 3"))
         {
             Session[] both = Table(server.url);
             Session a = both[0], b = both[1];
@@ -132,8 +128,8 @@ public class OnlineGameTests
             Assert.DoesNotContain("is typing", chat);
 
             // B's turn runs out and is played for it; the bots then play on A's client, up to A's turn.
-            Assert.Contains("Seat 0 (you): 10 cards, score 0", Until(b, "Turn: seat 1 (west)", 15));
-            Until(a, "Turn: seat 0 (you)", 15);
+            Assert.Contains("Seat 0 (you): 10 cards, score 0", Until(b, "Turn: seat 1 (west)"));
+            Until(a, "Turn: seat 0 (you)");
         }
     }
 
@@ -142,7 +138,7 @@ public class OnlineGameTests
     [Fact]
     public void ABurnedPlayerPaysToReturnBeforeTheNextDeal()
     {
-        using (GameServer server = new GameServer("--seed 606716 --next-game-wait 6"))
+        using (GameServerProcess server = new GameServerProcess("--seed 606716 --next-game-wait 6"))
         {
             Session[] both = Table(server.url);
             Session a = both[0], b = both[1];
@@ -166,7 +162,7 @@ public class OnlineGameTests
     [Fact]
     public void TheTableWinnerWinsThePotAndTheOthersLoseAndAChatlessTableHasNoChatButton()
     {
-        using (GameServer server = new GameServer("--seed 48128"))
+        using (GameServerProcess server = new GameServerProcess("--seed 48128"))
         {
             Session[] both = Table(server.url, false);
             Session a = both[0], b = both[1];
@@ -185,13 +181,12 @@ public class OnlineGameTests
     [Fact]
     public void AClientThatQuitsIsPlayedByABotAndContinuesAtItsNextLogin()
     {
-        using (GameServer server = new GameServer("--seed 6927"))
+        using (GameServerProcess server = new GameServerProcess("--seed 6927"))
         {
             Session[] both = Table(server.url);
             Session a = both[0], b = both[1];
             // A's app is closed before its first move: its seat turns into a bot, which B's client plays.
-            System.Type manager = a.Type("SocketIOManager");
-            manager.GetMethod("close").Invoke(manager.GetProperty("instance").GetValue(null), null);
+            a.Quit();
             Until(b, "Turn: seat 0 (you)");
             Assert.Contains("Seat 3 (east): 10 cards", Until(b, "on top, 2 cards"));
 

@@ -9,7 +9,7 @@ public class ProfileTests
 {
     const string ToMenu = "wait 9";
 
-    static Session Guest(GameServer server)
+    static Session Guest(GameServerProcess server)
     {
         Session game = new Session(server.url);
         game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
@@ -17,7 +17,7 @@ public class ProfileTests
     }
 
     // Signs in as that Facebook account (the variables stay set until ClearFacebook).
-    static Session Facebook(GameServer server, string id, string name, string friends = null)
+    static Session Facebook(GameServerProcess server, string id, string name, string friends = null)
     {
         Environment.SetEnvironmentVariable("FB_USER_ID", id);
         Environment.SetEnvironmentVariable("FB_USER_NAME", name);
@@ -48,7 +48,7 @@ public class ProfileTests
     [Fact]
     public void AGuestSeesTheOwnProfileAndKeepsAPickedAvatarButCannotRenameOrUseFavourites()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             Session game = Guest(server);
             Assert.DoesNotContain("ProfileRank", game.Screen());
@@ -77,7 +77,7 @@ public class ProfileTests
     [Fact]
     public void AFacebookUsersNewNameStaysAfterLoggingInAgain()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             try
             {
@@ -100,7 +100,7 @@ public class ProfileTests
     [Fact]
     public void TableMatesProfilesFavouritesAndTheFavouritesList()
     {
-        using (GameServer server = new GameServer())
+        using (GameServerProcess server = new GameServerProcess())
         {
             try
             {
@@ -146,7 +146,7 @@ public class ProfileTests
     [Fact]
     public void RankingsListEveryUserByXpRankAndChipsAndFriendsOnlyOnTheFriendsTab()
     {
-        using (GameServer server = new GameServer("--starting-chips 5000 --chips-for-rate-app 500 --chips-for-facebook-login 1000"))
+        using (GameServerProcess server = new GameServerProcess("--starting-chips 5000 --chips-for-rate-app 500 --chips-for-facebook-login 1000"))
         {
             try
             {

@@ -51,6 +51,28 @@ public sealed class Session
         });
     }
 
+    /// <summary>Runs the commands, then lets game time pass until the screen passes the check (server answers
+    /// come in real time), for at most 15 s of game time; returns the last screen.</summary>
+    public string Await(Func<string, bool> done, params string[] commands)
+    {
+        Do(commands);
+        string screen = Screen();
+        for (float t = 0; !done(screen) && t < 15; t += 0.1f) screen = Do("wait 0.1", "show");
+        return screen;
+    }
+
+    public string Await(string text, params string[] commands)
+    {
+        return Await(s => s.Contains(text), commands);
+    }
+
+    /// <summary>The app is closed: its connection goes, as with the end of the process.</summary>
+    public void Quit()
+    {
+        Type manager = Type("SocketIOManager");
+        manager.GetMethod("close").Invoke(manager.GetProperty("instance").GetValue(null), null);
+    }
+
     /// <summary>The text of the screen as `show` prints it.</summary>
     public string Screen()
     {

@@ -6,12 +6,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
-public sealed class GameServer : IDisposable
+public sealed class GameServerProcess : IDisposable
 {
     readonly Process process;
     public readonly string url;
 
-    public GameServer(string options = "")
+    public GameServerProcess(string options = "")
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
