@@ -76,7 +76,6 @@ namespace PlayerHost
             foreach (KeyValuePair<string, string> s in settings) Environment.SetEnvironmentVariable(s.Key, s.Value);
             string v;
             if (settings.TryGetValue("PLAYERPREFS_FILE", out v)) PlayerPrefs.filePath = v;
-            if (settings.TryGetValue("SYSTEM_LANGUAGE", out v)) Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), v, true);
             if (settings.TryGetValue("GAME_SERVER_URL", out v)) Common.nodeJsUrl = v;
             // A fixed seed makes the shuffles, and so a scripted game, repeat.
             if (settings.TryGetValue("RANDOM_SEED", out v)) EngineHost.seed = int.Parse(v, CultureInfo.InvariantCulture);

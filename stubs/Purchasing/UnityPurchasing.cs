@@ -12,7 +12,6 @@ namespace UnityEngine.Purchasing
 {
     public enum FakeStoreUIMode
     {
-        Default,
         StandardUser
     }
 

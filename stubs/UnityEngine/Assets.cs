@@ -7,9 +7,6 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
         DXT5 = 12
     }
 
@@ -53,12 +50,6 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value)
         {
             offsets[name] = value;
-        }
-
-        public Vector2 GetTextureOffset(string name)
-        {
-            Vector2 v;
-            return offsets.TryGetValue(name, out v) ? v : new Vector2(0, 0);
         }
 
         internal Material Copy()

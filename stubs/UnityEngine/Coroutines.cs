@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -89,7 +88,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool m_done;
@@ -122,38 +121,9 @@ namespace UnityEngine
             get { return m_done; }
         }
 
-        public string error
-        {
-            get { return m_done ? m_error : null; }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_done ? m_bytes : new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(2, 2);
-                LoadImageIntoTexture(t);
-                return t;
-            }
-        }
-
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (m_done && m_error == null) tex.data = m_bytes;
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

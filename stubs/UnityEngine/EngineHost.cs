@@ -19,8 +19,8 @@ namespace UnityEngine
         static string pendingScene;
         internal static int building;
         internal static int frameCount;
-        internal static double time, unscaledTime;
-        internal static bool mouseHeld, mouseDown, mouseUp;
+        internal static double time;
+        internal static bool mouseDown, mouseUp;
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static int m_seed;
 
@@ -46,11 +46,6 @@ namespace UnityEngine
             int i = scenes.FindIndex(s => s.Key == name);
             if (i >= 0) scenes[i] = new KeyValuePair<string, Action>(name, build);
             else scenes.Add(new KeyValuePair<string, Action>(name, build));
-        }
-
-        internal static string SceneName(int index)
-        {
-            return scenes[index].Key;
         }
 
         internal static void RequestScene(string name)
@@ -85,7 +80,6 @@ namespace UnityEngine
             Time.deltaTime = dt * Time.timeScale;
             Time.unscaledDeltaTime = dt;
             time += Time.deltaTime;
-            unscaledTime += dt;
             for (int i = 0; i < behaviours.Count; i++)
             {
                 MonoBehaviour mb = behaviours[i];
@@ -163,10 +157,10 @@ namespace UnityEngine
             pendingScene = null;
             currentScene = null;
             frameCount = 0;
-            time = unscaledTime = 0;
+            time = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
-            mouseHeld = mouseDown = mouseUp = false;
+            mouseDown = mouseUp = false;
             keys.Clear();
             pointerTarget = null;
             pointerOverUI = false;
@@ -175,7 +169,6 @@ namespace UnityEngine
 
         public static void SetMouseButton(bool down)
         {
-            mouseHeld = down;
             if (down) mouseDown = true;
             else mouseUp = true;
         }

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
-
         public Vector2(float x, float y)
         {
             this.x = x;
@@ -19,7 +17,6 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 
         // Approximate, as Unity's.
         public static bool operator ==(Vector2 a, Vector2 b)

@@ -14,10 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         [NonSerialized] string m_name = "";
 
-        public Object()
-        {
-        }
-
         public virtual string name
         {
             get { return m_name; }
@@ -94,11 +90,6 @@ namespace UnityEngine
                     if (c is T) result.Add((T)(Object)c);
             }
             return result.ToArray();
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate<Object>(original);
         }
 
         // A GameObject or component clones its whole tree (the component's GameObject) and returns the

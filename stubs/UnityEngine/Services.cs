@@ -16,27 +16,20 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get { return (float)EngineHost.time; } }
-        public static float unscaledTime { get { return (float)EngineHost.unscaledTime; } }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public static class Input
     {
         public static Vector3 mousePosition { get { return EngineHost.mousePosition; } }
 
-        public static bool GetMouseButton(int button) { return button == 0 && EngineHost.mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.mouseUp; }
         public static bool GetKey(KeyCode key) { return EngineHost.keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return EngineHost.keys.Contains(key); }
     }
 
     public static class SleepTimeout
@@ -123,11 +116,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        English, Turkish
     }
 
     public static class Application
@@ -287,11 +276,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName)
         {
             EngineHost.RequestScene(sceneName);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            EngineHost.RequestScene(EngineHost.SceneName(sceneBuildIndex));
         }
     }
 }

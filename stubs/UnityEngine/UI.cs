@@ -8,8 +8,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     // Listeners added while building a scene or prefab stand for the serialized ones: Instantiate
@@ -24,28 +22,11 @@ namespace UnityEngine.Events
             copy.listeners = listeners.ConvertAll(d => Object.CloneDelegate(d, map));
             return copy;
         }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
-        public void Invoke()
-        {
-            foreach (Delegate d in listeners.ToArray()) ((UnityAction)d)();
-        }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -139,7 +120,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public UnityEvent onClick = new UnityEvent();
     }
 
     public class Toggle : Selectable
