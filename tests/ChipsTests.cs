@@ -13,7 +13,8 @@ public class ChipsTests
     static Session Guest(GameServerProcess server)
     {
         Session game = new Session(server.url);
-        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
+        game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+        game.Await("CREATE_TABLE", "click LoginMenu.onPlayAsGuestClicked");
         return game;
     }
 
@@ -148,8 +149,7 @@ public class ChipsTests
             string atTable = mate.Do("wait 0.5", "show");
             Assert.Contains("[Scene]", atTable);
             Assert.Contains("Ad: banner", atTable);
-            string menu = mate.Do("click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked", "wait 0.6", "show");
-            Assert.Contains("[MenuScene]", menu);
+            string menu = mate.Await("[MenuScene]", "click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked");
             Assert.DoesNotContain("Ad: banner", menu);
         }
     }

@@ -105,7 +105,7 @@ public class LoginTests
 
             game.Await("PLAY_AS_GUEST", "click StartMenu.onPlayOnlineClicked");
             game.Await("ToolbarName", "click LoginMenu.onPlayAsGuestClicked");
-            string loggedOut = game.Do("click ProfileMenu.onLogoutClicked", "wait 0.5", "show");
+            string loggedOut = game.Do("click Toolbar.onProfileMenuClick", "wait 0.5", "click ProfileMenu.onLogoutClicked", "wait 0.5", "show");
             Assert.Contains("PLAY_OFFLINE", loggedOut);
             Assert.DoesNotContain("ToolbarName", loggedOut);
             Assert.False(HasSocket(game));

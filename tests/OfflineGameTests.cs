@@ -125,8 +125,10 @@ public class OfflineGameTests
     public void PauseAsksFirstAndYesLeavesToTheMenuThroughTheInterstitial()
     {
         Session game = StartOfflineGame();
-        string screen = game.Do("key escape", "wait 0.5", "show");
+        // The dialog covers the table: a tap on the deck draws nothing.
+        string screen = game.Do("key escape", "wait 0.5", "tap DeckHolder", "show");
         Assert.Contains("Message: Do you want to quit to the menu?", screen);
+        Assert.Contains("Seat 0 (you): 10 cards", screen);
         screen = game.Do("click MessageDialog.onCancelClicked", "wait 0.5", "show");
         Assert.DoesNotContain("Message:", screen);
 
@@ -154,10 +156,12 @@ public class OfflineGameTests
     public void SeatsOverAHundredBurnAndThreeBurnedEndTheMatch()
     {
         Session game = StartOfflineGame();
-        dynamic players = ((dynamic)game.Static("Table", "instance")).players;
+        dynamic table = game.Static("Table", "instance");
+        dynamic players = table.players;
         int[] scores = { 20, 101, 100, 40 };
         for (int i = 0; i < 4; i++) players[i].addAndsetScore(scores[i], 1);
-        string screen = game.Do("click Table.EndGame", "wait 0.5", "show");
+        table.EndGame();
+        string screen = game.Do("wait 0.5", "show");
         Assert.Contains("SCOREBOARD: Scoreboard", screen);
         Assert.Contains("Seat 1 (west): 10 cards, score 101, burned", screen);
         Assert.Contains("Seat 2 (north): 10 cards, score 100\n", screen.Replace("\r", ""));
@@ -171,7 +175,8 @@ public class OfflineGameTests
 
         players[2].addAndsetScore(120, 1);
         players[3].addAndsetScore(150, 1);
-        screen = game.Do("click Table.EndGame", "wait 1", "show");
+        table.EndGame();
+        screen = game.Do("wait 1", "show");
         Assert.Contains("YOU_WON: You won!", screen);
         Assert.Contains("[MenuScene]", game.Do("click Results.onReturnToMenuClick", "wait 1", "show"));
     }

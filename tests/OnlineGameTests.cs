@@ -120,7 +120,7 @@ public class OnlineGameTests
             Until(b, "Turn: seat 0 (you)");
             Assert.True(ChatButton(a) && ChatButton(b));
             b.Do("click GameMenu.onChatClicked");
-            a.Do("type ChatMenu.ifMessage Good game");
+            a.Do("click GameMenu.onChatClicked", "type ChatMenu.ifMessage Good game");
             Until(b, "WhoIsWriting: " + a.Static("Common", "username") + " is typing...");
             a.Do("click ChatMenu.onSendMessageClick");
             string chat = Until(b, "ChatText: Good game");

@@ -12,7 +12,8 @@ public class ProfileTests
     static Session Guest(GameServerProcess server)
     {
         Session game = new Session(server.url);
-        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
+        game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+        game.Await("CREATE_TABLE", "click LoginMenu.onPlayAsGuestClicked");
         return game;
     }
 
@@ -23,7 +24,8 @@ public class ProfileTests
         Environment.SetEnvironmentVariable("FB_USER_NAME", name);
         Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
         Session game = new Session(server.url);
-        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onSignUpFacebookClicked", "wait 0.7");
+        game.Await("PLAY_AS_GUEST", ToMenu, "click StartMenu.onPlayOnlineClicked");
+        game.Await("CREATE_TABLE", "click LoginMenu.onSignUpFacebookClicked");
         return game;
     }
 
@@ -120,19 +122,14 @@ public class ProfileTests
                 Assert.Contains("AddFavText: Remove from favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
                 Assert.Contains("AddFavText: Add to favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
                 owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.4", "click ProfileDialog.onCloseClick", "wait 0.4");
+                // A bot's seat has no favourite button.
+                Assert.Contains("? no ", owner.Do("click PlayerProfile[PlayerProfileNorth].onAddToFavoriteClicked"));
 
-                // A bot gets a made-up profile whose favourite button does nothing.
-                string bot = owner.Do("click PlayerProfile[PlayerProfileNorth].onAddToFavoriteClicked", "wait 0.4", "click ProfileDialog.onAddToFavClick", "wait 0.4", "show");
-                Assert.Contains("ProfileName: North", bot);
-                Assert.Matches("ProfileXp: [1-9][0-9]* XP", bot);
-                Assert.Contains("AddFavText: Add to favorites", bot);
-                Assert.DoesNotContain("ActivityIndicator", bot);
-
-                owner.Do("click ProfileDialog.onCloseClick", "wait 0.4", "click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked", "wait 0.6");
+                owner.Do("click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked", "wait 0.6");
                 string list = owner.Do("click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onFavoritesClicked", "wait 0.6", "show");
                 Assert.Contains("SELECT_RIVAL: Favorites", list);
                 Assert.Equal(new[] { Name(mate) }, Lines(list, "RivalName"));
-                string again = owner.Do("click RivalItem.onSelectClicked", "wait 0.4", "show");
+                string again = owner.Await("ProfileName", "click RivalItem.onSelectClicked");
                 Assert.Contains("ProfileName: " + Name(mate), again);
                 Assert.Contains("AddFavText: Remove from favorites", again);
             }
@@ -152,9 +149,9 @@ public class ProfileTests
             {
                 // Chips: the guest 5500, Bob 6500, Ayse 6000; xp is 0 for all.
                 Session guest = Guest(server);
-                guest.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                guest.Do("click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
                 Session bob = Facebook(server, "6202", "Bob");
-                bob.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                bob.Do("click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
                 Session ayse = Facebook(server, "6201", "Ayse", "6202:Bob,6299:Nobody");
                 string[] everyone = { Name(guest), "Ayse", "Bob" };
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity editor's part in a scene file: small helpers the scene builders use to
-// create objects (plain or UI with a RectTransform), labels, images, placeholder textures and
-// sprites, the way the scene and prefab data would hold them.
+// create objects (plain or UI with a RectTransform), labels, images, buttons with their click
+// handlers, placeholder textures and sprites, the way the scene and prefab data would hold them.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -78,6 +78,14 @@ namespace PlayerHost
                 Text(labelKey, rt);
             }
             return rt;
+        }
+
+        // The handler the button's onClick calls, as the scene file holds it: target's public method,
+        // with its fixed argument where the scene gives one.
+        public static RectTransform OnClick(this RectTransform button, MonoBehaviour target, string handler, object argument = null)
+        {
+            button.GetComponent<Button>().onClick.AddPersistentListener(target, handler, argument);
+            return button;
         }
 
         // A placeholder picture; the name is what `show` prints for it.

@@ -64,19 +64,21 @@ namespace PlayerHost
         static StartMenu StartMenu(Transform canvas)
         {
             RectTransform root = Make.Rect("StartMenu", canvas);
-            Make.Button("PlayOfflineButton", root, "PLAY_OFFLINE");
-            Make.Button("PlayOnlineButton", root, "PLAY_ONLINE");
-            return root.gameObject.AddComponent<StartMenu>();
+            StartMenu menu = root.gameObject.AddComponent<StartMenu>();
+            Make.Button("PlayOfflineButton", root, "PLAY_OFFLINE").OnClick(menu, "onPlayOfflineClicked");
+            Make.Button("PlayOnlineButton", root, "PLAY_ONLINE").OnClick(menu, "onPlayOnlineClicked");
+            return menu;
         }
 
         static CreateOrJoin CreateOrJoin(Transform canvas)
         {
             RectTransform root = Make.Rect("CreateOrJoin", canvas);
+            CreateOrJoin menu = root.gameObject.AddComponent<CreateOrJoin>();
             Make.Text("PLAY_ONLINE", root);
-            Make.Button("CreateGameButton", root, "CREATE_TABLE");
-            Make.Button("JoinGameButton", root, "JOIN_TABLE");
-            Make.Button("BackButton", root);
-            return root.gameObject.AddComponent<CreateOrJoin>();
+            Make.Button("CreateGameButton", root, "CREATE_TABLE").OnClick(menu, "onCreateGameClicked");
+            Make.Button("JoinGameButton", root, "JOIN_TABLE").OnClick(menu, "onJoinGameClicked");
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
+            return menu;
         }
 
         static CreateTable CreateTable(Transform canvas)
@@ -84,22 +86,22 @@ namespace PlayerHost
             RectTransform root = Make.Rect("CreateTable", canvas);
             CreateTable menu = root.gameObject.AddComponent<CreateTable>();
             Make.Text("CREATE_TABLE", root);
-            Make.Button("BackButton", root);
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
 
             Make.Text("ENTRY_FEE", root);
             menu.entryFee = Make.Text("EntryFeeValue", root, "50");
-            Make.Button("EntryFeeDecButton", root);
-            Make.Button("EntryFeeIncButton", root);
+            Make.Button("EntryFeeDecButton", root).OnClick(menu, "onBtDecEntryFeeClicked");
+            Make.Button("EntryFeeIncButton", root).OnClick(menu, "onBtIncEntryFeeClicked");
             Make.Text("CHAT", root);
-            menu.btChatOnText = Make.Text("CHAT_ON", Make.Button("ChatOnButton", root));
-            menu.btChatOffText = Make.Text("CHAT_OFF", Make.Button("ChatOffButton", root));
-            Make.Button("CreateGameButton", root, "CREATE");
+            menu.btChatOnText = Make.Text("CHAT_ON", Make.Button("ChatOnButton", root).OnClick(menu, "onChatOnClicked"));
+            menu.btChatOffText = Make.Text("CHAT_OFF", Make.Button("ChatOffButton", root).OnClick(menu, "onChatOffClicked"));
+            Make.Button("CreateGameButton", root, "CREATE").OnClick(menu, "onCreateGameClicked");
 
             // The black overlay shown once the table is created (its active state is the flag).
             menu.imgCreatedBgr = Make.Image("CreatedOverlay", root, 0);
             menu.imgCreatedBgr.color = new Color(0, 0, 0, 0);
             menu.waitForOtherPlayersText = Make.Text("WAITING_FOR_OTHER_PLAYERS", menu.imgCreatedBgr.transform).gameObject;
-            menu.btStartGame = Make.Button("StartGameButton", menu.imgCreatedBgr.transform, "START_GAME").GetComponent<Button>();
+            menu.btStartGame = Make.Button("StartGameButton", menu.imgCreatedBgr.transform, "START_GAME").OnClick(menu, "onStartGameClicked").GetComponent<Button>();
             menu.imgCreatedBgr.gameObject.SetActive(false);
 
             // The three rival slots (chairs 1..3) stay above the overlay.
@@ -108,7 +110,7 @@ namespace PlayerHost
             menu.rivalUserRawImages = new RawImage[3];
             for (int i = 0; i < 3; i++)
             {
-                RectTransform slot = Make.Button("RivalSlot" + (i + 1), root);
+                RectTransform slot = Make.Button("RivalSlot" + (i + 1), root).OnClick(menu, "onRivalSelectClicked", i);
                 menu.rivalUsernames[i] = Make.Text("Rival" + (i + 1) + "Name", slot);
                 menu.rivalUserImages[i] = Make.Image("Rival" + (i + 1) + "Frame", slot);
                 menu.rivalUserRawImages[i] = Make.RawImage("Rival" + (i + 1) + "Picture", menu.rivalUserImages[i].transform);
@@ -126,10 +128,10 @@ namespace PlayerHost
             RectTransform root = Make.Rect("JoinTable", canvas);
             JoinTable menu = root.gameObject.AddComponent<JoinTable>();
             Make.Text("JOIN_TABLE", root);
-            Make.Button("BackButton", root);
-            Make.Button("RefreshButton", root, "REFRESH");
-            Make.Button("LeftSlideButton", root);
-            Make.Button("RightSlideButton", root);
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
+            Make.Button("RefreshButton", root, "REFRESH").OnClick(menu, "onRefreshTablesClicked");
+            Make.Button("LeftSlideButton", root).OnClick(menu, "onLeftSlideClicked");
+            Make.Button("RightSlideButton", root).OnClick(menu, "onRightSlideClicked");
             menu.tableItemsRoot = Make.Rect("TableItems", root).gameObject;
             menu.tableItemPrefab = TableItem(prefabs);
 
@@ -164,17 +166,18 @@ namespace PlayerHost
             {
                 item.playerNames[i] = Make.Text("TablePlayer" + (i + 1), root);
             }
-            item.joinButtonText = Make.Text("JoinText", Make.Button("JoinButton", root));
+            item.joinButtonText = Make.Text("JoinText", Make.Button("JoinButton", root).OnClick(item, "onJoinClicked"));
             return root.gameObject;
         }
 
         static LoginMenu LoginMenu(Transform canvas)
         {
             RectTransform root = Make.Rect("LoginMenu", canvas);
-            Make.Button("PlayAsGuestButton", root, "PLAY_AS_GUEST");
-            Make.Button("FacebookLoginButton", root, "LOGIN_WITH_FACEBOOK");
-            Make.Button("BackButton", root);
-            return root.gameObject.AddComponent<LoginMenu>();
+            LoginMenu menu = root.gameObject.AddComponent<LoginMenu>();
+            Make.Button("PlayAsGuestButton", root, "PLAY_AS_GUEST").OnClick(menu, "onPlayAsGuestClicked");
+            Make.Button("FacebookLoginButton", root, "LOGIN_WITH_FACEBOOK").OnClick(menu, "onSignUpFacebookClicked");
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
+            return menu;
         }
 
         static SettingsMenu SettingsMenu(Transform canvas)
@@ -182,17 +185,17 @@ namespace PlayerHost
             RectTransform root = Make.Rect("SettingsMenu", canvas);
             SettingsMenu menu = root.gameObject.AddComponent<SettingsMenu>();
             Make.Text("SETTINGS", root);
-            Make.Button("BackButton", root);
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
 
-            SettingsControls(root, out menu.langButtonsTexts, out menu.soundEffectsText, out menu.gameSpeedSlider);
+            SettingsControls(root, menu, out menu.langButtonsTexts, out menu.soundEffectsText, out menu.gameSpeedSlider);
             menu.gameSpeedSlider.onValueChanged.AddListener(menu.onGameSpeedChanged);
 
             Make.Text("DEFAULT_ENTRY_FEE", root);
             menu.defaultEntryFeeText = Make.Text("DefaultEntryFeeValue", root, "50");
-            Make.Button("EntryFeeDecButton", root);
-            Make.Button("EntryFeeIncButton", root);
-            menu.entryFeeDeterminedText = Make.Text("USE_DEFAULT_ENTRY_FEE", Make.Button("UseDefaultFeeButton", root));
-            menu.askEntryFeeForEachTableText = Make.Text("ASK_ENTRY_FEE_FOR_EACH_TABLE", Make.Button("AskFeeButton", root));
+            Make.Button("EntryFeeDecButton", root).OnClick(menu, "onEntryFeeDec");
+            Make.Button("EntryFeeIncButton", root).OnClick(menu, "onEntryFeeInc");
+            menu.entryFeeDeterminedText = Make.Text("USE_DEFAULT_ENTRY_FEE", Make.Button("UseDefaultFeeButton", root).OnClick(menu, "onAskEntryFeeForEachTableClicked", 0));
+            menu.askEntryFeeForEachTableText = Make.Text("ASK_ENTRY_FEE_FOR_EACH_TABLE", Make.Button("AskFeeButton", root).OnClick(menu, "onAskEntryFeeForEachTableClicked", 1));
             return menu;
         }
 
@@ -201,13 +204,13 @@ namespace PlayerHost
             RectTransform root = Make.Rect("RankingsMenu", canvas);
             RankingsMenu menu = root.gameObject.AddComponent<RankingsMenu>();
             Make.Text("RANKINGS", root);
-            Make.Button("BackButton", root);
+            Make.Button("BackButton", root).OnClick(menu, "onBackClicked");
 
-            menu.btWorldWide = Make.Button("WorldWideButton", root, "WORLD_WIDE");
-            menu.btFriendList = Make.Button("FriendListButton", root, "FRIENDS");
-            Make.Button("SortRankButton", root, "RANK");
-            Make.Button("SortXpButton", root, "XP");
-            Make.Button("SortChipsButton", root, "CHIPS");
+            menu.btWorldWide = Make.Button("WorldWideButton", root, "WORLD_WIDE").OnClick(menu, "onWorldWideClick");
+            menu.btFriendList = Make.Button("FriendListButton", root, "FRIENDS").OnClick(menu, "onFriendListClick");
+            Make.Button("SortRankButton", root, "RANK").OnClick(menu, "onSortClicked", 0);
+            Make.Button("SortXpButton", root, "XP").OnClick(menu, "onSortClicked", 1);
+            Make.Button("SortChipsButton", root, "CHIPS").OnClick(menu, "onSortClicked", 2);
             menu.indicatorRank = Make.Image("SortIndicator", root).rectTransform;
             menu.indicatorRank.anchoredPosition = new Vector2(-210, -20);
 
@@ -234,7 +237,7 @@ namespace PlayerHost
             // Slid out of view (y 70) until a login slides it in (to y 0).
             RectTransform root = Make.Rect("Toolbar", top, 0, 70);
             Toolbar bar = root.gameObject.AddComponent<Toolbar>();
-            RectTransform profileButton = Make.Button("ProfileButton", root);
+            RectTransform profileButton = Make.Button("ProfileButton", root).OnClick(bar, "onProfileMenuClick");
             bar.userProfileImage = Make.RawImage("ToolbarAvatar", profileButton);
             bar.username = Make.Text("ToolbarName", profileButton);
             bar.rank = Make.Text("ToolbarRank", root);
@@ -247,18 +250,18 @@ namespace PlayerHost
         {
             // In view at y 540; showPanels(false) slides it down to y 300.
             RectTransform root = Make.Rect("BottomBar", bottom, 0, 540);
-            root.gameObject.AddComponent<BottomBar>();
-            Make.Button("SettingsButton", root, "SETTINGS");
-            Make.Button("RankingsButton", root, "RANKINGS");
-            Make.Button("HowToPlayButton", root, "HOW_TO_PLAY");
+            BottomBar bar = root.gameObject.AddComponent<BottomBar>();
+            Make.Button("SettingsButton", root, "SETTINGS").OnClick(bar, "onSettingsMenuClicked");
+            Make.Button("RankingsButton", root, "RANKINGS").OnClick(bar, "onRankingsMenuClicked");
+            Make.Button("HowToPlayButton", root, "HOW_TO_PLAY").OnClick(bar, "onTutorialClicked");
         }
 
         static void ChipPanel(Transform canvas)
         {
             RectTransform root = Make.Rect("ChipPanel", canvas);
             ChipPanel panel = root.gameObject.AddComponent<ChipPanel>();
-            panel.rectStoreChips = Make.Button("ChipStoreButton", root, "CHIP_STORE");
-            panel.rectFreeChips = Make.Button("FreeChipsButton", root, "FREE_CHIPS");
+            panel.rectStoreChips = Make.Button("ChipStoreButton", root, "CHIP_STORE").OnClick(panel, "onChipStoreClicked");
+            panel.rectFreeChips = Make.Button("FreeChipsButton", root, "FREE_CHIPS").OnClick(panel, "onFreeChipClicked");
 
             panel.blurImage = Make.Image("FreeChipsBlur", root, 0);
             panel.blurImage.color = new Color(0, 0, 0, 0);
@@ -270,38 +273,38 @@ namespace PlayerHost
             RectTransform buttons = Make.Rect("FreeChipsButtons", circle, -500, -500);
             panel.freeChipsButtons = buttons.gameObject;
             Make.Text("FREE_CHIPS", buttons);
-            Make.Button("FreeChipsCloseButton", buttons);
-            panel.chipsForRateAppText = Make.Text("ChipsForRateApp", Make.Button("RateAppButton", buttons, "RATE_APP"));
-            panel.chipsForWatchVideoText = Make.Text("ChipsForWatchVideo", Make.Button("WatchVideoButton", buttons, "WATCH_VIDEO"));
-            RectTransform fbLogin = Make.Button("FacebookLoginButton", buttons, "LOGIN_WITH_FACEBOOK");
+            Make.Button("FreeChipsCloseButton", buttons).OnClick(panel, "onFreeChipCloseClicked");
+            panel.chipsForRateAppText = Make.Text("ChipsForRateApp", Make.Button("RateAppButton", buttons, "RATE_APP").OnClick(panel, "onFreeChipsRateClicked"));
+            panel.chipsForWatchVideoText = Make.Text("ChipsForWatchVideo", Make.Button("WatchVideoButton", buttons, "WATCH_VIDEO").OnClick(panel, "onFreeChipsWatchVideo"));
+            RectTransform fbLogin = Make.Button("FacebookLoginButton", buttons, "LOGIN_WITH_FACEBOOK").OnClick(panel, "onFreeChipsFacebook");
             panel.chipsForFacebookLoginText = Make.Text("ChipsForFacebookLogin", fbLogin);
             fbLogin.gameObject.SetActive(false);
-            panel.chipsForFacebookInviteText = Make.Text("ChipsForFacebookInvite", Make.Button("InviteButton", buttons, "INVITE_FRIENDS"));
+            panel.chipsForFacebookInviteText = Make.Text("ChipsForFacebookInvite", Make.Button("InviteButton", buttons, "INVITE_FRIENDS").OnClick(panel, "onFreeChipsInvite"));
         }
 
         static void ProfileMenu(Transform canvas, Transform top)
         {
             // A full-screen catcher closing the profile; ProfileMenu.Awake switches it off.
-            GameObject closeArea = Make.Button("ProfileCloseArea", canvas).gameObject;
+            RectTransform closeArea = Make.Button("ProfileCloseArea", canvas);
             // Kept out of view (y 700) until shown at y -70; it is moved, never deactivated.
             RectTransform root = Make.Rect("ProfileMenu", top, 0, 700);
             root.sizeDelta = new Vector2(422, 620);
             root.gameObject.AddComponent<Image>();
             ProfileMenu menu = root.gameObject.AddComponent<ProfileMenu>();
-            menu.btProfileClose = closeArea;
+            menu.btProfileClose = closeArea.OnClick(menu, "onCloseClicked").gameObject;
             menu.circleLeft = Make.Image("XpCircleLeft", root).rectTransform;
             menu.circleRight = Make.Image("XpCircleRight", root).rectTransform;
             menu.xp = Make.Text("ProfileXp", root);
             menu.rank = Make.Text("ProfileRank", root);
             menu.rankName = Make.Text("ProfileRankName", root);
-            menu.btEditName = Make.Button("EditNameButton", root, null, 0, -250);
+            menu.btEditName = Make.Button("EditNameButton", root, null, 0, -250).OnClick(menu, "onEditNameClicked");
             menu.editNameText = Make.Text("EDIT_NAME", menu.btEditName);
             menu.profileName = Make.Rect("ProfileNameInput", root).gameObject.AddComponent<InputField>();
             menu.profileName.onEndEdit.AddListener(menu.onEditNameChanged);
             menu.profileName.gameObject.SetActive(false);
-            menu.btChangeAvatar = Make.Button("ChangeAvatarButton", root, "CHANGE_AVATAR", 0, -170);
-            Make.Button("FavoritesButton", root, "FAVORITES");
-            Make.Button("LogoutButton", root, "LOGOUT");
+            menu.btChangeAvatar = Make.Button("ChangeAvatarButton", root, "CHANGE_AVATAR", 0, -170).OnClick(menu, "onAvatarClicked");
+            Make.Button("FavoritesButton", root, "FAVORITES").OnClick(menu, "onFavoritesClicked");
+            Make.Button("LogoutButton", root, "LOGOUT").OnClick(menu, "onLogoutClicked");
         }
 
         // MenuPrefabs: the dialog prefabs (templates under prefabs) and the avatar pictures.
@@ -327,8 +330,8 @@ namespace PlayerHost
             d.pnInside = Make.Image("Panel", root).rectTransform;
             d.textMessage = Make.Text("Message", d.pnInside);
             // The label's parent is its button, hidden when the label is empty.
-            d.btOk = Make.Text("OkText", Make.Button("OkButton", d.pnInside));
-            d.btCancel = Make.Text("CancelText", Make.Button("CancelButton", d.pnInside));
+            d.btOk = Make.Text("OkText", Make.Button("OkButton", d.pnInside).OnClick(d, "onOkClicked"));
+            d.btCancel = Make.Text("CancelText", Make.Button("CancelButton", d.pnInside).OnClick(d, "onCancelClicked"));
             return root.gameObject;
         }
 
@@ -342,8 +345,8 @@ namespace PlayerHost
             d.xp = Make.Text("ProfileXp", d.pnInside);
             d.rank = Make.Text("ProfileRank", d.pnInside);
             d.rankName = Make.Text("ProfileRankName", d.pnInside);
-            d.addFavButtonText = Make.Text("AddFavText", Make.Button("AddFavButton", d.pnInside));
-            Make.Button("CloseButton", d.pnInside);
+            d.addFavButtonText = Make.Text("AddFavText", Make.Button("AddFavButton", d.pnInside).OnClick(d, "onAddToFavClick"));
+            Make.Button("CloseButton", d.pnInside).OnClick(d, "onCloseClick");
             return root.gameObject;
         }
 
@@ -351,7 +354,7 @@ namespace PlayerHost
         {
             RectTransform root = Make.Rect("TooltipDialog", prefabs);
             Tooltip d = root.gameObject.AddComponent<Tooltip>();
-            d.pnInside = Make.Button("Panel", root);
+            d.pnInside = Make.Button("Panel", root).OnClick(d, "onCloseClick");
             d.title = Make.Text("TooltipTitle", d.pnInside);
             d.desc = Make.Text("TooltipText", d.pnInside);
             return root.gameObject;
@@ -371,11 +374,11 @@ namespace PlayerHost
             SelectRivalMenu d = root.gameObject.AddComponent<SelectRivalMenu>();
             d.pnInside = Make.Image("Panel", root).rectTransform;
             d.titleText = Make.Text("SELECT_RIVAL", d.pnInside);
-            Make.Button("BackButton", d.pnInside);
+            Make.Button("BackButton", d.pnInside).OnClick(d, "onBackClick");
             d.ifSearchPlayer = Make.Rect("SearchInput", d.pnInside).gameObject.AddComponent<InputField>();
             d.ifSearchPlayer.onValueChanged.AddListener(text => d.onSearchTextChanged());
-            d.btAddBot = Make.Button("AddBotButton", d.pnInside, "ADD_A_BOT").gameObject;
-            d.btOpenForEveryOne = Make.Button("OpenForEveryoneButton", d.pnInside, "OPEN_FOR_EVERYONE").gameObject;
+            d.btAddBot = Make.Button("AddBotButton", d.pnInside, "ADD_A_BOT").OnClick(d, "onAddaBotClick").gameObject;
+            d.btOpenForEveryOne = Make.Button("OpenForEveryoneButton", d.pnInside, "OPEN_FOR_EVERYONE").OnClick(d, "onOpenForEveryoneClick").gameObject;
             RectTransform scroll = Make.Rect("RivalScroll", d.pnInside);
             scroll.gameObject.AddComponent<ScrollRect>();
             d.rivalItemsRoot = Make.Rect("RivalItems", scroll).gameObject;
@@ -383,6 +386,7 @@ namespace PlayerHost
             // A separate prefab (not part of the menu's own tree).
             RectTransform item = Make.Button("RivalItem", prefabs);
             RivalItem rival = item.gameObject.AddComponent<RivalItem>();
+            item.OnClick(rival, "onSelectClicked");
             rival.userImage = Make.RawImage("RivalPicture", item);
             rival.username = Make.Text("RivalName", item);
             rival.rank = Make.Text("RivalRank", item);
@@ -397,25 +401,25 @@ namespace PlayerHost
             SettingsInGame d = root.gameObject.AddComponent<SettingsInGame>();
             d.pnInside = Make.Image("Panel", root).rectTransform;
             Make.Text("SETTINGS", d.pnInside);
-            Make.Button("CloseButton", d.pnInside);
-            SettingsControls(d.pnInside, out d.langButtonsTexts, out d.soundEffectsText, out d.gameSpeedSlider);
+            Make.Button("CloseButton", d.pnInside).OnClick(d, "onCloseClick");
+            SettingsControls(d.pnInside, d, out d.langButtonsTexts, out d.soundEffectsText, out d.gameSpeedSlider);
             d.gameSpeedSlider.onValueChanged.AddListener(d.onGameSpeedChanged);
             return root.gameObject;
         }
 
         // The controls SettingsMenu and SettingsInGame share: the language buttons, the cloth
         // arrows, the sound effects switch and the game speed slider.
-        static void SettingsControls(Transform panel, out Text[] langTexts, out Text soundText, out Slider speed)
+        static void SettingsControls(Transform panel, MonoBehaviour settings, out Text[] langTexts, out Text soundText, out Slider speed)
         {
             Make.Text("LANGUAGE", panel);
             langTexts = new Text[2];
-            langTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", panel));
-            langTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", panel));
+            langTexts[0] = Make.Text("ENGLISH", Make.Button("EnglishButton", panel).OnClick(settings, "onEnglishClicked"));
+            langTexts[1] = Make.Text("TURKISH", Make.Button("TurkishButton", panel).OnClick(settings, "onTurkishClicked"));
             Make.Text("TABLE_CLOTH", panel);
-            Make.Button("ClothLeftButton", panel);
-            Make.Button("ClothRightButton", panel);
+            Make.Button("ClothLeftButton", panel).OnClick(settings, "onClothChangeLeftClicked");
+            Make.Button("ClothRightButton", panel).OnClick(settings, "onClothChangeRightClicked");
             Make.Text("SOUND_EFFECTS", panel);
-            soundText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", panel), "ON");
+            soundText = Make.Text("SoundEffectsValue", Make.Button("SoundEffectsButton", panel).OnClick(settings, "onSoundEffectsClicked"), "ON");
             Make.Text("GAME_SPEED", panel);
             speed = Make.Rect("GameSpeedSlider", panel).gameObject.AddComponent<Slider>();
         }
@@ -430,7 +434,7 @@ namespace PlayerHost
             d.buttons = new RectTransform[avatars.Length];
             for (int i = 0; i < avatars.Length; i++)
             {
-                d.buttons[i] = Make.Button("AvatarButton" + i, d.pnInside, null, 120 * (i % 5), -120 * (i / 5));
+                d.buttons[i] = Make.Button("AvatarButton" + i, d.pnInside, null, 120 * (i % 5), -120 * (i / 5)).OnClick(d, "onAvatarSelectClick", i);
                 Make.RawImage("Avatar" + i, d.buttons[i]).texture = avatars[i];
             }
             d.buttons[0].gameObject.SetActive(false);
@@ -445,8 +449,8 @@ namespace PlayerHost
             HowToPlay d = root.gameObject.AddComponent<HowToPlay>();
             d.pnInside = Make.Image("Panel", root).rectTransform;
             Make.Text("HOW_TO_PLAY", d.pnInside);
-            Make.Button("BackButton", d.pnInside);
-            Make.Button("StartTutorialButton", d.pnInside, "START_TUTORIAL");
+            Make.Button("BackButton", d.pnInside).OnClick(d, "onBackClick");
+            Make.Button("StartTutorialButton", d.pnInside, "START_TUTORIAL").OnClick(d, "startTutorial");
             RectTransform scroll = Make.Rect("RulesScroll", d.pnInside);
             d.containerScrollRect = scroll.gameObject.AddComponent<ScrollRect>();
             // The rules in each language; Start shows the one of the current language.
@@ -465,13 +469,13 @@ namespace PlayerHost
             ChipStore d = root.gameObject.AddComponent<ChipStore>();
             d.pnInside = Make.Image("Panel", root).rectTransform;
             Make.Text("CHIP_STORE", d.pnInside);
-            Make.Button("CloseButton", d.pnInside);
+            Make.Button("CloseButton", d.pnInside).OnClick(d, "onCloseButtonClick");
             // Each price label is named by its store product id.
             int[] amounts = { 100, 250, 500, 1000, 2500, 5000, 10000, 25000 };
             d.priceTexts = new Text[amounts.Length];
             for (int i = 0; i < amounts.Length; i++)
             {
-                RectTransform button = Make.Button("Buy" + amounts[i] + "Button", d.pnInside);
+                RectTransform button = Make.Button("Buy" + amounts[i] + "Button", d.pnInside).OnClick(d, "onBuyClick", amounts[i]);
                 Make.Text("Chips" + amounts[i], button, Common.addSeperator(amounts[i]));
                 d.priceTexts[i] = Make.Text(amounts[i] + "chips", button);
             }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity player: registers the scenes, loads the first one, and runs frames on a
 // game clock that moves only while a command runs (so a piped script gives the same run every
-// time). Commands, one per line on standard input, play the user's part: clicks on the handlers
-// the scenes wire to buttons, typing, toggles, sliders, taps, drags and keys, and `show` prints
-// the screen.
+// time). Commands, one per line on standard input, play the user's part: presses of the buttons on
+// screen (by the handler the scene wires to them), typing, toggles, sliders, taps, drags and keys,
+// and `show` prints the screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace PlayerHost
@@ -20,7 +21,6 @@ namespace PlayerHost
         const float CommandTime = 0.1f;
         const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
         static readonly string[] SettingNames = { "PLAYERPREFS_FILE", "DEVICE_ID", "SYSTEM_LANGUAGE", "GAME_SERVER_URL", "RANDOM_SEED" };
-        static readonly string[] UnityMessages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnMouseDown", "OnMouseUp", "OnApplicationPause", "OnApplicationQuit" };
         static readonly string[] SeatNames = { "you", "west", "north", "east" };
         static int reported;
         static string lastReport;
@@ -191,20 +191,48 @@ namespace PlayerHost
 
         // ---- UI commands ----
 
-        // click <Class>[<object>].<method> [arg]: a button press and release; the handler runs in
-        // the release frame.
+        // click <Class>[<object>].<method> [arg]: a press and release of a visible, interactable
+        // button whose onClick calls that handler (with that argument); it runs in the release frame.
         static void Click(string rest)
         {
             string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) throw new CommandError("click <Class>.<method> [arg]");
-            string member;
-            MonoBehaviour target = FindComponent(parts[0], out member);
-            MethodInfo method = FindMethod(target.GetType(), member, parts.Length > 1 ? 1 : 0);
-            object[] args = parts.Length > 1 ? new object[] { Convert(parts[1], method.GetParameters()[0].ParameterType) } : new object[0];
+            string cls, which, member;
+            ParseSpec(parts[0], out cls, out which, out member);
+            string arg = parts.Length > 1 ? parts[1].Trim() : null;
+            List<KeyValuePair<Button, PersistentCall>> found = new List<KeyValuePair<Button, PersistentCall>>();
+            foreach (KeyValuePair<Button, PersistentCall> wired in WiredButtons())
+            {
+                PersistentCall call = wired.Value;
+                if (call.target.GetType().Name == cls && call.methodName == member && ArgumentText(call) == arg) found.Add(wired);
+            }
+            if (found.Count == 0) throw new CommandError("no button on screen calls " + cls + "." + member + (arg != null ? " " + arg : ""));
+            Button button = Pick(found, which, w => new[] { w.Value.target.name, w.Key.name }, cls).Key;
             EngineHost.SetMouseButton(true);
             Frame();
             EngineHost.SetMouseButton(false);
-            InFrame(() => method.Invoke(target, args));
+            InFrame(() => button.onClick.Invoke());
+        }
+
+        // Every visible, interactable button's persistent calls, in hierarchy order.
+        static List<KeyValuePair<Button, PersistentCall>> WiredButtons()
+        {
+            List<KeyValuePair<Button, PersistentCall>> wired = new List<KeyValuePair<Button, PersistentCall>>();
+            foreach (GameObject root in EngineHost.Roots())
+            {
+                Walk(root.transform, new Vector2(0, 0), true, t =>
+                {
+                    Button button = t.GetComponent<Button>();
+                    if (button == null || !button.interactable) return;
+                    foreach (PersistentCall call in button.onClick.persistentCalls) wired.Add(new KeyValuePair<Button, PersistentCall>(button, call));
+                });
+            }
+            return wired;
+        }
+
+        static string ArgumentText(PersistentCall call)
+        {
+            return call.argument == null ? null : System.Convert.ToString(call.argument, CultureInfo.InvariantCulture);
         }
 
         // type|toggle|slide <Class>.<field> <value>: set the control as a user would; its events
@@ -218,6 +246,7 @@ namespace PlayerHost
             FieldInfo field = FindField(owner.GetType(), member);
             object control = field == null ? null : field.GetValue(owner);
             if (control == null || !kind.IsInstanceOfType(control)) throw new CommandError(parts[0] + " is not a " + kind.Name);
+            if (!((Selectable)control).interactable) throw new CommandError(parts[0] + " is not interactable");
             Guard(() =>
             {
                 if (control is InputField)
@@ -246,6 +275,9 @@ namespace PlayerHost
             foreach (string name in names) objects.Add(FindObject(name));
             GameObject pressed = objects.Count > 0 ? objects[0] : null;
             if (pressed != null) EngineHost.pointerTarget = pressed.transform;
+            // An open dialog's backdrop (its root's Image) covers the table: the UI takes the
+            // pointer, as its raycaster would. A tooltip covers only its panel.
+            EngineHost.pointerOverUI = OpenDialogs().Exists(d => d.GetComponent<Image>() != null);
             EngineHost.SetMouseButton(true);
             if (pressed != null) SendMouse(pressed, "OnMouseDown");
             Frame();
@@ -257,6 +289,7 @@ namespace PlayerHost
             EngineHost.SetMouseButton(false);
             if (pressed != null) SendMouse(pressed, "OnMouseUp");
             Frame();
+            EngineHost.pointerOverUI = false;
         }
 
         // push <tableId> [text]: a OneSignal notification inviting to that table arrives.
@@ -281,7 +314,7 @@ namespace PlayerHost
         {
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
-                MethodInfo m = FindMethod(mb.GetType(), message, 0, false);
+                MethodInfo m = FindMethod(mb.GetType(), message);
                 if (m != null) Guard(() => m.Invoke(mb, null));
             }
         }
@@ -292,26 +325,39 @@ namespace PlayerHost
         // objects carrying Class).
         static MonoBehaviour FindComponent(string spec, out string member)
         {
-            int dot = spec.LastIndexOf('.');
-            if (dot < 0) throw new CommandError("expected <Class>.<name>, got '" + spec + "'");
-            member = spec.Substring(dot + 1);
-            string cls = spec.Substring(0, dot), which = null;
-            int open = cls.IndexOf('[');
-            if (open >= 0 && cls.EndsWith("]"))
-            {
-                which = cls.Substring(open + 1, cls.Length - open - 2);
-                cls = cls.Substring(0, open);
-            }
+            string cls, which;
+            ParseSpec(spec, out cls, out which, out member);
             List<MonoBehaviour> found = new List<MonoBehaviour>();
             foreach (MonoBehaviour mb in Active<MonoBehaviour>())
             {
                 if (mb.GetType().Name == cls) found.Add(mb);
             }
             if (found.Count == 0) throw new CommandError("no active " + cls);
-            if (which == null) return found[0];
-            foreach (MonoBehaviour mb in found)
+            return Pick(found, which, mb => new[] { mb.gameObject.name }, cls);
+        }
+
+        static void ParseSpec(string spec, out string cls, out string which, out string member)
+        {
+            int dot = spec.LastIndexOf('.');
+            if (dot < 0) throw new CommandError("expected <Class>.<name>, got '" + spec + "'");
+            member = spec.Substring(dot + 1);
+            cls = spec.Substring(0, dot);
+            which = null;
+            int open = cls.IndexOf('[');
+            if (open >= 0 && cls.EndsWith("]"))
             {
-                if (mb.gameObject.name == which) return mb;
+                which = cls.Substring(open + 1, cls.Length - open - 2);
+                cls = cls.Substring(0, open);
+            }
+        }
+
+        // The first one, or the one named which (by one of its names), or the one at index which.
+        static T Pick<T>(List<T> found, string which, Func<T, string[]> names, string cls)
+        {
+            if (which == null) return found[0];
+            foreach (T item in found)
+            {
+                if (Array.IndexOf(names(item), which) >= 0) return item;
             }
             int index;
             if (int.TryParse(which, out index) && index >= 0 && index < found.Count) return found[index];
@@ -335,17 +381,16 @@ namespace PlayerHost
             return go;
         }
 
-        static MethodInfo FindMethod(Type type, string name, int argc, bool required = true)
+        static MethodInfo FindMethod(Type type, string name)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(Members))
                 {
-                    if (m.Name == name && m.GetParameters().Length == argc) return m;
+                    if (m.Name == name && m.GetParameters().Length == 0) return m;
                 }
             }
-            if (!required) return null;
-            throw new CommandError(type.Name + " has no " + name + (argc == 0 ? "()" : "(arg)"));
+            return null;
         }
 
         static FieldInfo FindField(Type type, string name)
@@ -360,19 +405,11 @@ namespace PlayerHost
 
         static object Convert(string text, Type type)
         {
-            if (type == typeof(string)) return text;
             if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
-            if (type == typeof(float)) return ParseFloat(text);
-            if (type == typeof(bool))
-            {
-                string t = text.ToLowerInvariant();
-                if (t == "on" || t == "true" || t == "1") return true;
-                if (t == "off" || t == "false" || t == "0") return false;
-                throw new CommandError("expected on|off, got '" + text + "'");
-            }
-            if (type == typeof(GameObject)) return FindObject(text);
-            if (type == typeof(Transform)) return FindObject(text).transform;
-            throw new CommandError("cannot pass a " + type.Name);
+            string t = text.ToLowerInvariant();
+            if (t == "on" || t == "true" || t == "1") return true;
+            if (t == "off" || t == "false" || t == "0") return false;
+            throw new CommandError("expected on|off, got '" + text + "'");
         }
 
         static float ParseFloat(string text)
@@ -387,54 +424,61 @@ namespace PlayerHost
         static void Show()
         {
             Console.WriteLine("[" + EngineHost.currentScene + "]");
-            foreach (GameObject root in EngineHost.Roots()) ShowTree(root.transform, new Vector2(0, 0), true);
+            foreach (GameObject root in EngineHost.Roots()) Walk(root.transform, new Vector2(0, 0), true, ShowItem);
 
-            GameObject fgr = GameObject.Find("FGR");
-            if (fgr != null)
-            {
-                List<string> open = new List<string>();
-                for (int i = 0; i < fgr.transform.childCount; i++)
-                {
-                    Transform dialog = fgr.transform.GetChild(i);
-                    if (dialog.gameObject.activeSelf && !Closed(dialog)) open.Add(dialog.name);
-                }
-                if (open.Count > 0) Console.WriteLine("Dialogs: " + string.Join(", ", open));
-            }
+            List<Transform> open = OpenDialogs();
+            if (open.Count > 0) Console.WriteLine("Dialogs: " + string.Join(", ", open.ConvertAll(d => d.name)));
             if (GoogleMobileAds.Api.BannerView.isShowing) Console.WriteLine("Ad: banner");
             if (GoogleMobileAds.Api.InterstitialAd.isShowing) Console.WriteLine("Ad: interstitial");
             if (Table.instance != null) ShowTable(Table.instance);
         }
 
-        // Visible texts, input fields and named pictures, in hierarchy order. at = the summed
-        // anchored positions; placed = whether being off the canvas hides it (not inside a
-        // scroll view, whose content is reachable by scrolling).
-        static void ShowTree(Transform t, Vector2 at, bool placed)
+        // The FGR dialogs on screen.
+        static List<Transform> OpenDialogs()
+        {
+            List<Transform> open = new List<Transform>();
+            GameObject fgr = GameObject.Find("FGR");
+            for (int i = 0; fgr != null && i < fgr.transform.childCount; i++)
+            {
+                Transform dialog = fgr.transform.GetChild(i);
+                if (dialog.gameObject.activeSelf && !Closed(dialog)) open.Add(dialog);
+            }
+            return open;
+        }
+
+        // Visits what is visible, in hierarchy order. at = the summed anchored positions; placed =
+        // whether being off the canvas hides it (not inside a scroll view, whose content is
+        // reachable by scrolling).
+        static void Walk(Transform t, Vector2 at, bool placed, Action<Transform> visit)
         {
             if (!t.gameObject.activeSelf || Collapsed(t)) return;
             RectTransform rt = t as RectTransform;
             if (rt != null) at = new Vector2(at.x + rt.anchoredPosition.x, at.y + rt.anchoredPosition.y);
-            if (!placed || (Mathf.Abs(at.x) <= 800 && Mathf.Abs(at.y) <= 450))
-            {
-                Text text = t.GetComponent<Text>();
-                if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine(t.name + ": " + text.text.Replace("\n", " / "));
-                InputField input = t.GetComponent<InputField>();
-                if (input != null) Console.WriteLine(t.name + ": [input] " + input.text);
-                Image image = t.GetComponent<Image>();
-                if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
-                RawImage raw = t.GetComponent<RawImage>();
-                if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
-                Slider slider = t.GetComponent<Slider>();
-                if (slider != null) Console.WriteLine(t.name + ": [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
-                // The 3D table cloth (a textured plane).
-                MeshRenderer mesh = t.GetComponent<MeshRenderer>();
-                if (mesh != null && mesh.enabled && mesh.material.mainTexture != null) Console.WriteLine(t.name + ": [" + mesh.material.mainTexture.name + "]");
-            }
+            if (!placed || (Mathf.Abs(at.x) <= 800 && Mathf.Abs(at.y) <= 450)) visit(t);
             placed = placed && t.GetComponent<ScrollRect>() == null;
-            for (int i = 0; i < t.childCount; i++) ShowTree(t.GetChild(i), at, placed);
+            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), at, placed, visit);
+        }
+
+        // Texts, input fields, named pictures, sliders and the table cloth.
+        static void ShowItem(Transform t)
+        {
+            Text text = t.GetComponent<Text>();
+            if (text != null && !string.IsNullOrEmpty(text.text)) Console.WriteLine(t.name + ": " + text.text.Replace("\n", " / "));
+            InputField input = t.GetComponent<InputField>();
+            if (input != null) Console.WriteLine(t.name + ": [input] " + input.text);
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name) && image.color.a > 0.01f) Console.WriteLine(t.name + ": [" + image.sprite.name + "]");
+            RawImage raw = t.GetComponent<RawImage>();
+            if (raw != null && raw.texture != null && !string.IsNullOrEmpty(raw.texture.name) && raw.color.a > 0.01f) Console.WriteLine(t.name + ": [" + raw.texture.name + "]");
+            Slider slider = t.GetComponent<Slider>();
+            if (slider != null) Console.WriteLine(t.name + ": [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
+            // The 3D table cloth (a textured plane).
+            MeshRenderer mesh = t.GetComponent<MeshRenderer>();
+            if (mesh != null && mesh.enabled && mesh.material.mainTexture != null) Console.WriteLine(t.name + ": [" + mesh.material.mainTexture.name + "]");
         }
 
         // Scaled to nothing (the builders' canvas is 1600x900; panels the code slides away end
-        // up off it, which ShowTree checks).
+        // up off it, which Walk checks).
         static bool Collapsed(Transform t)
         {
             return Mathf.Abs(t.localScale.x) < 0.001f || Mathf.Abs(t.localScale.y) < 0.001f;
@@ -489,42 +533,33 @@ namespace PlayerHost
         static void Help()
         {
             Console.WriteLine("Commands: wait <s> | click <Class>[<object>].<method> [arg] | type|toggle|slide <Class>.<field> <value> | tap [object] | drag <card> [<over> ...] <target> | key <name> | push <tableId> [text] | show | help | quit");
+            // Class.method [arg], with [object] where several objects' buttons call the same.
+            List<PersistentCall> calls = WiredButtons().ConvertAll(w => w.Value);
+            List<string> buttons = new List<string>();
+            foreach (PersistentCall call in calls)
+            {
+                string cls = call.target.GetType().Name, handler = "." + call.methodName + (call.argument != null ? " " + ArgumentText(call) : "");
+                bool several = calls.Exists(c => c.target != call.target && c.target.GetType() == call.target.GetType() && c.methodName == call.methodName && ArgumentText(c) == ArgumentText(call));
+                string entry = cls + (several ? "[" + call.target.name + "]" : "") + handler;
+                if (!buttons.Contains(entry)) buttons.Add(entry);
+            }
+            Console.WriteLine("Buttons: " + string.Join(", ", buttons));
             Assembly game = typeof(Splash).Assembly;
-            HashSet<Type> seen = new HashSet<Type>();
+            List<string> controls = new List<string>();
             foreach (MonoBehaviour mb in Active<MonoBehaviour>())
             {
                 Type type = mb.GetType();
-                if (type.Assembly != game || !seen.Add(type)) continue;
-                List<string> handlers = new List<string>(), controls = new List<string>();
                 for (Type t = type; t != null && t.Assembly == game; t = t.BaseType)
                 {
-                    foreach (MethodInfo m in t.GetMethods(Members))
-                    {
-                        ParameterInfo[] ps = m.GetParameters();
-                        string param = ps.Length == 0 ? "" : ps.Length == 1 ? ParamName(ps[0].ParameterType) : null;
-                        if (m.ReturnType != typeof(void) || m.IsSpecialName || m.Name.Contains("<") || Array.IndexOf(UnityMessages, m.Name) >= 0 || param == null) continue;
-                        string entry = m.Name + (param.Length > 0 ? "(" + param + ")" : "");
-                        if (!handlers.Contains(entry)) handlers.Add(entry);
-                    }
                     foreach (FieldInfo f in t.GetFields(Members))
                     {
-                        if (f.FieldType == typeof(InputField)) controls.Add("type " + type.Name + "." + f.Name);
-                        if (f.FieldType == typeof(Toggle)) controls.Add("toggle " + type.Name + "." + f.Name);
-                        if (f.FieldType == typeof(Slider)) controls.Add("slide " + type.Name + "." + f.Name);
+                        Selectable control = f.GetValue(mb) as Selectable;
+                        string verb = control is InputField ? "type " : control is Toggle ? "toggle " : control is Slider ? "slide " : null;
+                        if (verb != null && control.interactable && control.gameObject.activeInHierarchy && !controls.Contains(verb + type.Name + "." + f.Name)) controls.Add(verb + type.Name + "." + f.Name);
                     }
                 }
-                if (handlers.Count > 0 || controls.Count > 0) Console.WriteLine(type.Name + ": " + string.Join(", ", handlers) + (controls.Count > 0 ? "; controls: " + string.Join(", ", controls) : ""));
             }
-        }
-
-        // The parameter types a click can pass, null for others.
-        static string ParamName(Type t)
-        {
-            if (t == typeof(int)) return "int";
-            if (t == typeof(float)) return "float";
-            if (t == typeof(string)) return "string";
-            if (t == typeof(bool)) return "bool";
-            return t == typeof(GameObject) || t == typeof(Transform) ? t.Name : null;
+            if (controls.Count > 0) Console.WriteLine("Controls: " + string.Join(", ", controls));
         }
     }
 }

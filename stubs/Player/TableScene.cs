@@ -85,8 +85,8 @@ namespace PlayerHost
             // Joker menu: child 0 holds the two choices (RawImages showing the card faces).
             RectTransform jokerMenu = Make.Rect("JokerMenu", canvas);
             RectTransform jokerPanel = Make.Image("Panel", jokerMenu).rectTransform;
-            JokerChoice("FirstJokerCard", jokerPanel, -100);
-            JokerChoice("SecondJokerCard", jokerPanel, 100);
+            JokerChoice("FirstJokerCard", jokerPanel, -100).OnClick(table, "JokerFirstCardClicked");
+            JokerChoice("SecondJokerCard", jokerPanel, 100).OnClick(table, "JokerSecondCardClicked");
             Make.Text("CHOOSE_JOKER", jokerPanel);
             jokerMenu.gameObject.SetActive(false);
             table.jokerMenu = jokerMenu;
@@ -189,11 +189,12 @@ namespace PlayerHost
             card.seriePlace = new int[] { -1, -1, -1 };
         }
 
-        static void JokerChoice(string name, Transform parent, float x)
+        static RectTransform JokerChoice(string name, Transform parent, float x)
         {
             RectTransform rt = Make.Rect(name, parent, x, 0);
             rt.gameObject.AddComponent<RawImage>().texture = Make.Texture("cards");
             rt.gameObject.AddComponent<Button>();
+            return rt;
         }
 
         static GameMenu GameMenu(Transform canvas, Transform prefabs)
@@ -201,10 +202,10 @@ namespace PlayerHost
             RectTransform root = Make.Rect("GameMenu", canvas);
             GameMenu menu = root.gameObject.AddComponent<GameMenu>();
 
-            Make.Button("PauseButton", root, null, -740, 400);
-            Make.Button("SettingsButton", root, null, -640, 400);
-            Make.Button("ScoreboardButton", root, null, 640, 400);
-            menu.zoomImage = Make.Button("ZoomButton", root, null, 740, -300).GetComponent<Image>();
+            Make.Button("PauseButton", root, null, -740, 400).OnClick(menu, "onPauseClicked");
+            Make.Button("SettingsButton", root, null, -640, 400).OnClick(menu, "onSettingsClicked");
+            Make.Button("ScoreboardButton", root, null, 640, 400).OnClick(menu, "onScoreboardClicked");
+            menu.zoomImage = Make.Button("ZoomButton", root, null, 740, -300).OnClick(menu, "onZoomClicked").GetComponent<Image>();
             menu.zoomSprites = new Sprite[] { Make.Sprite("zoom in"), Make.Sprite("zoom out") };
             menu.zoomImage.sprite = menu.zoomSprites[0];
             menu.zoomState = false;
@@ -217,7 +218,7 @@ namespace PlayerHost
             menu.handScore = Make.Text("HandScore", root);
             menu.handScore.rectTransform.anchoredPosition = new Vector2(0, -250);
 
-            RectTransform chatButton = Make.Button("ChatButton", root, null, 740, 300);
+            RectTransform chatButton = Make.Button("ChatButton", root, null, 740, 300).OnClick(menu, "onChatClicked");
             menu.chatButton = chatButton.gameObject;
 
             Vector2[] places = { new Vector2(-500, -380), new Vector2(-700, 0), new Vector2(0, 380), new Vector2(700, 0) };
@@ -241,11 +242,12 @@ namespace PlayerHost
             pp.chipIcon = Make.Sprite("chips");
 
             // A full-screen button behind the open panel closes it.
-            pp.btCancel = Make.Button("CloseProfileButton", root).gameObject;
-            pp.menuRoot = Make.Button("ProfileButton", root);
+            pp.btCancel = Make.Button("CloseProfileButton", root).OnClick(pp, "onCloseProfileClick").gameObject;
+            pp.menuRoot = Make.Button("ProfileButton", root).OnClick(pp, "onOpenProfileClick");
             pp.userProfileImage = Make.RawImage("ProfilePicture", pp.menuRoot);
             pp.addToFavImage = Make.Image("AddToFavButton", pp.menuRoot, 1, "add to favourites");
             pp.addToFavImage.gameObject.AddComponent<Button>();
+            pp.addToFavImage.rectTransform.OnClick(pp, "onAddToFavoriteClicked");
             pp.dealerImage = Make.Image("Dealer", pp.menuRoot, 1, "dealer").gameObject;
 
             // The turn timer: two half circles under one root.
@@ -266,7 +268,7 @@ namespace PlayerHost
             pp.closedNode = Make.Rect("ClosedNode", root, 0, 0);
 
             // The chat bubble, shown by showBubble.
-            pp.bubbleRect = Make.Button("Bubble", root);
+            pp.bubbleRect = Make.Button("Bubble", root).OnClick(pp, "onBubbleClicked");
             pp.bubbleText = Make.Text("BubbleText", pp.bubbleRect);
             pp.bubbleIndicatorLeft = Make.Image("BubbleIndicatorLeft", pp.bubbleRect).gameObject;
             pp.bubbleIndicatorRight = Make.Image("BubbleIndicatorRight", pp.bubbleRect).gameObject;
@@ -280,7 +282,7 @@ namespace PlayerHost
             Scoreboard sb = root.gameObject.AddComponent<Scoreboard>();
             sb.imgInside = Make.Image("Panel", root);
             Make.Text("SCOREBOARD", sb.imgInside.transform);
-            Make.Button("CloseButton", sb.imgInside.transform);
+            Make.Button("CloseButton", sb.imgInside.transform).OnClick(sb, "onCloseClicked");
             sb.usernameTexts = new Text[4];
             for (int i = 0; i < 4; i++)
             {
@@ -317,13 +319,16 @@ namespace PlayerHost
             RectTransform root = Make.Image("ChatMenu", parent).rectTransform;
             root.anchoredPosition = new Vector2(1600, 0);
             ChatMenu chat = root.gameObject.AddComponent<ChatMenu>();
-            Make.Button("CloseButton", root);
+            Make.Button("CloseButton", root).OnClick(chat, "onCloseChatMenu");
             chat.unseenMessageCountText = Make.Text("UnseenCount", root, "0");
             chat.whoisWritingText = Make.Text("WhoIsWriting", root);
             chat.playerNames = new Text[4];
             for (int i = 0; i < 4; i++)
             {
-                chat.playerNames[i] = Make.Text("PlayerName" + i, Make.Button("PlayerButton" + i, root));
+                RectTransform player = Make.Button("PlayerButton" + i, root);
+                // The other seats' names open their profiles; the user's own (seat 0) calls nothing.
+                if (i > 0) player.OnClick(chat, "onPlayerButtonClick", i);
+                chat.playerNames[i] = Make.Text("PlayerName" + i, player);
             }
             RectTransform scroll = Make.Rect("Messages", root);
             chat.scrollRect = scroll.gameObject.AddComponent<ScrollRect>();
@@ -332,7 +337,7 @@ namespace PlayerHost
             chat.keyboardPanel = Make.Rect("KeyboardPanel", root);
             chat.ifMessage = Make.Rect("MessageInput", chat.keyboardPanel).gameObject.AddComponent<InputField>();
             chat.ifMessage.onValueChanged.AddListener(text => chat.onChatFieldChange());
-            Make.Button("SendButton", chat.keyboardPanel, "SEND");
+            Make.Button("SendButton", chat.keyboardPanel, "SEND").OnClick(chat, "onSendMessageClick");
 
             // The unseen-messages badge on the chat button (its parent object is the badge).
             chat.unseenMessageBadgeCountText = Make.Text("BadgeCount", Make.Image("Badge", chatButton).transform, "0");
@@ -358,27 +363,27 @@ namespace PlayerHost
             RectTransform won = ResultScreen("YouWon", root, "YOU_WON");
             res.youWonChipsValueText = Make.Text("YouWonChips", won);
             res.youWonWinnerNameText = Make.Text("YouWonWinnerName", won);
-            Make.Button("ReturnToMenuButton", won, "RETURN_TO_MENU");
+            Make.Button("ReturnToMenuButton", won, "RETURN_TO_MENU").OnClick(res, "onReturnToMenuClick");
 
             RectTransform lost = ResultScreen("YouLost", root, "YOU_LOST");
             res.youLostWinnerNameText = Make.Text("YouLostWinnerName", lost);
             res.youLostChipsValueText = Make.Text("YouLostChips", lost);
             res.youLostChipsInfoText = Make.Text("YouLostChipsInfo", lost);
-            Make.Button("ReturnToMenuButton", lost, "RETURN_TO_MENU");
+            Make.Button("ReturnToMenuButton", lost, "RETURN_TO_MENU").OnClick(res, "onReturnToMenuClick");
 
             RectTransform congrats = ResultScreen("Congrats", root, "CONGRATULATIONS");
             res.congratsXPValueText = Make.Text("CongratsXp", congrats);
             res.congratsInARowValueText = Make.Text("CongratsInARow", congrats);
             res.congratsNextRewardText = Make.Text("CongratsNextReward", congrats);
-            Make.Button("ReturnToMenuButton", congrats, "RETURN_TO_MENU");
+            Make.Button("ReturnToMenuButton", congrats, "RETURN_TO_MENU").OnClick(res, "onReturnToMenuClick");
 
             RectTransform burned = ResultScreen("Burned", root, "YOU_ARE_BURNED");
             res.burnedPointsReturnText = Make.Text("BurnedPointsReturn", burned, "0");
             res.burnedChipsReturnValueText = Make.Text("BurnedChipsReturn", burned, "0");
             res.burnedTimeLeftText = Make.Text("BurnedTimeLeft", burned);
             res.scoreboardItem = ScoreboardItem("ScoreboardItem", burned);
-            Make.Button("ReturnToGameButton", burned, "RETURN_TO_GAME");
-            Make.Button("ReturnToMenuButton", burned, "RETURN_TO_MENU");
+            Make.Button("ReturnToGameButton", burned, "RETURN_TO_GAME").OnClick(res, "onReturnToGameAndPayChips");
+            Make.Button("ReturnToMenuButton", burned, "RETURN_TO_MENU").OnClick(res, "onReturnToMenuClick");
 
             res.youWonRoot = won.gameObject;
             res.youLostRoot = lost.gameObject;

@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.UI (Graphic, Text with a simple layout model, Image, RawImage, Selectable,
-// Button, Toggle, Slider, InputField, ScrollRect: they hold values and fire their events when set),
-// UnityEngine.Events (UnityEvent, UnityEvent<T>, UnityAction) and UnityEngine.EventSystems
+// Button with its onClick, Toggle, Slider, InputField, ScrollRect: they hold values and fire their
+// events when set), UnityEngine.Events (UnityEvent with the scene's persistent calls, UnityEvent<T>,
+// UnityAction) and UnityEngine.EventSystems
 // (EventSystem with a host-set IsPointerOverGameObject).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -16,10 +18,54 @@ namespace UnityEngine.Events
     {
         protected List<Delegate> listeners = new List<Delegate>();
 
-        internal UnityEventBase CloneFor(Dictionary<object, object> map)
+        internal virtual UnityEventBase CloneFor(Dictionary<object, object> map)
         {
             UnityEventBase copy = (UnityEventBase)MemberwiseClone();
             copy.listeners = listeners.ConvertAll(d => Object.CloneDelegate(d, map));
+            return copy;
+        }
+    }
+
+    // A call the scene file holds for an event: the target, its public method's name and the fixed
+    // argument the inspector gives (null for none).
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object argument;
+
+        internal MethodInfo Method
+        {
+            get { return target.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance, argument == null ? Type.EmptyTypes : new[] { argument.GetType() }); }
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        List<PersistentCall> calls = new List<PersistentCall>();
+
+        public IReadOnlyList<PersistentCall> persistentCalls
+        {
+            get { return calls; }
+        }
+
+        // What the editor stores when a handler is picked for the event; the method must exist.
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
+        {
+            PersistentCall call = new PersistentCall { target = target, methodName = methodName, argument = argument };
+            if (call.Method == null) throw new ArgumentException(target.GetType().Name + " has no public " + methodName);
+            calls.Add(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (PersistentCall call in calls.ToArray()) call.Method.Invoke(call.target, call.argument == null ? null : new[] { call.argument });
+        }
+
+        internal override UnityEventBase CloneFor(Dictionary<object, object> map)
+        {
+            UnityEvent copy = (UnityEvent)base.CloneFor(map);
+            copy.calls = calls.ConvertAll(c => new PersistentCall { target = (Object)Object.CloneValue(c.target, map), methodName = c.methodName, argument = c.argument });
             return copy;
         }
     }
@@ -120,6 +166,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        public UnityEvent onClick = new UnityEvent();
     }
 
     public class Toggle : Selectable
