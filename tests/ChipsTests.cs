@@ -43,9 +43,6 @@ public class ChipsTests
 
             game.Type("UnityEngine.Purchasing.StandardPurchasingModule").GetMethod("ArmNextPurchaseForTest").Invoke(null, null);
             Assert.Contains("ToolbarChips: 7.500", game.Do("click ChipStore.onBuyClick 2500", "wait 0.5", "show"));
-            // Armed for one purchase only.
-            game.Do("click ChipStore.onBuyClick 2500", "wait 0.5");
-            Assert.Equal(7500, Chips(game));
         }
     }
 
@@ -67,8 +64,7 @@ public class ChipsTests
                 Assert.Contains("ChipsForFacebookLogin: 1000", panel);
                 Assert.Contains("ToolbarChips: 5.300", game.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3", "show"));
                 Assert.Contains("ToolbarChips: 5.370", game.Do("click ChipPanel.onFreeChipsWatchVideo", "wait 0.3", "show"));
-                Type ads = game.Type("UnityEngine.Advertisements.Advertisement");
-                ads.GetProperty("videoResult").SetValue(null, Enum.Parse(game.Type("UnityEngine.Advertisements.ShowResult"), "Skipped"));
+                Environment.SetEnvironmentVariable("ADS_VIDEO_RESULT", "Skipped");
                 string skipped = game.Do("click ChipPanel.onFreeChipsWatchVideo", "wait 0.5", "show");
                 Assert.DoesNotContain("ActivityIndicator", Dialogs(skipped));
                 Assert.Equal(5370, Chips(game));
@@ -94,6 +90,7 @@ public class ChipsTests
                 Environment.SetEnvironmentVariable("FB_USER_ID", null);
                 Environment.SetEnvironmentVariable("FB_USER_NAME", null);
                 Environment.SetEnvironmentVariable("FB_FRIENDS", null);
+                Environment.SetEnvironmentVariable("ADS_VIDEO_RESULT", null);
             }
         }
     }

@@ -7,8 +7,7 @@ public class LoginTests
 {
     const string ToMenu = "wait 9.5";
 
-    /// <summary>Runs the commands, then frames until the screen passes the check or 5 s have passed
-    /// (server answers come in real time); returns the last screen.</summary>
+    /// <summary>The user name the client was given at login.</summary>
     static string Name(Session game)
     {
         return (string)game.Static("Common", "username");

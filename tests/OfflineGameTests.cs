@@ -122,6 +122,28 @@ public class OfflineGameTests
     }
 
     [Fact]
+    public void DraggingAHandCardOverAnotherOrLeftMostReordersTheHand()
+    {
+        Session game = StartOfflineGame();
+        Assert.Contains("Your hand: Maca13A Maca12B", game.Screen());
+        Assert.Contains("Your hand: Maca13A Sinek3B Maca12B", game.Do("drag Sinek3B Maca13A", "show"));
+        // On its way to LeftMost the card passes over its neighbour.
+        Assert.Contains("Your hand: Maca9B Maca13A Sinek3B", game.Do("drag Maca9B Karo1A LeftMost", "show"));
+    }
+
+    [Fact]
+    public void ASeatsProfileShowsItsNameBurnsAndScoreAndClosesAfterThreeSecondsOrAtOnce()
+    {
+        Session game = StartOfflineGame();
+        const string open = "click PlayerProfile[PlayerProfileWest].onOpenProfileClick";
+        string screen = game.Do(open, "wait 0.5", "show");
+        Assert.Contains("Name: West\nBurnIcon: [burns]\nBurnCount: 0\nScoreOut: 0\n", screen.Replace("\r", ""));
+        Assert.DoesNotContain("Name: West", game.Do("wait 3", "show"));
+        Assert.Contains("Name: West", game.Do(open, "wait 0.5", "show"));
+        Assert.DoesNotContain("Name: West", game.Do("click PlayerProfile[PlayerProfileWest].onCloseProfileClick", "wait 0.5", "show"));
+    }
+
+    [Fact]
     public void PauseAsksFirstAndYesLeavesToTheMenuThroughTheInterstitial()
     {
         Session game = StartOfflineGame();

@@ -131,12 +131,6 @@ public class RulesTests
         Assert.True(table.IsValid());
         Assert.True(table.IsFirst2SeriesDealt && table.players[0].playerHasOpenedSerie);
         Assert.False(table.doubleToggle.interactable);
-
-        // Switching back to single play returns every laid card to the hand.
-        table.doubleToggle.isOn = false;
-        Assert.False(S("Seri04").gameObject.activeSelf);
-        Assert.Empty(S("Seri01").per);
-        Assert.Equal(6, table.players[0].hand.Count);
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements, 2.x API as AdManager calls it). A placement
 // is ready unless a video is playing; Show plays it and reports the result on a later frame.
-// The result is a setting: Advertisement.videoResult when a test has set it, else environment
-// variable ADS_VIDEO_RESULT (Finished, Skipped or Failed), else Finished.
+// The result is a setting: environment variable ADS_VIDEO_RESULT (Finished, Skipped or Failed),
+// else Finished.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -21,19 +21,14 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         static bool playing;
-        static ShowResult? setResult;
 
         /// <summary>
-        /// What a shown video reports. Setting it (tests) overrides ADS_VIDEO_RESULT.
+        /// What a shown video reports.
         /// </summary>
         public static ShowResult videoResult
         {
             get
             {
-                if (setResult.HasValue)
-                {
-                    return setResult.Value;
-                }
                 ShowResult fromEnvironment;
                 string text = Environment.GetEnvironmentVariable("ADS_VIDEO_RESULT");
                 if (text != null && Enum.TryParse(text.Trim(), true, out fromEnvironment)
@@ -43,7 +38,6 @@ namespace UnityEngine.Advertisements
                 }
                 return ShowResult.Finished;
             }
-            set { setResult = value; }
         }
 
         public static bool IsReady(string placementId)

@@ -298,14 +298,8 @@ namespace GameServer
         static void LeaveTable(User u, JsonNode m)
         {
             Table t = TableOf(u);
-            if (t == null)
-            {
-                // Results re-sends leaveTable every frame; answer a seatless user at most once a second.
-                if ((DateTime.UtcNow - u.LastLeaveAnswer).TotalSeconds < 1) return;
-            }
-            else if (t.Phase == Phase.Lobby) LeaveLobby(t, u);
-            else LeaveGame(t, u);
-            u.LastLeaveAnswer = DateTime.UtcNow;
+            if (t != null && t.Phase == Phase.Lobby) LeaveLobby(t, u);
+            else if (t != null) LeaveGame(t, u);
             Emit(u, "leaveTableResponse", "ok");
         }
 

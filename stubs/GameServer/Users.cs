@@ -22,7 +22,6 @@ namespace GameServer
         public HashSet<int> Favourites = new HashSet<int>();
         public Session Session;
         public int TableId = -1;
-        public DateTime LastLeaveAnswer;
 
         public int Rank { get { return Server.XpToRank(Xp); } }
     }

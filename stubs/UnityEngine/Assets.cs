@@ -51,30 +51,21 @@ namespace UnityEngine
         {
             offsets[name] = value;
         }
-
-        internal Material Copy()
-        {
-            Material m = new Material { name = name + " (Instance)", mainTexture = mainTexture };
-            foreach (KeyValuePair<string, Vector2> kv in offsets) m.offsets[kv.Key] = kv.Value;
-            return m;
-        }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material sharedMaterial;
         [NonSerialized] Material m_material;
 
-        // The renderer's own copy of the shared material, made on first use, as in Unity.
+        // The renderer's own material, made on first use, as in Unity.
         public Material material
         {
             get
             {
-                if (m_material == null) m_material = sharedMaterial != null ? sharedMaterial.Copy() : new Material { name = "Default-Material (Instance)" };
+                if (m_material == null) m_material = new Material { name = "Default-Material (Instance)" };
                 return m_material;
             }
-            set { sharedMaterial = m_material = value; }
         }
     }
 

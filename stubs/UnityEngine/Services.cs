@@ -133,7 +133,6 @@ namespace UnityEngine
                     m_language = Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), true, out lang) ? lang : SystemLanguage.English;
                 return m_language.Value;
             }
-            set { m_language = value; }
         }
     }
 
