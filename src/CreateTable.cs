@@ -43,6 +43,7 @@ public class CreateTable : MenuBase
             rivalUserFBids[i] = string.Empty;
             rivalUserIds[i] = 0;
         }
+        entryFee.text = PlayerPrefs.GetInt("defaultEntryFee").ToString();
 
         SocketIOManager.instance.addMessageListener("createTableResponse", gameObject, "onCreateTableResponse");
         SocketIOManager.instance.addMessageListener("closeTableResponse", gameObject, "onCloseTableResponse");

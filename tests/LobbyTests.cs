@@ -39,10 +39,13 @@ public class LobbyTests
         {
             Session a = LoggedIn(server.url);
             Session b = LoggedIn(server.url);
-            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateOrJoin.onCreateGameClicked", "wait 0.5", "click CreateTable.onBtIncEntryFeeClicked",
+            // The default fee set in Settings is where a new table starts.
+            a.Do("click BottomBar.onSettingsMenuClicked", "wait 1", "click SettingsMenu.onEntryFeeInc", "click SettingsMenu.onBackClicked", "wait 1");
+            Assert.Contains("EntryFeeValue: 100", a.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.5", "show"));
+            a.Await("WAITING_FOR_OTHER_PLAYERS", "click CreateTable.onBtIncEntryFeeClicked",
                 "click CreateTable.onBtIncEntryFeeClicked", "click CreateTable.onBtDecEntryFeeClicked", "click CreateTable.onChatOnClicked", "click CreateTable.onCreateGameClicked");
             string list = b.Await("TableEntryFee", "click CreateOrJoin.onJoinGameClicked");
-            Assert.Contains("TableEntryFee: 100", list);
+            Assert.Contains("TableEntryFee: 150", list);
             Assert.Contains("TablePlayer1: " + Name(a), list);
 
             Assert.Contains("Rival1Name: " + Name(a), b.Await("Rival1Name", "click TableItem.onJoinClicked"));
@@ -64,9 +67,9 @@ public class LobbyTests
             Assert.Equal(true, b.Static("TableNode", "showChatMenu"));
 
             // Back in the menu the chips come from the server, less the entry fee.
-            string menu = a.Await("ToolbarChips: 4.900", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked");
+            string menu = a.Await("ToolbarChips: 4.850", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked");
             Assert.Contains("[MenuScene]", menu);
-            Assert.Contains("ToolbarChips: 4.900", menu);
+            Assert.Contains("ToolbarChips: 4.850", menu);
         }
     }
 
