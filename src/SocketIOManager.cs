@@ -40,7 +40,14 @@ public class SocketIOManager : DoOnMainThread {
 			return;
 		}
 		if (socket != null) return;
+		connect(3);
+	}
 
+	/// <summary>
+	/// Connect() throws when the server's first frame comes before it returns (WebSocketSharp's Action.BeginInvoke
+	/// is not supported on .NET) and that socket delivers nothing: a new one is tried, _tries sockets in all.
+	/// </summary>
+	void connect(int _tries) {
 		WebSocket _socket = new WebSocket(Common.nodeJsUrl);
 		socket = _socket;
 		_socket.Log.Output = (logData, logFile) => { };
@@ -51,7 +58,15 @@ public class SocketIOManager : DoOnMainThread {
 			try {
 				_socket.Connect();
 			} catch (System.Exception) {
-				onMainThread(() => { if (socket == _socket) onSocketError(); });
+				onMainThread(() => {
+					if (socket != _socket) return;
+					if (_tries > 1) {
+						close();
+						connect(_tries - 1);
+					} else {
+						onSocketError();
+					}
+				});
 			}
 		}).Start();
 	}

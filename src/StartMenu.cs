@@ -56,6 +56,7 @@ public class StartMenu : MenuBase
         else
         {
             ActivityIndicator.instance().show();
+            SocketIOManager.instance.addMessageListener("offerGameResponse", MenuChanger.instance.gameObject, "onOfferGameResponse");
             SocketIOManager.instance.addMessageListener("getUserDataResponse", gameObject, "onGetUserDataResponse");
             JSONObject _json = new JSONObject(JSONObject.Type.OBJECT);
             _json.AddField("token", Common.userToken);

@@ -80,6 +80,8 @@ public class LobbyTests
         {
             Session a = LoggedIn(server.url);
             Session online = LoggedIn(server.url);
+            // The online player comes back to the menu from an offline game first.
+            online.Do("click CreateOrJoin.onBackClicked", "wait 0.5", "click StartMenu.onPlayOfflineClicked", "wait 4", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked", "wait 1");
             Session away = LoggedIn(server.url);
             // The away player's app is closed.
             away.Quit();

@@ -156,6 +156,8 @@ public class ProfileTests
                 Session bob = Facebook(server, "6202", "Bob");
                 bob.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
                 Session ayse = Facebook(server, "6201", "Ayse", "6202:Bob,6299:Nobody");
+                // Ayse comes back to the menu from an offline game first.
+                ayse.Do("click CreateOrJoin.onBackClicked", "wait 0.5", "click StartMenu.onPlayOfflineClicked", "wait 4", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked", "wait 1");
                 string[] everyone = { Name(guest), "Ayse", "Bob" };
 
                 string byXp = ayse.Do("click BottomBar.onRankingsMenuClicked", "wait 0.8", "show");

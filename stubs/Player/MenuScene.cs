@@ -58,7 +58,6 @@ namespace PlayerHost
             changer.tweenDuration = 0.2f;
 
             MenuPrefabs(prefabs);
-            Make.Obj("FBUtils").AddComponent<FBUtils>();
         }
 
         static StartMenu StartMenu(Transform canvas)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's scene file of the splash (build index 0): the two logos and their
-// backgrounds for Splash, plus the persistent store and ads services (IAPUtil, AdManager keep
-// themselves with DontDestroyOnLoad, so the first scene is where they are created once).
+// backgrounds for Splash, plus the persistent store, ads and Facebook services (IAPUtil, AdManager
+// keep their object with DontDestroyOnLoad and FBUtils lives on it, so the first scene is where
+// they are created once).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,6 +42,7 @@ namespace PlayerHost
             GameObject go = Make.Obj("Services");
             go.AddComponent<IAPUtil>();
             go.AddComponent<AdManager>();
+            go.AddComponent<FBUtils>();
         }
     }
 }
