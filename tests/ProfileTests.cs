@@ -12,7 +12,7 @@ public class ProfileTests
     static Session Guest(GameServerProcess server)
     {
         Session game = new Session(server.url);
-        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked", "wait 0.7");
+        game.Await("CREATE_TABLE", ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onPlayAsGuestClicked");
         return game;
     }
 
@@ -23,7 +23,7 @@ public class ProfileTests
         Environment.SetEnvironmentVariable("FB_USER_NAME", name);
         Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
         Session game = new Session(server.url);
-        game.Do(ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onSignUpFacebookClicked", "wait 0.7");
+        game.Await("CREATE_TABLE", ToMenu, "click StartMenu.onPlayOnlineClicked", "wait 0.5", "click LoginMenu.onSignUpFacebookClicked");
         return game;
     }
 
