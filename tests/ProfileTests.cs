@@ -116,11 +116,11 @@ public class ProfileTests
                 Assert.Contains("[Scene]", owner.Do("click CreateTable.onStartGameClicked", "wait 1.5", "show"));
 
                 // The joiner sits in chair 1, the owner's west seat.
-                string profile = owner.Do("click PlayerProfile[PlayerProfileWest].onAddToFavoriteClicked", "wait 0.4", "show");
+                string profile = owner.Await("ProfileName", "click PlayerProfile[PlayerProfileWest].onAddToFavoriteClicked");
                 Assert.Contains("ProfileName: " + Name(mate), profile);
                 Assert.Contains("AddFavText: Add to favorites", profile);
-                Assert.Contains("AddFavText: Remove from favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
-                Assert.Contains("AddFavText: Add to favorites", owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.2", "show"));
+                Assert.Contains("AddFavText: Remove from favorites", owner.Await("AddFavText: Remove", "click ProfileDialog.onAddToFavClick"));
+                Assert.Contains("AddFavText: Add to favorites", owner.Await("AddFavText: Add", "click ProfileDialog.onAddToFavClick"));
                 owner.Do("click ProfileDialog.onAddToFavClick", "wait 0.4", "click ProfileDialog.onCloseClick", "wait 0.4");
                 // A bot's seat has no favourite button.
                 Assert.Contains("? no ", owner.Do("click PlayerProfile[PlayerProfileNorth].onAddToFavoriteClicked"));

@@ -207,7 +207,7 @@ namespace PlayerHost
                 if (call.target.GetType().Name == cls && call.methodName == member && ArgumentText(call) == arg) found.Add(wired);
             }
             if (found.Count == 0) throw new CommandError("no button on screen calls " + cls + "." + member + (arg != null ? " " + arg : ""));
-            Button button = Pick(found, which, w => new[] { w.Value.target.name, w.Key.name }, cls).Key;
+            Button button = Pick(found, which, w => w.Value.target.name, cls).Key;
             EngineHost.SetMouseButton(true);
             Frame();
             EngineHost.SetMouseButton(false);
@@ -255,7 +255,7 @@ namespace PlayerHost
                 }
                 else if (control is Toggle)
                 {
-                    ((Toggle)control).isOn = (bool)Convert(parts[1], typeof(bool));
+                    ((Toggle)control).isOn = OnOff(parts[1]);
                 }
                 else
                 {
@@ -298,7 +298,7 @@ namespace PlayerHost
             string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) throw new CommandError("push <tableId> [text]");
             Dictionary<string, object> data = new Dictionary<string, object>();
-            data["tableId"] = (int)Convert(parts[0], typeof(int));
+            data["tableId"] = int.Parse(parts[0], CultureInfo.InvariantCulture);
             if (!OneSignal.DeliverNotification(data, parts.Length > 1 ? parts[1] : "")) throw new CommandError("OneSignal is not initialised yet");
         }
 
@@ -333,7 +333,7 @@ namespace PlayerHost
                 if (mb.GetType().Name == cls) found.Add(mb);
             }
             if (found.Count == 0) throw new CommandError("no active " + cls);
-            return Pick(found, which, mb => new[] { mb.gameObject.name }, cls);
+            return Pick(found, which, mb => mb.gameObject.name, cls);
         }
 
         static void ParseSpec(string spec, out string cls, out string which, out string member)
@@ -351,13 +351,13 @@ namespace PlayerHost
             }
         }
 
-        // The first one, or the one named which (by one of its names), or the one at index which.
-        static T Pick<T>(List<T> found, string which, Func<T, string[]> names, string cls)
+        // The first one, or the one whose object is named which, or the one at index which.
+        static T Pick<T>(List<T> found, string which, Func<T, string> name, string cls)
         {
             if (which == null) return found[0];
             foreach (T item in found)
             {
-                if (Array.IndexOf(names(item), which) >= 0) return item;
+                if (name(item) == which) return item;
             }
             int index;
             if (int.TryParse(which, out index) && index >= 0 && index < found.Count) return found[index];
@@ -403,9 +403,8 @@ namespace PlayerHost
             throw new CommandError(type.Name + " has no field " + name);
         }
 
-        static object Convert(string text, Type type)
+        static bool OnOff(string text)
         {
-            if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
             string t = text.ToLowerInvariant();
             if (t == "on" || t == "true" || t == "1") return true;
             if (t == "off" || t == "false" || t == "0") return false;
