@@ -43,7 +43,7 @@ public class ChipsTests
             Assert.Contains("ToolbarChips: 5.000", unpaid);
 
             game.Type("UnityEngine.Purchasing.StandardPurchasingModule").GetMethod("ArmNextPurchaseForTest").Invoke(null, null);
-            Assert.Contains("ToolbarChips: 7.500", game.Do("click ChipStore.onBuyClick 2500", "wait 0.5", "show"));
+            Assert.Contains("ToolbarChips: 7.500", game.Await("ToolbarChips: 7.500", "click ChipStore.onBuyClick 2500"));
         }
     }
 
@@ -63,28 +63,28 @@ public class ChipsTests
                 Assert.Contains("ChipsForRateApp: 300", panel);
                 Assert.Contains("ChipsForWatchVideo: 70", panel);
                 Assert.Contains("ChipsForFacebookLogin: 1000", panel);
-                Assert.Contains("ToolbarChips: 5.300", game.Do("click ChipPanel.onFreeChipsRateClicked", "wait 0.3", "show"));
-                Assert.Contains("ToolbarChips: 5.370", game.Do("click ChipPanel.onFreeChipsWatchVideo", "wait 0.3", "show"));
+                Assert.Contains("ToolbarChips: 5.300", game.Await("ToolbarChips: 5.300", "click ChipPanel.onFreeChipsRateClicked"));
+                Assert.Contains("ToolbarChips: 5.370", game.Await("ToolbarChips: 5.370", "click ChipPanel.onFreeChipsWatchVideo"));
                 Environment.SetEnvironmentVariable("ADS_VIDEO_RESULT", "Skipped");
                 string skipped = game.Do("click ChipPanel.onFreeChipsWatchVideo", "wait 0.5", "show");
                 Assert.DoesNotContain("ActivityIndicator", Dialogs(skipped));
                 Assert.Equal(5370, Chips(game));
 
                 // Offered to the guest only; it turns the guest's own account into the Facebook one.
-                string linked = game.Do("click ChipPanel.onFreeChipsFacebook", "wait 0.6", "show");
+                string linked = game.Await("ToolbarChips: 6.370", "click ChipPanel.onFreeChipsFacebook");
                 Assert.Contains("ToolbarName: Cem", linked);
                 Assert.Contains("ToolbarChips: 6.370", linked);
                 Assert.DoesNotContain("ChipsForFacebookLogin", linked);
                 Assert.Equal("7301", game.Static("Common", "fbUserId"));
                 Assert.Equal(guestToken, game.Static("Common", "userToken"));
 
-                Assert.Contains("ToolbarChips: 6.770", game.Do("click ChipPanel.onFreeChipsInvite", "wait 0.4", "show"));
+                Assert.Contains("ToolbarChips: 6.770", game.Await("ToolbarChips: 6.770", "click ChipPanel.onFreeChipsInvite"));
                 string again = game.Do("click ChipPanel.onFreeChipsInvite", "wait 0.4", "show");
                 Assert.Contains("Message: You can invite friends for free chips once a day.", again);
                 Assert.Equal(6770, Chips(game));
                 // The next day (an invite stored under another day of the year) it is allowed again.
                 game.Type("UnityEngine.PlayerPrefs").GetMethod("SetInt").Invoke(null, new object[] { "canInvite", DateTime.Now.DayOfYear - 1 });
-                Assert.Contains("ToolbarChips: 7.170", game.Do("click MessageDialog.onOkClicked", "click ChipPanel.onFreeChipsInvite", "wait 0.4", "show"));
+                Assert.Contains("ToolbarChips: 7.170", game.Await("ToolbarChips: 7.170", "click MessageDialog.onOkClicked", "click ChipPanel.onFreeChipsInvite"));
             }
             finally
             {
@@ -137,13 +137,15 @@ public class ChipsTests
             string offer = player.Do("push " + owner.Static("TableNode", "tableId") + " Come and play", "wait 0.4", "show");
             Assert.Contains("Message: Come and play", offer);
             Assert.Contains("OkText: Yes", offer);
-            Assert.Contains("Rival1Name: " + owner.Static("Common", "username"), player.Do("click MessageDialog.onOkClicked", "wait 0.6", "show"));
-            Assert.Contains("Rival1Name: " + player.Static("Common", "username"), owner.Do("wait 0.2", "show"));
+            Assert.Contains("Rival1Name: " + owner.Static("Common", "username"), player.Await("Rival1Name", "click MessageDialog.onOkClicked"));
+            Assert.Contains("Rival1Name: " + player.Static("Common", "username"), owner.Await("Rival1Name: " + player.Static("Common", "username")));
 
             Session mate = Guest(server);
-            Assert.Contains("Ad: banner", mate.Do("click CreateOrJoin.onJoinGameClicked", "wait 0.4", "click TableItem.onJoinClicked", "wait 0.4", "show"));
-            owner.Do("click CreateTable.onStartGameClicked", "wait 1");
-            string atTable = mate.Do("wait 0.5", "show");
+            mate.Await("JoinText", "click CreateOrJoin.onJoinGameClicked");
+            Assert.Contains("Ad: banner", mate.Await("Rival1Name", "click TableItem.onJoinClicked"));
+            owner.Await("Name: " + mate.Static("Common", "username"));
+            owner.Do("click CreateTable.onStartGameClicked");
+            string atTable = mate.Await("[Scene]");
             Assert.Contains("[Scene]", atTable);
             Assert.Contains("Ad: banner", atTable);
             string menu = mate.Await("[MenuScene]", "click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked");

@@ -47,6 +47,12 @@ public class ProfileTests
         return screen.Split('\n').Where(l => l.StartsWith(label + ": ")).Select(l => l.Substring(label.Length + 2).Trim()).ToList();
     }
 
+    // Runs the commands and waits for the server's list of that many rows.
+    static string Rows(Session game, int count, params string[] commands)
+    {
+        return game.Await(s => Lines(s, "RowName").Count == count, commands);
+    }
+
     [Fact]
     public void AGuestSeesTheOwnProfileAndKeepsAPickedAvatarButCannotRenameOrUseFavourites()
     {
@@ -86,7 +92,7 @@ public class ProfileTests
                 Session game = Facebook(server, "6001", "Ayse");
                 string editing = game.Do("click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onEditNameClicked", "wait 0.4", "show");
                 Assert.Contains("ProfileNameInput: [input] Ayse", editing);
-                Assert.Contains("ToolbarName: Ayse Nur", game.Do("type ProfileMenu.profileName Ayse Nur", "wait 0.4", "show"));
+                Assert.Contains("ToolbarName: Ayse Nur", game.Await("ToolbarName: Ayse Nur", "type ProfileMenu.profileName Ayse Nur"));
 
                 // The restart logs in with the Facebook name "Ayse" again; the server keeps the new one.
                 Session again = new Session(server.url, game.prefsFile);
@@ -110,10 +116,12 @@ public class ProfileTests
                 owner.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.4",
                     "click CreateTable.onRivalSelectClicked 1", "wait 0.4", "click SelectRivalMenu.onAddaBotClick", "wait 0.4",
                     "click CreateTable.onRivalSelectClicked 2", "wait 0.4", "click SelectRivalMenu.onAddaBotClick", "wait 0.4",
-                    "click CreateTable.onCreateGameClicked", "wait 0.4");
+                    "click CreateTable.onCreateGameClicked");
                 Session mate = Guest(server);
-                mate.Do("click CreateOrJoin.onJoinGameClicked", "wait 0.4", "click TableItem.onJoinClicked", "wait 0.4");
-                Assert.Contains("[Scene]", owner.Do("click CreateTable.onStartGameClicked", "wait 1.5", "show"));
+                mate.Await("JoinText", "click CreateOrJoin.onJoinGameClicked");
+                mate.Do("click TableItem.onJoinClicked");
+                owner.Await("Rival1Name: " + Name(mate));
+                Assert.Contains("[Scene]", owner.Await("[Scene]", "click CreateTable.onStartGameClicked"));
 
                 // The joiner sits in chair 1, the owner's west seat.
                 string profile = owner.Await("ProfileName", "click PlayerProfile[PlayerProfileWest].onAddToFavoriteClicked");
@@ -126,7 +134,7 @@ public class ProfileTests
                 Assert.Contains("? no ", owner.Do("click PlayerProfile[PlayerProfileNorth].onAddToFavoriteClicked"));
 
                 owner.Do("click GameMenu.onPauseClicked", "wait 0.4", "click MessageDialog.onOkClicked", "wait 0.6");
-                string list = owner.Do("click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onFavoritesClicked", "wait 0.6", "show");
+                string list = owner.Await("RivalName", "click Toolbar.onProfileMenuClick", "wait 0.4", "click ProfileMenu.onFavoritesClicked");
                 Assert.Contains("SELECT_RIVAL: Favorites", list);
                 Assert.Equal(new[] { Name(mate) }, Lines(list, "RivalName"));
                 string again = owner.Await("ProfileName", "click RivalItem.onSelectClicked");
@@ -149,28 +157,28 @@ public class ProfileTests
             {
                 // Chips: the guest 5500, Bob 6500, Ayse 6000; xp is 0 for all.
                 Session guest = Guest(server);
-                guest.Do("click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                guest.Await("ToolbarChips: 5.500", "click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked");
                 Session bob = Facebook(server, "6202", "Bob");
-                bob.Do("click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked", "wait 0.3");
+                bob.Await("ToolbarChips: 6.500", "click ChipPanel.onFreeChipClicked", "wait 0.6", "click ChipPanel.onFreeChipsRateClicked");
                 Session ayse = Facebook(server, "6201", "Ayse", "6202:Bob,6299:Nobody");
                 // Ayse comes back to the menu from an offline game first.
                 ayse.Do("click CreateOrJoin.onBackClicked", "wait 0.5", "click StartMenu.onPlayOfflineClicked", "wait 4", "click GameMenu.onPauseClicked", "click MessageDialog.onOkClicked", "wait 1");
                 string[] everyone = { Name(guest), "Ayse", "Bob" };
 
-                string byXp = ayse.Do("click BottomBar.onRankingsMenuClicked", "wait 0.8", "show");
+                string byXp = Rows(ayse, 3, "click BottomBar.onRankingsMenuClicked");
                 Assert.Equal(everyone.OrderBy(n => n), Lines(byXp, "RowName").OrderBy(n => n));
                 Assert.Equal(new[] { "1", "2", "3" }, Lines(byXp, "RowPosition"));
                 Assert.Equal(new[] { "0", "0", "0" }, Lines(byXp, "RowXp"));
-                string byRank = ayse.Do("click RankingsMenu.onSortClicked 0", "wait 0.2", "show");
+                string byRank = Rows(ayse, 3, "click RankingsMenu.onSortClicked 0");
                 Assert.Equal(everyone.OrderBy(n => n), Lines(byRank, "RowName").OrderBy(n => n));
-                string byChips = ayse.Do("click RankingsMenu.onSortClicked 2", "wait 0.2", "show");
+                string byChips = Rows(ayse, 3, "click RankingsMenu.onSortClicked 2");
                 Assert.Equal(new[] { "Bob", "Ayse", Name(guest) }, Lines(byChips, "RowName"));
                 Assert.Equal(new[] { "6.500", "6.000", "5.500" }, Lines(byChips, "RowChips"));
 
-                string friends = ayse.Do("click RankingsMenu.onFriendListClick", "wait 0.2", "show");
+                string friends = Rows(ayse, 2, "click RankingsMenu.onFriendListClick");
                 Assert.Equal(new[] { "Bob", "Ayse" }, Lines(friends, "RowName"));
                 // Sorting on the friends tab refetches the friends, not everyone.
-                string sorted = ayse.Do("click RankingsMenu.onSortClicked 1", "wait 0.2", "show");
+                string sorted = Rows(ayse, 2, "click RankingsMenu.onSortClicked 1");
                 Assert.Equal(new[] { "Ayse", "Bob" }, Lines(sorted, "RowName").OrderBy(n => n));
             }
             finally
