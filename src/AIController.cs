@@ -691,11 +691,12 @@ public class AIController : Controller
 
                 int _actualSerieListValue = 0;
 
-                for (int i = 0; i < actualSerieList.Count; i++)
+                // The cards to be laid are both cards of every identical pair.
+                for (int i = 0; i < player.hand.Count; i++)
                 {
-                    for (int j = 0; j < actualSerieList[i].cards.Count; j++)
+                    if (checkCardWithHandForDouble(player.hand[i]) != null)
                     {
-                        _actualSerieListValue += actualSerieList[i].cards[j].getCardValue();
+                        _actualSerieListValue += player.hand[i].getCardValue();
                     }
                 }
 
@@ -878,18 +879,21 @@ public class AIController : Controller
                         {
                             int serieToPlace = 1;
 
-                            while (Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().type != perType.NAN)
+                            while (serieToPlace <= 5 && Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().type != perType.NAN)
                             {
                                 serieToPlace++;
                             }
 
+                            // All five slots are taken, so the rest of the groups stay in the hand.
+                            if (serieToPlace > 5)
+                            {
+                                break;
+                            }
+
+                            int _prevPerNo = -1;
+
                             for (int j = 0; j < actualSerieList[i].cards.Count; j++)
                             {
-
-
-
-                                int _prevPerNo = -1;
-
                                 Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().type = actualSerieList[i].type;
 
                                 Table.instance.seriTransformDict[player.no + "" + serieToPlace].GetComponent<Seri>().per.Add(actualSerieList[i].cards[j]);
@@ -1114,7 +1118,18 @@ public class AIController : Controller
             Card _card = seriePossibilityList[0].cards[i];
             for (int j = 1; j < seriePossibilityList.Count; j++)
             {
-                seriePossibilityList[j].cards.Remove(_card);
+                // A run that loses a middle card has a gap and is no longer valid.
+                if (seriePossibilityList[j].cards.Remove(_card) && seriePossibilityList[j].type == perType.SERI)
+                {
+                    for (int k = 1; k < seriePossibilityList[j].cards.Count; k++)
+                    {
+                        int _gap = seriePossibilityList[j].cards[k].no - seriePossibilityList[j].cards[k - 1].no;
+                        if (_gap != 1 && _gap != -12)
+                        {
+                            seriePossibilityList[j].isValid = false;
+                        }
+                    }
+                }
                 CalculateValue(seriePossibilityList[j]);
             }
         }

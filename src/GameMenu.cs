@@ -50,11 +50,10 @@ public class GameMenu : MonoBehaviour {
 		#endregion
 
 	/// <summary>
-	/// GetKey is true on every frame the key is held, so onPauseClicked runs again on each of those
-	/// frames.
+	/// GetKeyDown is true only on the frame the key goes down, so holding it pauses once.
 	/// </summary>
 	private void Update(){
-		if (Input.GetKey (KeyCode.Escape)) {
+		if (Input.GetKeyDown (KeyCode.Escape)) {
 			onPauseClicked();
 		}
 	}

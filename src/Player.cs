@@ -37,12 +37,15 @@ public class Player : BaseObject {
 
 	void Start () {
 		// Online seats are switched before the tutorial override and before the controller
-		// component is added.
+		// component is added; a seat that the switch has already given its controller gets no second one.
 		if(Common.onlineGame) {
 			checkNetworkAIControllers();
 		}
 		if(Tutorial.isActive) {
 			controllerType = ControllerType.TUTORIAL;
+		}
+		if(controller != null) {
+			return;
 		}
 		if(controllerType == ControllerType.PLAYER) {
 			controller = gameObject.AddComponent<PlayerController> ();

@@ -243,7 +243,7 @@ public class Results : MonoBehaviour {
 			MessageDialog.instance ()
 				.setTexts (Lang.getText ("YOU_HAVE_NOT_ENOUGH_CHIPS_TO_RETRUN_THE_GAME"), Lang.getText ("OK"), string.Empty);
 		} else {
-			GameMenu.instance.tableTotalFee += GameMenu.instance.tableEntryFee * (Table.instance.players[0].burnCount + 1);
+			GameMenu.instance.tableTotalFee += GameMenu.instance.tableEntryFee * Mathf.RoundToInt (Mathf.Pow (2.0f, Table.instance.players[0].burnCount - 1));
 			Table.instance.players[0].scores[Table.instance.players[0].scores.Count - 1] = Table.instance.getReturnToTableValue ();
 			Table.instance.players[0].burned = false;
 			GameMenu.instance.playerProfiles[0].setScore (Table.instance.players[0].getCurrentScore ());

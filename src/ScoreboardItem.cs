@@ -34,7 +34,7 @@ public class ScoreboardItem : MonoBehaviour {
 				scoreTexts[i].rectTransform.anchoredPosition += new Vector2 (50.0f, -15.0f);
 			} else if (Table.instance.players[i].scores[_gameNo] > 100) {
 				scoreTexts[i].color = new Color (1.0f, 0.0f, 0.0f, 0.9f);
-				if (gameNo > 1) {
+				if (gameNo > 0) {
 					if (GameMenu.instance.scoreboard.itemsRoot.transform.GetChild (_gameNo - 1).GetComponent <ScoreboardItem> ().scoreTexts[i].color.a == 0.9f) {
 						scoreTexts[i].gameObject.SetActive (false);
 						dieImages[i].gameObject.SetActive (false);

@@ -23,11 +23,11 @@ public class SerieClass {
 
     /// <summary>
     /// With one card already held, the new card goes before or after it. 12 or 13 followed by 1
-    /// counts as ascending, so 1 can follow a king or queen.
+    /// counts as ascending, so 1 can follow a king or queen, and a king or queen goes before a 1.
     /// </summary>
     public void AddCard(Card card) {
         if (cards.Count == 1) {
-            if((cards[0].no == 13 && card.no == 1) || (cards[0].no == 12 && card.no == 1) || cards[0].no <= card.no) {
+            if((cards[0].no == 13 && card.no == 1) || (cards[0].no == 12 && card.no == 1) || (cards[0].no <= card.no && !(cards[0].no == 1 && card.no >= 12))) {
                 cards.Add(card);
             } else if ((cards[0].no == 1 && card.no == 13) || (cards[0].no == 1 && card.no == 12) || cards[0].no > card.no) {
                 cards.Insert(0, card);

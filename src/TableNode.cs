@@ -121,9 +121,13 @@ public class TableNode : MonoBehaviour {
     bool profilePicturesLoaded = false;
 
     public void onTableResponse(JSONObject _msg) {
-        // Once the local player is burned, table updates are ignored here;
-        // onReturnToTableFromBurnedResponse restores the state instead.
-        if (Table.instance.players[0].burned) return;
+        // Once the local player is burned, table updates are ignored and the queue is dropped with
+        // them; onReturnToTableFromBurnedResponse restores the state instead.
+        if (Table.instance.players[0].burned) {
+            senderIsCoroutine = false;
+            tableResponseQueue.Clear();
+            return;
+        }
         // Responses are serialized: a message arriving while an earlier one is still animating is
         // only queued, and organizeTableDifference replays the head of the queue once it finishes.
         // senderIsCoroutine marks that replay so it is not queued a second time.
@@ -156,7 +160,7 @@ public class TableNode : MonoBehaviour {
                 Table.instance.deck.GetComponent<Deck>().deck.Add(Table.instance.deck.GetChild(i).GetComponent<Card>());
                 // Stacks the cards upward with a 0.05 step, the first child highest, laid face
                 // down.
-                Table.instance.deck.GetChild(i).GetComponent<Card>().transform.position = new Vector3(0, (Table.instance.deck.GetComponent<Deck>().deck.Count - i) * 0.05f, 5);
+                Table.instance.deck.GetChild(i).GetComponent<Card>().transform.position = new Vector3(0, (Table.instance.deck.childCount - i) * 0.05f, 5);
 				Table.instance.deck.GetChild(i).GetComponent<Card>().transform.localEulerAngles = new Vector3(0, 180, 180);
             }
 

@@ -99,6 +99,14 @@ public class OnlineGameTests
         return names;
     }
 
+    // How many controllers drive the seat on the client.
+    static int Controllers(Session s, int seat)
+    {
+        dynamic table = s.Static("Table", "instance");
+        object player = table.players[seat].gameObject;
+        return ((System.Array)player.GetType().GetMethod("GetComponents").MakeGenericMethod(s.Type("Controller")).Invoke(player, null)).Length;
+    }
+
     [Fact]
     public void TwoClientsPlayARoundSeeTheSameScoresAndChat()
     {
@@ -110,6 +118,8 @@ public class OnlineGameTests
             Assert.Contains("Your hand: Karo12B Maca12A Kupa9A Karo5A Kupa8B Karo5B Kupa2A Karo11B Sinek6B Sinek8A", a.Screen());
             Assert.Equal(Hand(a, 0), Hand(b, 3));
             Assert.Equal(Hand(b, 0), Hand(a, 1));
+            // One controller a seat: B's and the bots' seats on A, every other seat on B.
+            Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { Controllers(a, 1), Controllers(a, 2), Controllers(a, 3), Controllers(b, 1), Controllers(b, 2), Controllers(b, 3) });
 
             // A's move shows on B (checked in BGoesOut); B goes out, and both show the same scores, seat by seat.
             BGoesOut(a, b, "Karo12B", "DeckHolder", "Sinek9A Sinek10B Sinek11A Sinek12B|Sinek3B Karo3B Kupa3B|Maca7A Karo7A Kupa7A", "Karo10A");

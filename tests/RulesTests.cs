@@ -195,4 +195,44 @@ public class RulesTests
         Assert.Equal(0, table.activePlayer);
         Assert.Empty(EngineHost.errors);
     }
+
+    // A computer seat lays a group only in a free slot of its five, and opens with its pairs when the
+    // hand less the pairs stays under the limit; its groups keep a king before an ace.
+    [Fact]
+    public void ComputerSeatLaysGroupsInAFreeSlotAndOpensWithPairsUnderTheLimit()
+    {
+        Table table = NewTable();
+        SerieClass high = new SerieClass();
+        high.AddCard(C("Kupa1A"));
+        high.AddCard(C("Kupa13A"));
+        Assert.Equal("Kupa13A Kupa1A", string.Join(" ", high.cards.Select(c => c.name)));
+
+        for (int slot = 1; slot <= 5; slot++)
+        {
+            foreach (string suit in new[] { "Maca", "Kupa", "Karo" }) S("Seri3" + slot).AddCard(C(suit + (slot + 1) + "A"), -1);
+        }
+        table.IsFirst2SeriesDealt = true;
+        Player east = table.players[3];
+        east.hand.AddRange(new[] { C("Maca9A"), C("Kupa9A"), C("Karo9A"), C("Sinek12B"), C("Kupa13B") });
+        east.HasPickedCard = true;
+        table.activePlayer = 3;
+        EngineHost.Run(10);
+        Assert.Empty(EngineHost.errors);
+        Assert.Equal(4, east.hand.Count);
+        Assert.Equal(0, table.activePlayer);
+
+        // 104 in the hand, 80 of it in four pairs.
+        table = NewTable();
+        east = table.players[3];
+        east.doubleState = true;
+        foreach (string card in new[] { "Maca13", "Kupa12", "Karo11", "Sinek10" }) east.hand.AddRange(new[] { C(card + "A"), C(card + "B") });
+        east.hand.AddRange(new[] { C("Maca9A"), C("Kupa8A"), C("Karo7A") });
+        east.HasPickedCard = true;
+        table.activePlayer = 3;
+        EngineHost.Run(10);
+        Assert.Equal("Sinek10A Sinek10B", Names(S("Seri34")));
+        Assert.True(table.IsFirst2SeriesDealt && east.playerHasOpenedSerie);
+        Assert.Equal(2, east.hand.Count);
+        Assert.Equal(0, table.activePlayer);
+    }
 }

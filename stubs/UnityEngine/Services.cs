@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.mouseUp; }
-        public static bool GetKey(KeyCode key) { return EngineHost.keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return EngineHost.keys.Contains(key); }
     }
 
     public static class SleepTimeout
