@@ -131,6 +131,9 @@ public class AdManager : MonoBehaviour {
 
 	private void RequestInterstitial() {
 		string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+		if(this.interstitial != null) {
+			this.interstitial.Destroy();
+		}
         this.interstitial = new InterstitialAd (adUnitId);
 	
 		this.interstitial.OnAdLoaded += this.HandleInterstitialLoaded;
@@ -197,6 +200,9 @@ public class AdManager : MonoBehaviour {
 			"HandleFailedToReceiveAd event received with message: " + args.Message);
 
 		// Clearing the reference lets the next showBanner call create a new banner.
+		if(bannerView != null) {
+			bannerView.Destroy();
+		}
 		bannerView = null;
 	}
 
@@ -215,6 +221,9 @@ public class AdManager : MonoBehaviour {
 		MonoBehaviour.print("HandleAdClosed event received");
 
 		// Same reset as a failed load, so the next showBanner requests again.
+		if(bannerView != null) {
+			bannerView.Destroy();
+		}
 		bannerView = null;
 	}
 

@@ -22,7 +22,7 @@ public class Common {
     public static int requiredVersion = 2;
 
     public static string siteRoot = "http://www.gameserver.example/yanik/";
-    public static string nodeJsUrl = "ws://www.gameserver.example:5020/socket.io/?EIO=3&transport=websocket";
+    public static string nodeJsUrl = "wss://www.gameserver.example:5020/socket.io/?EIO=3&transport=websocket";
 	public static JSONObject appSettings = new JSONObject(JSONObject.Type.OBJECT);
 
 	public static Texture2D fbProfileImage;
@@ -113,7 +113,7 @@ public class Common {
 	}
 
     /// <summary>
-    /// A screen diagonal over 6.5 inches counts as a tablet.
+    /// A screen diagonal over 6.5 inches counts as a tablet; a screen whose dpi is unknown (0) does not.
     /// </summary>
     public static bool isTablet() {
         float dpi = Screen.dpi;
@@ -121,7 +121,7 @@ public class Common {
         float h = Screen.height / dpi;
         float d = Mathf.Sqrt(Mathf.Pow(w, 2) + Mathf.Pow(h, 2));
         Debug.Log("Getting device inches: " + d);
-        if(d > 6.5f) {
+        if(dpi > 0 && d > 6.5f) {
             return true;
         } else {
             return false;

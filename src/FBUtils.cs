@@ -248,9 +248,11 @@ public class FBUtils : MonoBehaviour {
 		if (result.Error == null)
 		{
 			List<object> friendList = new List<object>();
-			// Throws if the response has no "friends" object, for example when user_friends was
-			// not granted.
-			friendList= (List< object > )(result.ResultDictionary["friends"] as IDictionary)["data"];
+			// A response without a "friends" object, for example when user_friends was not granted,
+			// leaves the list empty.
+			if(result.ResultDictionary.ContainsKey("friends")) {
+				friendList= (List< object > )(result.ResultDictionary["friends"] as IDictionary)["data"];
+			}
 
 			for (int i=0; i<friendList.Count; i++)
 			{

@@ -207,8 +207,9 @@ public class Decoder : System.Object
 			}
 			return j;
 		} catch ( System.Exception ex ) {
-			// A failed decode returns an object built from the exception text, not null.
-			return new JSONObject( ex.ToString() );
+			// A failed decode is logged and returns an empty object, as a failed parse does.
+			Debug.LogException(ex);
+			return new JSONObject();
 		}
 		
 	} //End decoder

@@ -173,6 +173,13 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
+        /// The stand-in holds nothing native, so there is nothing to release.
+        /// </summary>
+        public void Destroy()
+        {
+        }
+
+        /// <summary>
         /// An ad is shown once; showing one that has not loaded does nothing. The player closes
         /// it after about a second (30 frames).
         /// </summary>
