@@ -51,6 +51,8 @@ public class SocketIOManager : DoOnMainThread {
 		WebSocket _socket = new WebSocket(Common.nodeJsUrl);
 		socket = _socket;
 		_socket.Log.Output = (logData, logFile) => { };
+		// Over wss the server's certificate must be valid for its host.
+		if (_socket.IsSecure) _socket.SslConfiguration.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None;
 		_socket.OnMessage += (sender, e) => onMainThread(() => { if (socket == _socket) onMessage(e); });
 		_socket.OnError += (sender, e) => onMainThread(() => { if (socket == _socket) onSocketError(); });
 		_socket.OnClose += (sender, e) => onMainThread(() => { if (socket == _socket) onSocketError(); });

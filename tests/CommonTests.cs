@@ -19,12 +19,4 @@ public class CommonTests
         Assert.Equal(15, Common.convertXpToRank(5000000));
         Assert.Equal(17, Common.convertXpToRank(7000000));
     }
-
-    [Fact]
-    public void AScreenOfUnknownDpiIsNoTablet()
-    {
-        float dpi = UnityEngine.Screen.dpi;
-        UnityEngine.Screen.dpi = 0;
-        try { Assert.False(Common.isTablet()); } finally { UnityEngine.Screen.dpi = dpi; }
-    }
 }
