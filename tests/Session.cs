@@ -52,12 +52,14 @@ public sealed class Session
     }
 
     /// <summary>Runs the commands, then lets game time pass until the screen passes the check (server answers
-    /// come in real time), for at most 15 s of game time; returns the last screen.</summary>
+    /// come in real time), for at most 15 s of game time, or longer until 15 s of real time have passed (on a
+    /// busy machine); returns the last screen.</summary>
     public string Await(Func<string, bool> done, params string[] commands)
     {
         Do(commands);
         string screen = Screen();
-        for (float t = 0; !done(screen) && t < 15; t += 0.1f) screen = Do("wait 0.1", "show");
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        for (float t = 0; !done(screen) && (t < 15 || clock.Elapsed.TotalSeconds < 15); t += 0.1f) screen = Do("wait 0.1", "show");
         return screen;
     }
 
