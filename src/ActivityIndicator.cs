@@ -28,6 +28,8 @@ public class ActivityIndicator : MonoBehaviour
 	}	
 
 	public void show() {
+        if(colorTweener!=null) colorTweener.Kill();
+        if(scaleTweener!=null) scaleTweener.Kill();
         indicator.localScale = Vector3.zero;
         colorTweener = GetComponent<Image>().DOColor(new Color(0, 0, 0, 0.7f), tweenDuration).SetEase(Ease.OutSine);
         scaleTweener = indicator.DOScale(1, tweenDuration).SetEase(Ease.OutBack);

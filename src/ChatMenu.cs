@@ -23,6 +23,7 @@ public class ChatMenu : MonoBehaviour
 	public Text[] playerNames;
 
     List<ChatMessageItem> items=new List<ChatMessageItem>();
+    float itemsHeight;
     public ChatMessageItem chatMessageItemPrefab;
     public RectTransform messageItemsRoot;
     public InputField ifMessage;
@@ -57,8 +58,7 @@ public class ChatMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Every item is placed at -index times its own height. This assumes a uniform height, while
-    /// the root height uses the latest item's height times the count.
+    /// Every item is placed below the items before it, and the root is as high as all of them.
     /// </summary>
     public void onSendChatResponse(JSONObject _msg)
     {
@@ -66,12 +66,13 @@ public class ChatMenu : MonoBehaviour
         _chatItem.init(_msg.GetField("message").str, Mathf.RoundToInt(_msg.GetField("userId").n), _msg.GetField("time").str,this);
 		_chatItem.transform.SetParent(messageItemsRoot);
         _chatItem.rect.sizeDelta = new Vector2(0,_chatItem.rootPrefferedHeight);
-        _chatItem.rect.anchoredPosition = new Vector2(0, (-items.Count) * _chatItem.rect.sizeDelta.y);
+        _chatItem.rect.anchoredPosition = new Vector2(0, -itemsHeight);
         _chatItem.transform.localScale = Vector3.zero;
 		_chatItem.transform.DOScale(1, tweenDuration).SetEase(Ease.OutBack);
 
         items.Add(_chatItem);
-        messageItemsRoot.sizeDelta = new Vector2(0, items.Count * _chatItem.rootPrefferedHeight);
+        itemsHeight += _chatItem.rootPrefferedHeight;
+        messageItemsRoot.sizeDelta = new Vector2(0, itemsHeight);
         // Tweens the scroll to the bottom so the new message shows.
         DOTween.To(()=> scrollRect.normalizedPosition , y=> scrollRect.normalizedPosition = y , new Vector2(0,0) , tweenDuration);
 

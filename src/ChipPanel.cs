@@ -120,7 +120,10 @@ public class ChipPanel : MonoBehaviour
         {
             buyCoin(Common.appSettings["chipsForWatchVideo"].i);
         }
-        ActivityIndicator.instance().disappear();
+        else
+        {
+            ActivityIndicator.instance().disappear();
+        }
     }
 
     public void onFreeChipsFacebook()

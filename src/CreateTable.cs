@@ -58,6 +58,7 @@ public class CreateTable : MenuBase
         SocketIOManager.instance.removeMessageListener("closeTableResponse");
         SocketIOManager.instance.removeMessageListener("startTableResponse");
         SocketIOManager.instance.removeMessageListener("joinTableResponse");
+        SocketIOManager.instance.removeMessageListener("getUserDataResponseFromId");
     }
 
     public void onCreateGameClicked()
@@ -198,6 +199,7 @@ public class CreateTable : MenuBase
         yield return url;
 
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
         rivalUserRawImages[_slot].texture = textFb2;
         rivalUserRawImages[_slot].transform.parent.gameObject.SetActive(true);
     }
@@ -401,6 +403,7 @@ public class CreateTable : MenuBase
         yield return url;
 
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
         rivalUserRawImages[_slot].texture = textFb2;
     }
 

@@ -49,9 +49,12 @@ public class MenuChanger : MonoBehaviour
 			return;
 		}
 
-		lastMenuName = currentMenuName;
+		// While the previous change's menu still shrinks, its target is not shown yet and the
+		// shrinking menu stays the one to leave.
+		if(menus[getIdFromName(currentMenuName)].gameObject.activeSelf) lastMenuName = currentMenuName;
 		currentMenuName = _menuName;
-		// Can never be true once the first check has passed.
+		// True when the still shrinking menu is asked for again: the running shrink then shows it
+		// again.
 		if(lastMenuName == currentMenuName)
 		{
 			return;

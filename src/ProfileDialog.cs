@@ -9,6 +9,8 @@ public class ProfileDialog : MonoBehaviour
 
     public RectTransform pnInside;
     public RawImage profileImage;
+    // The downloaded picture, which this dialog alone uses (the avatars are shared).
+    private Texture2D profilePicture;
 
     public Text username;
     public Text xp;
@@ -170,7 +172,9 @@ public class ProfileDialog : MonoBehaviour
         // its size and format with the loaded image.
         yield return url;
         url.LoadImageIntoTexture(textFb2);
-        profileImage.texture = textFb2;
+        url.Dispose();
+        if (profilePicture != null) Destroy(profilePicture);
+        profileImage.texture = profilePicture = textFb2;
     }
 
     public void setTexts(string _username, int _xp, int _rank)
@@ -238,6 +242,7 @@ public class ProfileDialog : MonoBehaviour
     public void selfDestroy()
     {
         Destroy(gameObject);
+        if (profilePicture != null) Destroy(profilePicture);
         m_instance = null;
     }
 }

@@ -91,8 +91,8 @@ public class ProfileMenu : MonoBehaviour
 		else
 		{
 			circleRight.gameObject.SetActive(true);
-			// From 50 the right half is shown and turns from -90 to -270; the left half keeps its
-			// last angle.
+			// From 50 the right half is shown and turns from -90 to -270; the left half stays full.
+			circleLeft.transform.localEulerAngles = new Vector3(0, 0, 0);
 			circleRight.transform.localEulerAngles = new Vector3(0, 0, -90 - (180 * (_time - 50) / 50));
 		}
 	}

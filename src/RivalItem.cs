@@ -43,6 +43,7 @@ public class RivalItem : MonoBehaviour
 
         yield return url;
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
 
         userImage.texture = textFb2;
         // The image was hidden while loading and is shown only once the picture is in place.

@@ -65,7 +65,7 @@ public class Tooltip : MonoBehaviour {
 	}
 
 	public void onCloseClick () {
-		StopCoroutine (autoClose ());
+		StopCoroutine (autoCloseCoroutine);
 		disappear ();
 	}
 

@@ -39,6 +39,9 @@ public class LobbyTests
         {
             Session a = LoggedIn(server.url);
             Session b = LoggedIn(server.url);
+            // Rankings pressed while the lobby menu still shrinks for Settings: the lobby goes, and back returns to it.
+            Assert.DoesNotContain("JOIN_TABLE", b.Await("RowName", "click BottomBar.onSettingsMenuClicked", "click BottomBar.onRankingsMenuClicked"));
+            Assert.DoesNotContain("LANGUAGE", b.Await("JOIN_TABLE", "click RankingsMenu.onBackClicked"));
             // The default fee set in Settings is where a new table starts.
             a.Do("click BottomBar.onSettingsMenuClicked", "wait 1", "click SettingsMenu.onEntryFeeInc", "click SettingsMenu.onBackClicked", "wait 1");
             Assert.Contains("EntryFeeValue: 100", a.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.5", "show"));

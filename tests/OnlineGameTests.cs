@@ -126,6 +126,13 @@ public class OnlineGameTests
             string chat = Until(b, "ChatText: Good game");
             Assert.Contains("BubbleText: Good game", chat);
             Assert.DoesNotContain("is typing", chat);
+            // A message of seven lines (200 and 233 high) is stacked below the first; the list is as high as both.
+            ((dynamic)a.Static("ChatMenu", "instance")).ifMessage.SubmitText("1\n2\n3\n4\n5\n6\n7");
+            a.Do("click ChatMenu.onSendMessageClick");
+            dynamic items = ((dynamic)b.Static("ChatMenu", "instance")).messageItemsRoot;
+            b.Await(s => items.childCount == 2);
+            Assert.Equal(-200f, (float)((dynamic)items.GetChild(1)).anchoredPosition.y);
+            Assert.Equal(433f, (float)items.sizeDelta.y);
 
             // B's turn runs out and is played for it; the bots then play on A's client, up to A's turn.
             Assert.Contains("Seat 0 (you): 10 cards, score 0", Until(b, "Turn: seat 1 (west)"));

@@ -125,5 +125,9 @@ namespace UnityEngine
         {
             if (m_done && m_error == null) tex.data = m_bytes;
         }
+
+        public void Dispose()
+        {
+        }
     }
 }
