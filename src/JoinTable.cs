@@ -373,6 +373,7 @@ public class JoinTable : MenuBase
 		Texture2D textFb2 = new Texture2D (256, 256, TextureFormat.DXT5, false);
 		yield return url;
 		url.LoadImageIntoTexture (textFb2);
+		url.Dispose ();
 
 		rivalUserRawImages[_slot].texture = textFb2;
 		rivalUserRawImages[_slot].transform.parent.gameObject.SetActive(true);

@@ -353,6 +353,7 @@ public class TableNode : MonoBehaviour {
 
         yield return url;
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
 
         Table.instance.players[_playerId].profilePicture = textFb2;
         GameMenu.instance.playerProfiles[_playerId].userProfileImage.texture = textFb2;
