@@ -123,12 +123,11 @@ public class ChipsTests
 
             Session owner = Guest(server);
             Assert.DoesNotContain("Ad: banner", owner.Screen());
-            owner.Do("click CreateOrJoin.onCreateGameClicked", "wait 0.4",
+            Assert.Contains("Ad: banner", owner.Await("Ad: banner", "click CreateOrJoin.onCreateGameClicked", "wait 0.4",
                 "click CreateTable.onRivalSelectClicked 2", "wait 0.4", "click SelectRivalMenu.onAddaBotClick", "wait 0.4",
-                "click CreateTable.onCreateGameClicked", "wait 0.4");
-            Assert.Contains("Ad: banner", owner.Screen());
+                "click CreateTable.onCreateGameClicked"));
             // The owner's rival list shows the OneSignal id the server holds for the player.
-            owner.Do("click CreateTable.onRivalSelectClicked 0", "wait 0.6");
+            owner.Await("RivalName:", "click CreateTable.onRivalSelectClicked 0");
             Type rivalItem = owner.Type("RivalItem");
             Array items = (Array)owner.Type("UnityEngine.Object").GetMethod("FindObjectsOfType").MakeGenericMethod(rivalItem).Invoke(null, null);
             Assert.Equal(oneSignalId, rivalItem.GetField("oneSignalId").GetValue(items.Cast<object>().Single()));
