@@ -38,6 +38,14 @@ public class RulesTests
         return Table.instance.seriler.Find(name).GetComponent<Seri>();
     }
 
+    // East's turn from its draw on, run until it is over.
+    static void PlayEastsTurn(Table table)
+    {
+        table.players[3].HasPickedCard = true;
+        table.activePlayer = 3;
+        EngineHost.Run(10);
+    }
+
     static string Names(Seri seri)
     {
         return string.Join(" ", seri.per.Select(c => c.name));
@@ -185,9 +193,7 @@ public class RulesTests
         table.IsFirst2SeriesDealt = true;
         Player east = table.players[3];
         east.hand.AddRange(new[] { C("Maca2B"), C("Kupa9A"), C("Sinek4B"), C("Maca6A"), C("Maca7A") });
-        east.HasPickedCard = true;
-        table.activePlayer = 3;
-        EngineHost.Run(10);
+        PlayEastsTurn(table);
 
         Assert.Equal("Maca2B Maca3B Maca4A Maca5A Maca6A Maca7A", Names(S("Seri11")));
         Assert.Single(east.hand);
@@ -214,9 +220,7 @@ public class RulesTests
         table.IsFirst2SeriesDealt = true;
         Player east = table.players[3];
         east.hand.AddRange(new[] { C("Maca9A"), C("Kupa9A"), C("Karo9A"), C("Sinek12B"), C("Kupa13B") });
-        east.HasPickedCard = true;
-        table.activePlayer = 3;
-        EngineHost.Run(10);
+        PlayEastsTurn(table);
         Assert.Empty(EngineHost.errors);
         Assert.Equal(4, east.hand.Count);
         Assert.Equal(0, table.activePlayer);
@@ -227,9 +231,7 @@ public class RulesTests
         east.doubleState = true;
         foreach (string card in new[] { "Maca13", "Kupa12", "Karo11", "Sinek10" }) east.hand.AddRange(new[] { C(card + "A"), C(card + "B") });
         east.hand.AddRange(new[] { C("Maca9A"), C("Kupa8A"), C("Karo7A") });
-        east.HasPickedCard = true;
-        table.activePlayer = 3;
-        EngineHost.Run(10);
+        PlayEastsTurn(table);
         Assert.Equal("Sinek10A Sinek10B", Names(S("Seri34")));
         Assert.True(table.IsFirst2SeriesDealt && east.playerHasOpenedSerie);
         Assert.Equal(2, east.hand.Count);
