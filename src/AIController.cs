@@ -1159,27 +1159,27 @@ public class AIController : Controller
         // when it has three.
         if (_actualSerieListSize == player.hand.Count)
         {
-            int _lowestValue = 0;
+            int _lowestIndex = 0;
 
             for (int i = 1; i < actualSerieList.Count; i++)
             {
-                if (actualSerieList[i].serieValue < actualSerieList[_lowestValue].serieValue)
+                if (actualSerieList[i].serieValue < actualSerieList[_lowestIndex].serieValue)
                 {
-                    _lowestValue = i;
+                    _lowestIndex = i;
                 }
             }
 
-            if (actualSerieList[_lowestValue].cards.Count > 3)
+            if (actualSerieList[_lowestIndex].cards.Count > 3)
             {
                 // Sorting by number before RemoveAt(0) drops the lowest card; for a run this keeps
                 // the rest contiguous, e.g. 4-5-6-7 becomes 5-6-7.
-                actualSerieList[_lowestValue].cards.Sort(delegate (Card a, Card b) { return a.no.CompareTo(b.no); });
-                actualSerieList[_lowestValue].cards.RemoveAt(0);
-                CalculateValue(actualSerieList[_lowestValue]);
+                actualSerieList[_lowestIndex].cards.Sort(delegate (Card a, Card b) { return a.no.CompareTo(b.no); });
+                actualSerieList[_lowestIndex].cards.RemoveAt(0);
+                CalculateValue(actualSerieList[_lowestIndex]);
             }
-            else if (actualSerieList[_lowestValue].cards.Count == 3)
+            else if (actualSerieList[_lowestIndex].cards.Count == 3)
             {
-                actualSerieList.RemoveAt(_lowestValue);
+                actualSerieList.RemoveAt(_lowestIndex);
             }
         }
 

@@ -193,14 +193,14 @@ public class CreateTable : MenuBase
     IEnumerator getProfilePicFromJoin(string _fbid, int _slot)
     {
         WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        Texture2D profileTexture = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
         // wait for download to complete
         yield return url;
 
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(profileTexture);
         url.Dispose();
-        rivalUserRawImages[_slot].texture = textFb2;
+        rivalUserRawImages[_slot].texture = profileTexture;
         rivalUserRawImages[_slot].transform.parent.gameObject.SetActive(true);
     }
 
@@ -368,28 +368,28 @@ public class CreateTable : MenuBase
 
         if (imgCreatedBgr.gameObject.activeSelf && _state != string.Empty)
         {
-            JSONObject _json2 = new JSONObject(JSONObject.Type.OBJECT);
-            _json2.AddField("tableId", TableNode.tableId);
-            _json2.AddField("token", Common.userToken);
-            _json2.AddField("chairId", selectedRivalId + 1);
-            _json2.AddField("state", _state);
+            JSONObject chairStatesJSON = new JSONObject(JSONObject.Type.OBJECT);
+            chairStatesJSON.AddField("tableId", TableNode.tableId);
+            chairStatesJSON.AddField("token", Common.userToken);
+            chairStatesJSON.AddField("chairId", selectedRivalId + 1);
+            chairStatesJSON.AddField("state", _state);
 
             if (_json.HasField("oneSignalId"))
             {
-                _json2.AddField("oneSignalId", _json["oneSignalId"].str);
+                chairStatesJSON.AddField("oneSignalId", _json["oneSignalId"].str);
             }
             if (_json.HasField("name"))
             {
-                _json2.AddField("username", _json["name"].str);
+                chairStatesJSON.AddField("username", _json["name"].str);
             }
             else
             {
-                _json2.AddField("username", "null");
+                chairStatesJSON.AddField("username", "null");
             }
 
 
-            SocketIOManager.instance.emit("sendChairStates", _json2);
-            Debug.Log("bot sent: " + _json2);
+            SocketIOManager.instance.emit("sendChairStates", chairStatesJSON);
+            Debug.Log("bot sent: " + chairStatesJSON);
         }
     }
 
@@ -397,14 +397,14 @@ public class CreateTable : MenuBase
     IEnumerator getProfilePic(string _fbid, int _slot)
     {
         WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        Texture2D profileTexture = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
         // wait for download to complete
         yield return url;
 
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(profileTexture);
         url.Dispose();
-        rivalUserRawImages[_slot].texture = textFb2;
+        rivalUserRawImages[_slot].texture = profileTexture;
     }
 
 

@@ -79,9 +79,9 @@ public class Deck : MonoBehaviour {
         // The shuffle draws cards at random into tempDeck, then copies them back. Each card is
         // reset on the way in: deck state, unlocked, no AI value, joker cleared.
         while (deck.Count > 0) {
-            int num = UnityEngine.Random.Range(0, deck.Count);
-            tempDeck.Add(deck[num]);
-            deck.RemoveAt(num);
+            int randomIndex = UnityEngine.Random.Range(0, deck.Count);
+            tempDeck.Add(deck[randomIndex]);
+            deck.RemoveAt(randomIndex);
         }
 
         while (tempDeck.Count > 0) {

@@ -310,13 +310,13 @@ public class GameMenu : MonoBehaviour {
 	/// A "Bot" at seats 1–3 is labelled by compass side. A "Bot" at seat 0 keeps "COM".
 	/// </summary>
 	public void setPlayerName(int _playerNo, string _name){
-		string __name = "COM";
+		string displayName = "COM";
 		if(_name != "Bot"){
-			__name = _name;
+			displayName = _name;
 		}else{
-			if(_playerNo==1) __name = Lang.getText("WEST",null);
-			else if(_playerNo==2) __name = Lang.getText("NORTH",null);
-			else if(_playerNo==3) __name = Lang.getText("EAST",null);
+			if(_playerNo==1) displayName = Lang.getText("WEST",null);
+			else if(_playerNo==2) displayName = Lang.getText("NORTH",null);
+			else if(_playerNo==3) displayName = Lang.getText("EAST",null);
 		}
 		// In an offline game every seat, the local one included, is flagged as a bot and has its
 		// favourite button hidden.
@@ -324,8 +324,8 @@ public class GameMenu : MonoBehaviour {
 			playerProfiles[_playerNo].addToFavImage.gameObject.SetActive(false);
 			playerProfiles[_playerNo].isBot = true;
 		}
-		playerProfiles[_playerNo].setName(__name);
-		ChatMenu.instance.playerNames[_playerNo].text = __name;
+		playerProfiles[_playerNo].setName(displayName);
+		ChatMenu.instance.playerNames[_playerNo].text = displayName;
 		// Seat 0 sets its name first and then replaces the name text with the chip count. The
 		// favourite image becomes the chip icon and the name background takes the chip colour.
 		if(_playerNo==0){

@@ -63,12 +63,12 @@ public class IAPUtil : MonoBehaviour, IStoreListener {
         // On non-Apple platforms this will have no effect; OnDeferred will never be called.
     }
     
-    public string getProductLocalizedString(string _localizedTitle) {
-        Debug.Log(_localizedTitle); 
+    public string getProductLocalizedString(string _productId) {
+        Debug.Log(_productId); 
         if(products == null)
             return Lang.getText("BUY");
         foreach (var item in products) {
-                if (item.availableToPurchase && item.definition.id == _localizedTitle) {
+                if (item.availableToPurchase && item.definition.id == _productId) {
                     return item.metadata.localizedPriceString;
                 }
             }

@@ -105,10 +105,10 @@ public class JoinTable : MenuBase
 
 	public void onRefreshTablesClicked()
 	{
-		JSONObject chatJSON = new JSONObject(JSONObject.Type.OBJECT);
-		chatJSON.AddField("token", Common.userToken);
+		JSONObject requestJSON = new JSONObject(JSONObject.Type.OBJECT);
+		requestJSON.AddField("token", Common.userToken);
 
-		SocketIOManager.instance.emit("requestAvailableTables", chatJSON);
+		SocketIOManager.instance.emit("requestAvailableTables", requestJSON);
 		Debug.Log("requestAvailableTables");
 
 	}
@@ -268,11 +268,11 @@ public class JoinTable : MenuBase
 		TableNode.showChatMenu = _msg.GetField("chat").b;
 
 		int rivalId = 0;
-		foreach(JSONObject conitionJSON in _msg.GetField("players").list)
+		foreach(JSONObject playerJSON in _msg.GetField("players").list)
 		{
-			if(conitionJSON.GetField("token").str == Common.userToken)
+			if(playerJSON.GetField("token").str == Common.userToken)
 			{
-				TableNode.userChairId = Mathf.RoundToInt(conitionJSON.GetField("chairId").n);
+				TableNode.userChairId = Mathf.RoundToInt(playerJSON.GetField("chairId").n);
 			}
 			else
 			{
@@ -284,47 +284,47 @@ public class JoinTable : MenuBase
 					MessageDialog.instance().setTexts(Lang.getText("TABLE_CLOSED"), Lang.getText("OK"), string.Empty).setOnOkEvent(onBackClosedTableConfirmed());
 					return;
 				}
-				rivalUsernames[rivalId].text = conitionJSON.GetField("playerUsername").str;
+				rivalUsernames[rivalId].text = playerJSON.GetField("playerUsername").str;
 
 				// show profile pics of rivals
-				if(conitionJSON.GetField("username").str == "Empty")
+				if(playerJSON.GetField("username").str == "Empty")
 				{
 					rivalUserImages[rivalId].gameObject.SetActive(false);
 				}
-				else if(conitionJSON.GetField("username").str == "Bot")
+				else if(playerJSON.GetField("username").str == "Bot")
 				{
 					 rivalUserImages[rivalId].gameObject.SetActive(true);	
-					 if(conitionJSON.GetField("playerUsername").str == "Bot")
+					 if(playerJSON.GetField("playerUsername").str == "Bot")
 					 {
 					 	rivalUserRawImages [rivalId].texture = MenuPrefabs.instance.avatars [0];
 					 }
 					 else
 					 {
-						 rivalUserRawImages [rivalId].texture = MenuPrefabs.instance.avatars [Mathf.RoundToInt(conitionJSON.GetField("avatar").n)];
+						 rivalUserRawImages [rivalId].texture = MenuPrefabs.instance.avatars [Mathf.RoundToInt(playerJSON.GetField("avatar").n)];
 					 }
 				}
 				else
 				{
-					if(conitionJSON.GetField("fbid").str == string.Empty)
+					if(playerJSON.GetField("fbid").str == string.Empty)
 					{
 						// A rival without a Facebook id but with a reserved id is looked up on the
 						// server; the reply carries the slot id back to
 						// onGetUserDataResponseFromId.
-						if(conitionJSON.GetField("playerReservedId").n > -1)
+						if(playerJSON.GetField("playerReservedId").n > -1)
 						{
 							JSONObject profileJSON = new JSONObject(JSONObject.Type.OBJECT);
-							profileJSON.AddField("id", Mathf.RoundToInt(conitionJSON.GetField("playerReservedId").n));
+							profileJSON.AddField("id", Mathf.RoundToInt(playerJSON.GetField("playerReservedId").n));
 							profileJSON.AddField("slotId", rivalId);
 							SocketIOManager.instance.emit("getUserDataFromId", profileJSON);
 						}else
 						{
 							rivalUserImages [rivalId].gameObject.SetActive(true);	
-							rivalUserRawImages[rivalId].texture = MenuPrefabs.instance.avatars [Mathf.RoundToInt(conitionJSON.GetField("avatar").n)];
+							rivalUserRawImages[rivalId].texture = MenuPrefabs.instance.avatars [Mathf.RoundToInt(playerJSON.GetField("avatar").n)];
 						}
 					}
 					else
 					{
-						StartCoroutine(getProfilePicFromJoin(conitionJSON.GetField("fbid").str, rivalId));
+						StartCoroutine(getProfilePicFromJoin(playerJSON.GetField("fbid").str, rivalId));
 					}
 				}
 
@@ -333,13 +333,13 @@ public class JoinTable : MenuBase
 			}
 		}
 		//player types definition for player positions, and AI situations
-		foreach(JSONObject conitionJSON in _msg.GetField("players").list)
+		foreach(JSONObject playerJSON in _msg.GetField("players").list)
 		{
 				// Maps each chair to a position relative to the local player's chair, so the local
 				// player is always 0. Adding 100 keeps the value positive before the modulo: chair
 				// 1 with user chair 3 gives (100+1-3)%4 = 2.
-				int playerId = (100+Mathf.RoundToInt(conitionJSON.GetField("chairId").n) - TableNode.userChairId)%4;
-				TableNode.playerTypes[playerId] = conitionJSON.GetField("username").str;
+				int playerId = (100+Mathf.RoundToInt(playerJSON.GetField("chairId").n) - TableNode.userChairId)%4;
+				TableNode.playerTypes[playerId] = playerJSON.GetField("username").str;
 		}
 
 	}
@@ -370,12 +370,12 @@ public class JoinTable : MenuBase
 		// The texture is created before the download finishes; LoadImageIntoTexture replaces its
 		// size and format with those of the downloaded image.
 		WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-		Texture2D textFb2 = new Texture2D (256, 256, TextureFormat.DXT5, false);
+		Texture2D profileTexture = new Texture2D (256, 256, TextureFormat.DXT5, false);
 		yield return url;
-		url.LoadImageIntoTexture (textFb2);
+		url.LoadImageIntoTexture (profileTexture);
 		url.Dispose ();
 
-		rivalUserRawImages[_slot].texture = textFb2;
+		rivalUserRawImages[_slot].texture = profileTexture;
 		rivalUserRawImages[_slot].transform.parent.gameObject.SetActive(true);
 	}
 		
@@ -426,11 +426,11 @@ public class JoinTable : MenuBase
 		// rather than leaving the menu.
 		if(imgCreatedBgr.gameObject.activeSelf)
 		{
-			JSONObject chatJSON = new JSONObject(JSONObject.Type.OBJECT);
-			chatJSON.AddField("tableId", TableNode.tableId);
-			chatJSON.AddField("token", Common.userToken);
+			JSONObject requestJSON = new JSONObject(JSONObject.Type.OBJECT);
+			requestJSON.AddField("tableId", TableNode.tableId);
+			requestJSON.AddField("token", Common.userToken);
 
-			SocketIOManager.instance.emit("leaveTable", chatJSON);
+			SocketIOManager.instance.emit("leaveTable", requestJSON);
 
 			ChipPanel.instance.showPanels(true);
 			BottomBar.instance.showPanels(true);

@@ -13,12 +13,12 @@ public class LoginMenu : MenuBase {
 
 	public void onPlayAsGuestClicked()
 	{
-		JSONObject chatJSON = new JSONObject(JSONObject.Type.OBJECT);
+		JSONObject loginJSON = new JSONObject(JSONObject.Type.OBJECT);
 
-		chatJSON.AddField("type", "guest");
-		chatJSON.AddField("langGuest", Lang.getText("GUEST"));
-		chatJSON.AddField("device_id",  YetiSystemInfo.getDeviceUniqueIdentifier());
-		SocketIOManager.instance.emit("login", chatJSON);
+		loginJSON.AddField("type", "guest");
+		loginJSON.AddField("langGuest", Lang.getText("GUEST"));
+		loginJSON.AddField("device_id",  YetiSystemInfo.getDeviceUniqueIdentifier());
+		SocketIOManager.instance.emit("login", loginJSON);
 	}
 
 	public void onLoginResponse(JSONObject _msg)
@@ -88,14 +88,14 @@ public class LoginMenu : MenuBase {
 		Debug.Log("msg FB: " + msg);
 		if(msg.GetField("result").str == "ok")
 		{
-			JSONObject chatJSON = new JSONObject(JSONObject.Type.OBJECT);
+			JSONObject loginJSON = new JSONObject(JSONObject.Type.OBJECT);
 
-			chatJSON.AddField("type", "fb");
-			chatJSON.AddField("username", msg.GetField("name").str);
-			chatJSON.AddField("fbid", msg.GetField("id").str);
-			chatJSON.AddField("device_id", YetiSystemInfo.getDeviceUniqueIdentifier());
+			loginJSON.AddField("type", "fb");
+			loginJSON.AddField("username", msg.GetField("name").str);
+			loginJSON.AddField("fbid", msg.GetField("id").str);
+			loginJSON.AddField("device_id", YetiSystemInfo.getDeviceUniqueIdentifier());
 
-			SocketIOManager.instance.emit("login", chatJSON);
+			SocketIOManager.instance.emit("login", loginJSON);
 		}
 		// The indicator is hidden on both outcomes; only a result of "ok" sends the login.
 		ActivityIndicator.instance().disappear();

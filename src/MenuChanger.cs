@@ -34,12 +34,12 @@ public class MenuChanger : MonoBehaviour
 	{
 		change("JoinTable");
 		yield return new WaitForSeconds(MenuChanger.instance.tweenDuration);
-		JSONObject chatJSON = new JSONObject(JSONObject.Type.OBJECT);
-		chatJSON.AddField("tableId", _reservedTableId+string.Empty);
-		chatJSON.AddField("token", Common.userToken);
+		JSONObject joinTableJSON = new JSONObject(JSONObject.Type.OBJECT);
+		joinTableJSON.AddField("tableId", _reservedTableId+string.Empty);
+		joinTableJSON.AddField("token", Common.userToken);
 
 		Debug.Log("join table clicked: "+_reservedTableId);
-		SocketIOManager.instance.emit("joinTable", chatJSON);
+		SocketIOManager.instance.emit("joinTable", joinTableJSON);
 	}
 
 	public void change(string _menuName)

@@ -251,15 +251,15 @@ public class Player : BaseObject {
 			Table.instance.players [0].selectedCard.deselectCard (Card.State.Hand);
 		}
 		for (int i = 0; i < Table.instance.seriler.childCount; i++) {
-			List<Card> array = new List<Card> ();
+			List<Card> unlockedCards = new List<Card> ();
 			for (int j = 0; j < Table.instance.seriler.GetChild (i).GetComponent<Seri> ().per.Count; j++) {
 				if (!Table.instance.seriler.GetChild (i).GetComponent<Seri> ().per [j].isLocked) {
-					array.Add (Table.instance.seriler.GetChild (i).GetComponent<Seri> ().per [j]);
+					unlockedCards.Add (Table.instance.seriler.GetChild (i).GetComponent<Seri> ().per [j]);
 				}
 			}
-			for (int k = 0; k < array.Count; k++) {
-				Table.instance.seriler.GetChild (i).GetComponent<Seri> ().removeCardFromPer (array [k]);
-				hand.Add (array [k]);
+			for (int k = 0; k < unlockedCards.Count; k++) {
+				Table.instance.seriler.GetChild (i).GetComponent<Seri> ().removeCardFromPer (unlockedCards [k]);
+				hand.Add (unlockedCards [k]);
 			}
 		}
 		// Waits one card move before handing control to the AI so the returned cards settle first.

@@ -167,14 +167,14 @@ public class ProfileDialog : MonoBehaviour
     IEnumerator getProfilePic(string _fbid)
     {
         WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        Texture2D profileTexture = new Texture2D(256, 256, TextureFormat.DXT5, false);
         // The texture is created before the download finishes; LoadImageIntoTexture then replaces
         // its size and format with the loaded image.
         yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(profileTexture);
         url.Dispose();
         if (profilePicture != null) Destroy(profilePicture);
-        profileImage.texture = profilePicture = textFb2;
+        profileImage.texture = profilePicture = profileTexture;
     }
 
     public void setTexts(string _username, int _xp, int _rank)

@@ -77,23 +77,23 @@ public class ProfileMenu : MonoBehaviour
 		}
 	}
 
-	public void setXpState(float _time)
+	public void setXpState(float _percent)
 	{
-		Debug.Log(_time);
-		_time = Mathf.Min(100, _time);
+		Debug.Log(_percent);
+		_percent = Mathf.Min(100, _percent);
 
-		if (_time < 50)
+		if (_percent < 50)
 		{
 			circleRight.gameObject.SetActive(false);
 			// Below 50 only the left half turns, from 180 down to 0 degrees; at 25 it sits at 90.
-			circleLeft.transform.localEulerAngles = new Vector3(0, 0, 180 - (180 * _time / 50));
+			circleLeft.transform.localEulerAngles = new Vector3(0, 0, 180 - (180 * _percent / 50));
 		}
 		else
 		{
 			circleRight.gameObject.SetActive(true);
 			// From 50 the right half is shown and turns from -90 to -270; the left half stays full.
 			circleLeft.transform.localEulerAngles = new Vector3(0, 0, 0);
-			circleRight.transform.localEulerAngles = new Vector3(0, 0, -90 - (180 * (_time - 50) / 50));
+			circleRight.transform.localEulerAngles = new Vector3(0, 0, -90 - (180 * (_percent - 50) / 50));
 		}
 	}
 

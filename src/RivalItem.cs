@@ -39,13 +39,13 @@ public class RivalItem : MonoBehaviour
         WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
         // The texture is only a placeholder; LoadImageIntoTexture replaces its size and format
         // with the downloaded image.
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        Texture2D profileTexture = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
         yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(profileTexture);
         url.Dispose();
 
-        userImage.texture = textFb2;
+        userImage.texture = profileTexture;
         // The image was hidden while loading and is shown only once the picture is in place.
         userImage.gameObject.SetActive(true);
     }

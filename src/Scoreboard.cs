@@ -35,11 +35,11 @@ public class Scoreboard : MonoBehaviour {
 	/// iterated.
 	/// </summary>
 	public void removeAllItems () {
-		List<GameObject> _tt = new List<GameObject>();
+		List<GameObject> _children = new List<GameObject>();
       	foreach (Transform child in itemsRoot.transform){
-        	_tt.Add(child.gameObject);
+        	_children.Add(child.gameObject);
       	}
-      	_tt.ForEach(child => Destroy(child));
+      	_children.ForEach(child => Destroy(child));
 		gameNo = 0;
 	}
 

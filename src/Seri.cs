@@ -540,16 +540,16 @@ public class Seri : MonoBehaviour
     /// Returns the four suits minus those already in cards. List.Remove drops one match per card,
     /// and a suit not in the list is ignored.
     /// </summary>
-    public List<string> createSuitList(List<Card> suitList)
+    public List<string> createSuitList(List<Card> cards)
     {
         List<string> newSuitList = new List<string>();
         newSuitList.Add("Kupa");
         newSuitList.Add("Karo");
         newSuitList.Add("Maca");
         newSuitList.Add("Sinek");
-        for (int i = 0; i < suitList.Count; i++)
+        for (int i = 0; i < cards.Count; i++)
         {
-            newSuitList.Remove(suitList[i].suit);
+            newSuitList.Remove(cards[i].suit);
         }
 
         return newSuitList;
@@ -653,12 +653,12 @@ public class Seri : MonoBehaviour
             }
         }
 
-        float inviX = 5;
+        float cardSpacing = 5;
         if (per.Count > 0)
         {
             // Spacing shrinks with group size: 4 cards give 10/4=2.5 units per card. An empty
             // group keeps 5, but then nothing is laid out.
-            inviX = 10f / (float)per.Count;
+            cardSpacing = 10f / (float)per.Count;
         }
         for (int i = 0; i < per.Count; i++)
         {
@@ -670,18 +670,18 @@ public class Seri : MonoBehaviour
                 // Run offset: the first card sits at 0, the second at -3, and the rest share the
                 // next 6 units. With 5 cards, card 4 sits at -3-(6/4)*3=-7.5, and the last card
                 // always at -9.
-                float invi = -inviX * i;
+                float runOffset = -cardSpacing * i;
                 if (i == 0)
                 {
-                    invi = 0;
+                    runOffset = 0;
                 }
                 else if (i == 1)
                 {
-                    invi = -3;
+                    runOffset = -3;
                 }
                 else
                 {
-                    invi = -3 - ((6f / (float)(per.Count - 1)) * (float)(i - 1));
+                    runOffset = -3 - ((6f / (float)(per.Count - 1)) * (float)(i - 1));
                 }
 
                 // Players 0 and 2 lay groups along z, while players 1 and 3 lay them along x in
@@ -693,14 +693,14 @@ public class Seri : MonoBehaviour
                     {
                         // The slot transform is named "Seri" plus owner plus group number. The y
                         // step of 0.01 per index stacks later cards above earlier ones.
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(0, (i + 1) * 0.01f, invi), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(0, (i + 1) * 0.01f, runOffset), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
                         // Jokers other than the last card are shifted 3 units aside, and for
                         // players 0 and 2 turned 15 degrees, so they stand out from real cards.
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i == per.Count - 1 ? 0 : 1 * -3, (i + 1) * 0.01f, invi), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i == per.Count - 1 ? 0 : 1 * -3, (i + 1) * 0.01f, runOffset), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180 - 15f, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }
@@ -709,12 +709,12 @@ public class Seri : MonoBehaviour
 
                     if (!per[i].isJoker)
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(-invi, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(-runOffset, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(-invi, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(-runOffset, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }
@@ -723,12 +723,12 @@ public class Seri : MonoBehaviour
 
                     if (!per[i].isJoker)
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(invi, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(runOffset, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(invi, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(runOffset, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }
@@ -739,12 +739,12 @@ public class Seri : MonoBehaviour
                 {
                     if (!per[i].isJoker)
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(0, (i + 1) * 0.01f, (-i) * inviX), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(0, (i + 1) * 0.01f, (-i) * cardSpacing), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((i == per.Count - 1 ? 0 : 1) * -3, (i + 1) * 0.01f, (-i) * inviX), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((i == per.Count - 1 ? 0 : 1) * -3, (i + 1) * 0.01f, (-i) * cardSpacing), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180 - 15f, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }
@@ -752,13 +752,13 @@ public class Seri : MonoBehaviour
                 {
                     if (!per[i].isJoker)
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i * inviX, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i * cardSpacing, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
                         Debug.Log("4");
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i * inviX, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3(i * cardSpacing, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }
@@ -766,12 +766,12 @@ public class Seri : MonoBehaviour
                 {
                     if (!per[i].isJoker)
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((-i) * inviX, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((-i) * cardSpacing, (i + 1) * 0.01f, 0), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                     else
                     {
-                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((-i) * inviX, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
+                        per[i].transform.DOMove(Table.instance.seriler.FindChild("Seri" + per[i].seriePlace[0] + per[i].seriePlace[1]).position + new Vector3((-i) * cardSpacing, (i + 1) * 0.01f, i == per.Count - 1 ? 0 : 1 * 3), Table.instance.CARD_SPEED * 0.5f, false);
                         per[i].transform.DORotate(new Vector3(0, transform.localEulerAngles.y + 180, 0), Table.instance.CARD_SPEED * 0.5f);
                     }
                 }

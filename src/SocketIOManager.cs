@@ -187,9 +187,9 @@ public class Decoder : System.Object
 
 					var temps = new System.Text.StringBuilder();
 					while(n < data.Length-1) {
-						char temp3 = data[++n];
-						if(char.IsNumber(temp3)) {
-							temps.Append(temp3);
+						char c = data[++n];
+						if(char.IsNumber(c)) {
+							temps.Append(c);
 						} else {
 							n--;
 							break;

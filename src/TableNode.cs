@@ -91,10 +91,10 @@ public class TableNode : MonoBehaviour {
 
             Table.instance.players[rightPlayerIndex].scores.Clear();
             Table.instance.players[rightPlayerIndex].multipliers.Clear();
-            int index2 = 0;
-            foreach (JSONObject j4 in playerj.GetField("scores").list) {
-                Table.instance.players[rightPlayerIndex].addAndsetScore(Mathf.RoundToInt(j4.n), Mathf.RoundToInt(playerj.GetField("multipliers").list[index2].n));
-                index2++;
+            int scoreIndex = 0;
+            foreach (JSONObject scoreJson in playerj.GetField("scores").list) {
+                Table.instance.players[rightPlayerIndex].addAndsetScore(Mathf.RoundToInt(scoreJson.n), Mathf.RoundToInt(playerj.GetField("multipliers").list[scoreIndex].n));
+                scoreIndex++;
             }
             index++;
         }
@@ -189,13 +189,13 @@ public class TableNode : MonoBehaviour {
         // userChairId 0 gives (100+1-0-1)%4 = 0.
         GameMenu.instance.setDealer((100 + (Mathf.RoundToInt(_msg.GetField("starterPlayer").n) - userChairId - 1)) % 4);
 
-        int i2 = 0;
+        int seatIndex = 0;
         foreach (JSONObject player in _msg.GetField("players").list) {
             string clientType = player.GetField("controller").GetField("username").str;
-            int rightPlayerIndex = (100 + (i2 - userChairId)) % 4;
+            int rightPlayerIndex = (100 + (seatIndex - userChairId)) % 4;
             playerTokens[rightPlayerIndex] = player.GetField("controller").GetField("token").str;
             GameMenu.instance.setPlayerName(rightPlayerIndex, player.GetField("username").str);
-            Table.instance.players[rightPlayerIndex].chairId = i2;
+            Table.instance.players[rightPlayerIndex].chairId = seatIndex;
 
             // Avatars load only on the first response after this component starts; the flag is set
             // after the loop and never cleared here.
@@ -272,12 +272,12 @@ public class TableNode : MonoBehaviour {
 
             Table.instance.players[rightPlayerIndex].scores.Clear();
             Table.instance.players[rightPlayerIndex].multipliers.Clear();
-            int index2 = 0;
-            foreach (JSONObject j4 in player.GetField("scores").list) {
+            int scoreIndex = 0;
+            foreach (JSONObject scoreJson in player.GetField("scores").list) {
                 // Assumes multipliers has at least as many entries as scores; a shorter list
                 // throws here.
-                Table.instance.players[rightPlayerIndex].addAndsetScore(Mathf.RoundToInt(j4.n), Mathf.RoundToInt(player.GetField("multipliers").list[index2].n));
-                index2++;
+                Table.instance.players[rightPlayerIndex].addAndsetScore(Mathf.RoundToInt(scoreJson.n), Mathf.RoundToInt(player.GetField("multipliers").list[scoreIndex].n));
+                scoreIndex++;
             }
 
             foreach (JSONObject serie in player.GetField("series").list) {
@@ -311,7 +311,7 @@ public class TableNode : MonoBehaviour {
                 }
             }
 
-            i2++;
+            seatIndex++;
         }
 
         profilePicturesLoaded = true;
@@ -349,14 +349,14 @@ public class TableNode : MonoBehaviour {
 
     IEnumerator getProfilePic(string _fbid, int _playerId) {
         WWW url = new WWW("https://graph.facebook.com/" + _fbid + "/picture?type=square&height=256&width=256");
-        Texture2D textFb2 = new Texture2D(256, 256, TextureFormat.DXT5, false);
+        Texture2D profileTexture = new Texture2D(256, 256, TextureFormat.DXT5, false);
 
         yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(profileTexture);
         url.Dispose();
 
-        Table.instance.players[_playerId].profilePicture = textFb2;
-        GameMenu.instance.playerProfiles[_playerId].userProfileImage.texture = textFb2;
+        Table.instance.players[_playerId].profilePicture = profileTexture;
+        GameMenu.instance.playerProfiles[_playerId].userProfileImage.texture = profileTexture;
     }
 
     IEnumerator organizeTableDifference(List<Card> _cards, JSONObject _msgToRemoveFromQueue) {
