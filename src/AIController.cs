@@ -21,11 +21,11 @@ public class AIController : Controller
     // Update is called once per frame
     void Update()
     {
-        // Runs one turn at a time: flag stays set until the turn ends or control is
+        // Runs one turn at a time: turnInProgress stays set until the turn ends or control is
         // handed back.
-        if (Table.instance.isCardsDealt && !flag && Table.instance.activePlayer == player.no)
+        if (Table.instance.isCardsDealt && !turnInProgress && Table.instance.activePlayer == player.no)
         {
-            flag = true;
+            turnInProgress = true;
             // If a card was already picked this turn, drawing is skipped and play goes straight to
             // laying cards.
             if (player.HasPickedCard == false)
@@ -63,7 +63,7 @@ public class AIController : Controller
         if (Common.onlineGame)
         {
             Table.instance.activePlayer = -1;
-            flag = false;
+            turnInProgress = false;
             TableNode.instance.sendTable(false);
         }
         else
@@ -335,7 +335,7 @@ public class AIController : Controller
                 TableNode.instance.sendTable(true);
             }
 
-            flag = false;
+            turnInProgress = false;
         }
 
 

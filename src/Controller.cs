@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Controller : BaseObject {
 	
-	public bool flag = false;
+	public bool turnInProgress = false;
 	protected Player player;
 
 	// Use this for initialization

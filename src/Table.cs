@@ -194,7 +194,7 @@ public class Table : BaseObject
         deck.GetComponent<Deck>().jokerCutCount = 0;
         for (int i = 0; i < players.Length; i++)
         {
-            players[i].controller.flag = false;
+            players[i].controller.turnInProgress = false;
             players[i].HasPickedCard = false;
         }
 		// Clears the set type of all twenty slots, with seats 0 to 3 and slots 1 to 5, so no type
@@ -320,7 +320,7 @@ public class Table : BaseObject
             deck.GetComponent<Deck>().jokerCutCount = 0;
             for (int i = 0; i < players.Length; i++)
             {
-                players[i].controller.flag = false;
+                players[i].controller.turnInProgress = false;
                 players[i].HasPickedCard = false;
             }
 			for (int i = 0; i < 4; i++) {

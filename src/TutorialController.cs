@@ -32,11 +32,11 @@ public class TutorialController : Controller
         if (Table.instance.isCardsDealt)
         {
 
-            if (flag == false && Table.instance.activePlayer == player.no && player.no > 0)
+            if (turnInProgress == false && Table.instance.activePlayer == player.no && player.no > 0)
             {
-                // The flag is raised before the coroutine starts, so later frames of the same turn
+                // turnInProgress is raised before the coroutine starts, so later frames of the same turn
                 // do not start a second PlayTurn. PlayTurn lowers it after handing the turn on.
-                flag = true;
+                turnInProgress = true;
                 StartCoroutine(PlayTurn());
             }
         }
@@ -364,7 +364,7 @@ public class TutorialController : Controller
         Tutorial.playState++;
         Table.instance.turnToNextPlayer();
 
-        flag = false;
+        turnInProgress = false;
     }
 
     IEnumerator onTutorialEndsConfirmed()
