@@ -16,7 +16,7 @@ public class ActivityIndicator : MonoBehaviour
 
     public static ActivityIndicator instance() {
         if (m_instance == null) {            
-            GameObject gameObj = (GameObject)Instantiate(MenuPrefabs.instance.activityIndicatorPrefab);
+            GameObject gameObj = Instantiate(MenuPrefabs.instance.activityIndicatorPrefab);
             gameObj.name = "ActivityIndicator";
             gameObj.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             gameObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

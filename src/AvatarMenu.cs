@@ -17,7 +17,7 @@ public class AvatarMenu : MonoBehaviour {
     {
         if (m_instance == null)
         {            
-            GameObject gameObj = (GameObject)Instantiate(MenuPrefabs.instance.avatarMenuPrefab);
+            GameObject gameObj = Instantiate(MenuPrefabs.instance.avatarMenuPrefab);
             gameObj.name = "AvatarMenu";
             gameObj.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             gameObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

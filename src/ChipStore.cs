@@ -17,7 +17,7 @@ public class ChipStore : MenuBase {
 
     public static ChipStore instance() {
         if (m_instance == null) {
-            GameObject gameObj = (GameObject)Instantiate(MenuPrefabs.instance.chipStorePrefab);
+            GameObject gameObj = Instantiate(MenuPrefabs.instance.chipStorePrefab);
             gameObj.name = "ChipStore";
             gameObj.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             gameObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

@@ -19,7 +19,7 @@ public class HowToPlay : MenuBase {
     {
         if (m_instance == null)
         {            
-            GameObject gameObj = (GameObject)Instantiate(MenuPrefabs.instance.howToPlayPrefab);
+            GameObject gameObj = Instantiate(MenuPrefabs.instance.howToPlayPrefab);
             gameObj.name = "HowToPlay";
             gameObj.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             gameObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

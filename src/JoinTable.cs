@@ -148,7 +148,7 @@ public class JoinTable : MenuBase
 			// and moved, while a new id gets a fresh item that scales in.
 			if(tableItemsRoot.transform.FindChild(TableNode.tables.GetField("availableTables")[i].GetField("id").n.ToString()) == null)
 			{
-				tableItemObject = Instantiate(tableItemPrefab) as GameObject;
+				tableItemObject = Instantiate(tableItemPrefab);
 				tableItemObject.transform.SetParent(tableItemsRoot.transform);
 				tableItemObject.transform.localScale = new Vector3(0,0,0);
 				tableItemObject.transform.DOScale(1, tweenDuration + UnityEngine.Random.Range(0f,0.5f)).SetEase(Ease.OutBack);

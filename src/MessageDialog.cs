@@ -18,7 +18,7 @@ public class MessageDialog : MenuBase {
 
     public static MessageDialog instance() {
         if (m_instance == null) {
-            GameObject gameObj = (GameObject)Instantiate(MenuPrefabs.instance.messageDialogPrefab);
+            GameObject gameObj = Instantiate(MenuPrefabs.instance.messageDialogPrefab);
             gameObj.name = "MessageDialog";
             gameObj.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             gameObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);

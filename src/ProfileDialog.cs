@@ -35,11 +35,11 @@ public class ProfileDialog : MonoBehaviour
     {
         if(m_instance == null)
         {
-            GameObject profDialog = GameObject.Instantiate(MenuPrefabs.instance.profileDialogPrefab) as GameObject;
+            GameObject profDialog = GameObject.Instantiate(MenuPrefabs.instance.profileDialogPrefab);
             profDialog.name = "ProfileDialog";
             // Parent is set before position and size so these values are taken relative to the
             // foreground; a zero sizeDelta makes the dialog fill its stretched anchors.
-            profDialog.GetComponent<RectTransform>().SetParent((RectTransform)MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
+            profDialog.GetComponent<RectTransform>().SetParent(MenuPrefabs.instance.getForegroud().GetComponent<RectTransform>());
             profDialog.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
             profDialog.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0);
             profDialog.transform.localScale = new Vector3(1, 1, 1);

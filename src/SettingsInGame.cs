@@ -23,7 +23,7 @@ public class SettingsInGame : MonoBehaviour {
 	/// </summary>
 	public static SettingsInGame instance () {
 		if (!m_instance) {
-			GameObject _go = (GameObject)Instantiate (MenuPrefabs.instance.settingsInGamePrefab);
+			GameObject _go = Instantiate (MenuPrefabs.instance.settingsInGamePrefab);
 			_go.name = "SettingsInGame";
 			_go.GetComponent <RectTransform> ().SetParent (MenuPrefabs.instance.getForegroud ().GetComponent <RectTransform> ());
 			_go.GetComponent <RectTransform> ().anchoredPosition = new Vector2 (0.0f, 0.0f);

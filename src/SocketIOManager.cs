@@ -168,7 +168,6 @@ public class Decoder : System.Object
 	{
 		try {
 
-			string temp = "" ;
 			string data = e.Data;
 			int n = 0;
 			JSONObject j = new JSONObject();
@@ -199,8 +198,7 @@ public class Decoder : System.Object
 				
 				if(++n < data.Length-1) {
 					try {
-						temp = data.Substring(n);
-						j = new JSONObject(temp);
+						j = new JSONObject(data.Substring(n));
 					}
 					catch (System.Exception ex) {
 						Debug.LogException(ex);

@@ -23,7 +23,7 @@ public class Tooltip : MonoBehaviour {
 
 	public static Tooltip instance () {
 		if (!m_instance) {
-			GameObject _go = (GameObject)Instantiate (MenuPrefabs.instance.tooltipDialogPrefab);
+			GameObject _go = Instantiate (MenuPrefabs.instance.tooltipDialogPrefab);
 			_go.name = "TooltipDialog";
 			_go.GetComponent <RectTransform> ().SetParent (MenuPrefabs.instance.getForegroud ().GetComponent <RectTransform> ());
 			_go.GetComponent <RectTransform> ().anchoredPosition = new Vector2 (0.0f, 0.0f);
