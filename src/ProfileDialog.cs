@@ -140,7 +140,7 @@ public class ProfileDialog : MonoBehaviour
     {
         setTexts(_msg.GetField("userData").GetField("username").str, Mathf.RoundToInt(_msg.GetField("userData").GetField("xp").n), Mathf.RoundToInt(_msg.GetField("userData").GetField("rank").n));
         
-        // Numeric fields arrive as floats and are rounded, for example 41.9999 gives 41.
+        // Numeric fields arrive as floats and are rounded, for example 41.9999 gives 42.
         userId = Mathf.RoundToInt(_msg.GetField("userData").GetField("id").n);
         
         if(_msg.GetField("isFav").b)

@@ -668,8 +668,8 @@ public class Seri : MonoBehaviour
             if (type == perType.SERI)
             {
                 // Run offset: the first card sits at 0, the second at -3, and the rest share the
-                // next 6 units. With 5 cards, card 4 sits at -3-(6/4)*3=-7.5, and the last card
-                // always at -9.
+                // next 6 units without reaching -9. With 5 cards, the last card (index 4) sits at
+                // -3-(6/4)*3=-7.5.
                 float runOffset = -cardSpacing * i;
                 if (i == 0)
                 {

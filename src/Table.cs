@@ -92,8 +92,8 @@ public class Table : BaseObject
         else
         {
             // Opening move. In normal mode any two of slots 1 to 3 must hold at least three cards
-            // each; slots 4 and 5 are not considered. The third clause is already covered by the
-            // first.
+            // each; slots 4 and 5 are not considered. The fourth clause (all three) is already
+            // covered by the first.
             if (IsFirst2SeriesDealt == false)
             {
                 if (doubleToggle.isOn == false)
